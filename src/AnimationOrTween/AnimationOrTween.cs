@@ -1,0 +1,29 @@
+namespace AnimationOrTween
+{
+	/// <summary>
+	/// The sign gives the play direction: -1 reverse, 1 forward, 0 toggle.
+	/// </summary>
+	[DoNotObfuscateNGUI]
+	public enum Direction
+	{
+		Reverse = -1,
+		Toggle = 0,
+		Forward = 1
+	}
+
+	[DoNotObfuscateNGUI]
+	public enum DisableCondition
+	{
+		DisableAfterReverse = -1,
+		DoNotDisable = 0,
+		DisableAfterForward = 1
+	}
+
+	[DoNotObfuscateNGUI]
+	public enum EnableCondition
+	{
+		DoNothing = 0,
+		EnableThenPlay = 1,
+		IgnoreDisabledState = 2
+	}
+}
