@@ -6,6 +6,7 @@ using UnityEngine.SceneManagement;
 public class ApplicationInitialiser : MonoBehaviour
 {
     bool tokenSent;
+    bool nextScreenShown;
 
     void Awake()
     {
@@ -20,8 +21,8 @@ public class ApplicationInitialiser : MonoBehaviour
 
     void Update()
     {
-        // This is checked every frame, so ShowNextScreen can be called repeatedly while GameSparks
-        // is available but not authenticated.
+        // This is checked every frame; ShowNextScreen acts once, while GameSparks is available but
+        // not authenticated.
         if (GameSparks.Core.GS.Available && !GameSparks.Core.GS.Authenticated)
         {
             ShowNextScreen();
@@ -80,6 +81,9 @@ public class ApplicationInitialiser : MonoBehaviour
 
     void ShowNextScreen()
     {
+        if (nextScreenShown)
+            return;
+        nextScreenShown = true;
         // The tutorial shows only until the "TutorialDisplayed" key exists.
         if (PlayerPrefs.HasKey("TutorialDisplayed"))
         {

@@ -172,7 +172,7 @@ public class CompletedGamesController : MonoBehaviour
         else 
         {
             // Win or loss depends only on whether the winner's id matches the current user's id.
-            gameType = record.winner.id == UserRegistrationManager.Instance.currentUser.userId ? GameOverPanel.GameOverType.Win : GameOverPanel.GameOverType.Loss;
+            gameType = record.winner.id == UserRegistrationManager.Instance.currentUser.userId ? GameOverPanel.GameOverType.Win : GameOverPanel.GameOverType.Lose;
         }
         
         // Games marked NOT_COMPLETED open no panel, so tapping their card does nothing.

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
-using Facebook.MiniJSON;
 using MivoNor.Utils;
 
 /// <summary>

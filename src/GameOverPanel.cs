@@ -4,12 +4,10 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Newtonsoft.Json;
 using MivoNor.Utils;
-using MivoNor.UI;
 using GameSparks.Api.Messages;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
-using Facebook.MiniJSON;
 using Facebook.Unity;
 
 public class GameOverPanel : MonoBehaviour {

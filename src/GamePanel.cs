@@ -355,7 +355,7 @@ public class GamePanel : MonoBehaviour
             DownloadAndCacheImages.instance.LoadImageFromFile(playerProfilePicTexture, defaultTexture, GamePlayManager.info.playerPicUrl, gameplayManager.currentGame.players[gameplayManager.currentGame.GetPlayerIndex(false)], defaultTextureName);
         }
     }
-    public void DisableTurnButtons(bool ans)
+    public void DisableTurnButtons(bool ans = true)
     {
 
         // After game over the turn buttons are left as they are, whatever is requested.
@@ -604,17 +604,4 @@ public class GamePanel : MonoBehaviour
         timer.StartTimer(time, timeValueLabel, timeDescriptionLabel);
     }
 
-}
-/// <summary>
-/// A single in-game message. The type selects its handling ("CODE_MESSAGE", "EVENT_TEXTBOX",
-/// "POPUP"), and for code messages the text acts as the command.
-/// </summary>
-public class GameMessage
-{
-    public string type;
-    public string text;
-    public string time;
-    public string timeOfMessage;
-    public bool isRead;
-    public LetterPlayObject lettersToAnimate = null;
 }

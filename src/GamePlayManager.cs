@@ -5,7 +5,6 @@ using GameSparks.Core;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -358,7 +357,7 @@ public class GamePlayManager : MonoBehaviour
             action == "CHALLENGE_LOSS" ||
             action == "CHALLENGE_WON")
         {
-            gamePanel_Current.SetChallengePanelState(false);
+            gamePanel_Current.SetChallengePanelState(false, false);
         }
     }
 

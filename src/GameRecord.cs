@@ -1,5 +1,4 @@
 using System;
-using DoozyUI;
 using UnityEngine;
 using MivoNor.Utils;
 using UnityEngine.Networking;

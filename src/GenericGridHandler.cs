@@ -26,7 +26,7 @@ public class GenericGridHandler : AbstractUpdateScroll
 		CalculatedOffset = offset * poolSize;
 	}
 
-    public void InstantiateScroll(int listSize, IManipulateItemsInScroll manager,bool deletePreviousPrefabs)
+    public void InstantiateScroll(int listSize, IManipulateItemsInScroll manager,bool deletePreviousPrefabs = false)
 	{
         // Does nothing while inactive, because StartCoroutine would fail on an inactive object.
         if(gameObject.activeInHierarchy)

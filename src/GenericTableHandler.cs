@@ -28,7 +28,7 @@ public class GenericTableHandler : AbstractUpdateScroll
 	bool isUpdatingList = false;
 	public List<GameObject> itemList=new List<GameObject>();
 
-    public void InstantiateScroll(int listSize,IManipulateItemsInScroll manager,bool _IsReuseAllowed, bool stretch)
+    public void InstantiateScroll(int listSize,IManipulateItemsInScroll manager,bool _IsReuseAllowed = false, bool stretch = false)
 	{
 		this.listSize = listSize;
         this.mainUiHandler = manager;

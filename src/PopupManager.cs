@@ -1,7 +1,6 @@
 using MivoNor.Utils;
 using System;
 using UnityEngine;
-using UnityEngine.Purchasing;
 
 
 public class PopupManager : MonoSingleton<PopupManager> {

@@ -565,7 +565,7 @@ static class Extensions
 	/// Accepts "RRGGBB" or "RRGGBBAA", with or without "#" or "0x". It needs at least 6 hex digits.
 	/// For example, "#FF8000" gives 255, 128, 0, with alpha 255 when no pair is given.
 	/// </summary>
-	public static Color HexToColor(string hex)
+	public static Color HexToColor(this string hex)
 	{
 		hex = hex.Replace("0x", "");
 		hex = hex.Replace("#", "");

@@ -54,7 +54,7 @@ public class RackController : MonoBehaviour
     /// </summary>
     public void InitializeBoardSize(GameData.BoardSize boardSize)
     {
-        if(boardSize == GameData.BoardSize.Small)
+        if(boardSize == GameData.BoardSize.size_15x15)
         {
             m_RackPrefab = rackTilePrefab_15x15;
             rackParent_Current = rackParent_15x15;
@@ -73,7 +73,7 @@ public class RackController : MonoBehaviour
         Game game = gameplayManager.currentGame;
         int playerIndex = game.GetPlayerIndex();
 
-        PlayerData playerData = game.playerData[playerIndex];
+        Player playerData = game.playerData[playerIndex];
         // If the player has already played this turn (and did not skip), the rack is rebuilt from
         // the tiles they played with rather than from the current rack.
         if(playerData.turnNumber == game.activeTurnNumber && playerData.turnAction != "SKIP")

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using MivoNor.Utils;
 
 /// <summary>
 /// Keeps one panel under "UI Root" active at a time, matched by object name, instantiating it from

@@ -11,7 +11,7 @@ public class AudioClipWithPlayIndex
     public List<string> playIndexes = new List<string>();
 }
 
-public class SoundManager : MonoBehaviour
+public partial class SoundManager : MonoBehaviour
 {
     public static SoundManager instance = null;
 

@@ -35,7 +35,7 @@ public class TileMultiplier
 
     public TileMultiplier(GameData.BoardSize boardSize)
     {
-        if(boardSize == GameData.BoardSize.Size15x15)
+        if(boardSize == GameData.BoardSize.size_15x15)
         {
             m_totalTiles = 225;
         }
@@ -51,7 +51,7 @@ public class TileMultiplier
             multipliers.Add(new Multiplier(Multiplier.MultiplierType.Letter, 1));
         }
 
-        if(boardSize == GameData.BoardSize.Size15x15)
+        if(boardSize == GameData.BoardSize.size_15x15)
         {
             SetMultipliers_15x15();
         }

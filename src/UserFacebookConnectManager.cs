@@ -5,7 +5,6 @@ using Facebook.Unity;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
-using Facebook.MiniJSON;
 using MivoNor.Utils;
 
 public class UserFacebookConnectManager {
