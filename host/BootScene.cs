@@ -24,11 +24,11 @@ public static class BootScene
         sound.audioSource = sound.gameObject.AddComponent<AudioSource>();
 
         PopupManager popups = Kit.Obj<PopupManager>("PopupManager");
-        popups.popupPrefab = Kit.Prefab<PopupController>("Popup").gameObject;
+        popups.popupPrefab = Popup();
         MenuScene.PopupPrefabs(popups);
 
         LoadingManager loading = Kit.Obj<LoadingManager>("LoadingManager");
-        loading.loadingScreenPrefab = Kit.Prefab<LoadingController>("Loader").gameObject;
+        loading.loadingScreenPrefab = Loader();
 
         Scenes.CsvReader();
 
@@ -40,16 +40,54 @@ public static class BootScene
         tutorial.tutorialScreens = Pages("Page", tutorial.gameObject, 3);
         tutorial.pageIndicators = Pages("Indicator", tutorial.gameObject, 3);
 
-        Kit.Panel<LandingScreenUIController>("BoardingScreen", uiRoot);
+        LandingScreenUIController landing = Kit.Panel<LandingScreenUIController>("BoardingScreen", uiRoot);
+        // AuthenticateUser reads the typed email from the input's label.
+        landing.emailId = Kit.Obj<UIInput>("EmailInput", landing.gameObject);
+        landing.emailId.label = Kit.Obj<UILabel>("EmailLabel", landing.emailId.gameObject);
         Kit.Panel<ForgotPasswordController>("ForgotPasswordScreen", uiRoot);
 
         CreateProfileUIController profile = Kit.Panel<CreateProfileUIController>("ProfileEditScreen", uiRoot);
         profile.uploadButton = Kit.Obj<UIButton>("UploadButton", profile.gameObject);
         profile.uploadButton.gameObject.AddComponent<UISprite>();
 
+        // Where a new profile goes without a Facebook id: the same controller serves its connect button
+        // (FacebookConnectedEvent finishes onboarding on this screen).
+        CreateProfileUIController connect = Kit.Panel<CreateProfileUIController>("FacebookConnectScreen", uiRoot);
+        connect.uploadButton = Kit.Obj<UIButton>("UploadButton", connect.gameObject);
+        connect.uploadButton.gameObject.AddComponent<UISprite>();
+
         ResetPasswordController reset = Kit.Panel<ResetPasswordController>("ResetPasswordScreen", uiRoot);
         reset.gameObject.AddComponent<UIWidget>();
         reset.ScreenName = "ResetPassword";
+    }
+
+    /// <summary>The popup prefab: its message, and each button with its label, are its own parts.</summary>
+    static GameObject Popup()
+    {
+        PopupController popup = Kit.Prefab<PopupController>("Popup");
+        GameObject go = popup.gameObject;
+        popup.messageLabel = Kit.Obj<UILabel>("Message", go);
+        popup.yesButton = Kit.Obj("YesButton", go);
+        popup.yesLabel = Kit.Obj<UILabel>("Label", popup.yesButton);
+        popup.noButton = Kit.Obj("NoButton", go);
+        popup.noLabel = Kit.Obj<UILabel>("Label", popup.noButton);
+        popup.okButton = Kit.Obj("OkButton", go);
+        popup.okLabel = Kit.Obj<UILabel>("Label", popup.okButton);
+        popup.warningIcon = Kit.Obj("WarningIcon", go);
+        return go;
+    }
+
+    /// <summary>The loader prefab: the plain loader and the matchmaking one, each with its message.</summary>
+    static GameObject Loader()
+    {
+        LoadingController loader = Kit.Prefab<LoadingController>("Loader");
+        GameObject go = loader.gameObject;
+        loader.background = go.AddComponent<UIWidget>();
+        loader.defaultLoader = Kit.Obj("DefaultLoader", go);
+        loader.messageLabel = Kit.Obj<UILabel>("Message", loader.defaultLoader);
+        loader.matchmakingLoader = Kit.Obj("MatchmakingLoader", go);
+        loader.matchmakingMessageLabel = Kit.Obj<UILabel>("Message", loader.matchmakingLoader);
+        return go;
     }
 
     /// <summary>Pages of a paged screen: the first one shows.</summary>

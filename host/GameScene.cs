@@ -17,14 +17,15 @@ public static class GameScene
         CsvReader csvReader = Scenes.CsvReader();
 
         GameObject uiRoot = Kit.Obj("UI Root");
+        // The UI camera: BoardContainer zooms around UICamera.currentCamera's point, PinchZoom reads Camera.main.
         Camera camera = Kit.Obj<Camera>("Camera", uiRoot);
         camera.tag = "MainCamera";
+        camera.gameObject.AddComponent<UICamera>();
 
         GamePlayManager gpm = Kit.Obj<GamePlayManager>("GamePlayManager");
         // Unity fills a [Serializable] field with an empty object: LoadingManager/PopupManager read
         // currentGame.boardSize (CheckForRotation) while Start is still waiting for the game.
         gpm.currentGame = new Game();
-        gpm.savedState = new PlayerState();
         gpm.letterboxController = Letterbox(uiRoot, camera);
 
         gpm.word = gpm.gameObject.AddComponent<Word>();
@@ -37,12 +38,9 @@ public static class GameScene
         gpm.rackController.black = new Color32(0, 0, 0, 255);
 
         gpm.gridCreator = gpm.gameObject.AddComponent<GridCreator>();
-        gpm.gridCreator.tiles = new Tile[0, 0]; // TEMP
 
         gpm.gameplayAnimationController = gpm.gameObject.AddComponent<GamePlayAnimationController>();
         gpm.gameplayAnimationController.gameplayManager = gpm;
-        // Blocks input while tiles animate (MakeGameNonInteractable); down at start.
-        gpm.gameplayAnimationController.interferePanel = Kit.Obj("InterferePanel", uiRoot, false);
 
         gpm.gameOverScreen = GameOver(uiRoot, gpm);
 
@@ -62,7 +60,7 @@ public static class GameScene
 
     /// <summary>
     /// One board size's panel (inactive until LoadGameDetails picks it): the board, the rack grid(s),
-    /// the letter picker, coach marks, timer, HUD and the turn and challenge buttons. Each panel holds
+    /// the letter picker, coach marks, timer, HUD frames and the play button. Each panel holds
     /// its own "BoardExpander" and "WildTile_Panel", so RackTile's GameObject.Find meets the active one.
     /// </summary>
     static GamePanel Board(GameObject uiRoot, GamePlayManager gpm, string size, out AlphabetSelectionController picker)
@@ -89,6 +87,8 @@ public static class GameScene
         expander.boardTween = container.gameObject.AddComponent<TweenScale>();
         expander.boardTween.from = Vector3.one;
         expander.boardTween.to = new Vector3(2f, 2f, 1f);
+        // Tweens the code plays itself sit disabled (an enabled NGUI tween plays on its own).
+        expander.boardTween.enabled = false;
 
         int rows = 15, columns = small ? 15 : 21;
         Vector2 gap = small ? gpm.gridCreator.offSet_15x15 : gpm.gridCreator.offSet_15x21;
@@ -100,6 +100,7 @@ public static class GameScene
         TweenScale winTilesParent = Kit.Obj<TweenScale>("WinTilesParent", container.gameObject);
         winTilesParent.from = Vector3.one;
         winTilesParent.to = new Vector3(1.2f, 1.2f, 1f);
+        winTilesParent.enabled = false;
 
         RackController rack = gpm.rackController;
         GridCreator grid = gpm.gridCreator;
@@ -129,44 +130,17 @@ public static class GameScene
 
         // The letter picker: the panel object stays active (found by name), its screen hides.
         picker = Kit.Obj<AlphabetSelectionController>("WildTile_Panel", go);
-        picker.selectionScreen = Kit.Obj("SelectionScreen", picker.gameObject, false);
-        picker.closeButton = Kit.Obj("CloseButton", picker.selectionScreen, false);
 
         panel.boardExpander = expander;
         panel.coachMarks = coachMarks;
         panel.timer = Kit.Obj<Timer>("Timer", go);
-        panel.gameMenu = Kit.Obj("GameMenu", go, false);
-        panel.waitingForOpponentPlayLabel = Kit.Obj("WaitingForOpponent", go, false);
         panel.playerProfileFrame = Frame("PlayerFrame", go);
         panel.opponentProfileFrame = Frame("OpponentFrame", go);
 
-        // The play button: DisableTurnButtons reaches its UIButton through playButtonSprite.
-        GameObject playHolder = Kit.Obj("PlayButtonHolder", go);
-        UISprite playSprite = Kit.Obj<UISprite>("PlayButton", playHolder);
-        panel.playButtonSprite = playSprite;
-        panel.playbutton = playSprite.gameObject.AddComponent<UIButton>();
-        panel.playButtonText = Kit.Obj<UILabel>("Label", playSprite.gameObject);
-        panel.passButton = Kit.Obj<UIButton>("PassButton", go);
-        panel.passButtonLabel = Kit.Obj<UILabel>("Label", panel.passButton.gameObject);
-
-        // Challenge mode: the challenge and next buttons stand in place of the play button.
-        GameObject challengeParent = Kit.Obj("ChallengePanel", go, false);
-        UIButton challengeButton = Kit.Obj<UIButton>("ChallengeButton", challengeParent);
-        UIButton nextButton = Kit.Obj<UIButton>("NextButton", challengeParent);
-        if (small)
-        {
-            panel.challengeParent_15x15 = challengeParent;
-            panel.playButton_15x15 = playHolder;
-            panel.challengeButton_15x15 = challengeButton;
-            panel.nextMoveButton_15x15 = nextButton;
-        }
-        else
-        {
-            panel.challengeParent_15x21 = challengeParent;
-            panel.playButton_15x21 = playHolder;
-            panel.challengeButton_15x21 = challengeButton;
-            panel.nextMoveButton_15x21 = nextButton;
-        }
+        // The play button: Play disables playbutton, DisableTurnButtons reaches the same UIButton
+        // through playButtonSprite.
+        panel.playButtonSprite = Kit.Obj<UISprite>("PlayButton", go);
+        panel.playbutton = panel.playButtonSprite.gameObject.AddComponent<UIButton>();
         return panel;
     }
 
@@ -178,7 +152,6 @@ public static class GameScene
     static CoachMarksController CoachMarks(GameObject uiRoot, string size)
     {
         CoachMarksController coachMarks = Kit.Obj<CoachMarksController>("CoachMarks_" + size, uiRoot);
-        coachMarks.backGround = Kit.Obj("Background", coachMarks.gameObject);
         coachMarks.coachMarks = new GameObject[5];
         for (int i = 0; i < coachMarks.coachMarks.Length; i++)
             coachMarks.coachMarks[i] = Kit.Obj("CoachMark_" + i, coachMarks.gameObject, false);
@@ -205,7 +178,11 @@ public static class GameScene
         // Container 1 is the local player's (ShowRecordData): orange as the player's tiles, blue the opponent's.
         panel.playerColor = new Color32(255, 140, 0, 255);
         panel.opponentcolor = new Color32(0, 120, 255, 255);
+        // The player pictures (ShowPlayerData, ShowOpponentData, ImageClickedShowProfile) and the
+        // accepted rematch open the menu scene's profile and versus screens here, from the same prefabs.
         panel.gameProfilePanel = Kit.Obj<UIPanel>("GameProfilePanel", uiRoot);
+        panel.nonFriendProfileScrenPrefab = MenuScene.NonFriendProfilePrefab();
+        panel.versusScreenPrefab = MenuScene.VersusScreenPrefab();
         panel.dataContainer = Kit.Obj("DataContainer", panel.gameObject);
         panel.gameOverDataContainer1 = DataContainer("Player1", panel.dataContainer);
         panel.gameOverDataContainer2 = DataContainer("Player2", panel.dataContainer);
@@ -240,14 +217,14 @@ public static class GameScene
     {
         RackTile tile = Kit.Prefab<RackTile>(name);
         GameObject go = tile.gameObject;
-        go.AddComponent<UIWidget>();
         go.AddComponent<UIDragDropItem>();
         go.AddComponent<BoxCollider>();
         TweenScale scale = go.AddComponent<TweenScale>();
         scale.from = Vector3.one;
         scale.to = new Vector3(0.5f, 0.5f, 1f);
-        tile.m_tweenScale = scale;
+        scale.enabled = false;
         tile.tweenAlpha = go.AddComponent<TweenAlpha>();
+        tile.tweenAlpha.enabled = false;
 
         tile.bgSprite = Kit.Obj<UISprite>("Background", go);
         tile.letterLabel = Kit.Obj<UILabel>("Letter", go);

@@ -64,11 +64,13 @@ public static class MenuScene
         // The tab bar is not a panel: Show(false) hides it over the matchmaking and versus screens.
         MenuUIController menu = Kit.Obj<MenuUIController>("Tabbar", uiRoot);
         menu.gameObject.AddComponent<UIWidget>();
+        // Spans the bottom letterbox bar's width.
         AspectRatioScaler scaler = menu.gameObject.AddComponent<AspectRatioScaler>();
         Kit.Set(scaler, "useBottomLetterbox", true);
         Kit.Set(scaler, "horizontalScaling", true);
         Kit.Set(scaler, "rightRelative", 1f);
 
+        // On Start: the tab bar shown, the results panel hidden.
         MenuSceneUIInit init = uiRoot.AddComponent<MenuSceneUIInit>();
         Kit.Set(init, "activeObjects", new List<GameObject> { menu.gameObject });
         Kit.Set(init, "inactiveObjects", new List<GameObject> { gameOver.gameObject });
@@ -92,6 +94,7 @@ public static class MenuScene
     static void GamesScreen(GameObject uiRoot, GameOverPanel gameOver)
     {
         GamesTabUIController games = Kit.Panel<GamesTabUIController>("GamesScreen", uiRoot, true);
+        // The bars take the games screen's background while it shows.
         LetterboxColorOnEnable colours = games.gameObject.AddComponent<LetterboxColorOnEnable>();
         colours.topColour = Color.white;
         colours.bottomColour = Color.white;

@@ -11,6 +11,11 @@ public class SessionManager : MonoSingleton<SessionManager>
 {
     bool m_isSessionTerminated = false;
 
+    protected override void Init()
+    {
+        SubscribeToEvents();
+    }
+
     /// <summary>
     /// Subscribe to listen to session termination from Gamesparks
     /// </summary>

@@ -58,7 +58,7 @@ public class Server
         object answer;
         if (Routes.TryGetValue(Key(request), out route) || Routes.TryGetValue(request.GetString("@class"), out route))
             answer = route(request);
-        else if (Key(request) == "GetUserById" && Users.ContainsKey(request.GetString("userId")))
+        else if (Key(request) == "GetUserById" && Users.ContainsKey(request.GetString("userId") ?? ""))
             answer = ScriptData(new { userObject = Users[request.GetString("userId")] });
         else if (Key(request) == "UpdateUser")
         {
