@@ -14,11 +14,19 @@ public static class BootScene
         Kit.Obj<IAPsManager>("IAPsManager");
         Kit.Obj<AdsManager>("AdsManager");
         Kit.Obj<InternetCheck>("InternetCheck");
+        // The connection check's test view: a UI Text (as the demo's) showing what it is given.
+        InternetCheckTest checkView = Kit.Obj<InternetCheckTest>("InternetCheckTest");
+        checkView.messageLabel = Kit.Obj<UnityEngine.UI.Text>("Message", checkView.gameObject);
         Kit.Obj<NotificationsManager>("NotificationsManager");
         Kit.Obj<PushNotificationController>("PushNotificationController");
         Kit.Obj<SessionManager>("SessionManager");
         Kit.Obj<DownloadAndCacheImages>("DownloadAndCacheImages");
         Kit.Obj<UploadFile>("UploadFile");
+        // The web request handler keeps itself across loads (DontDestroyOnLoad); the demo view comes
+        // after it: its Awake creates the DemoManager, which takes ApiRequestHandler.instance then.
+        Kit.Obj<ApiRequestHandler>("ApiRequestHandler");
+        DemoView demo = Kit.Obj<DemoView>("Demo");
+        demo.message = Kit.Obj<UnityEngine.UI.Text>("Message", demo.gameObject);
 
         SoundManager sound = Kit.Obj<SoundManager>("SoundManager");
         sound.audioSource = sound.gameObject.AddComponent<AudioSource>();

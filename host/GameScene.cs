@@ -1,9 +1,10 @@
 // Scene 2, "Scrabble" (GamePlayManager.SetGameAndStart loads it): the word list, "UI Root" with its
 // camera and letterbox, the "GamePlayManager" object (GamePlayManager, Word, RackController,
-// GridCreator, GamePlayAnimationController), one game panel per board size (15x15 and 15x21: board
-// "BoardContainer" under "BoardExpander", rack grids, "WildTile_Panel", coach marks, timer), the
-// "GameOver_Panel", and the tile prefabs the code instantiates. No ScreenTransitionManager: its Start
-// reads StartingScreenName[loadedLevel], which has entries for scenes 0 and 1 only.
+// GridCreator, GamePlayAnimationController), one game panel and coach marks per board size (15x15 and
+// 15x21: board "BoardContainer" under "BoardExpander", rack grids, "WildTile_Panel", timer), the
+// "GameOver_Panel", the frame-rate readout, and the tile prefabs the code instantiates. No
+// ScreenTransitionManager: its Start reads StartingScreenName[loadedLevel], which has entries for scenes
+// 0 and 1 only.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -47,6 +48,9 @@ public static class GameScene
         gpm.gamePanel_15x15 = Board(uiRoot, gpm, "15x15", out gpm.alphabetSelectController15x15);
         gpm.gamePanel_15x21 = Board(uiRoot, gpm, "15x21", out gpm.alphabetSelectController15x21);
         gpm.gamePanel_Current = gpm.gamePanel_15x15;
+
+        // The frame-rate readout drawn over the game (FPSDisplay.OnGUI).
+        Kit.Obj<FPSDisplay>("FPSDisplay");
     }
 
     /// <summary>LoadGameDetails sets the top bar's height; Start reads the camera and two default colours.</summary>
@@ -111,7 +115,7 @@ public static class GameScene
             grid.tile_15x15 = TilePrefab("Tile_15x15");
             rack.boardContainer_15x15 = container.transform;
             rack.rackTilePrefab_15x15 = RackTilePrefab("RackTile_15x15");
-            rack.rackParent_15x15 = Kit.Obj<UIGrid>("Rack", go);
+            rack.rackParent_15x15 = RackGrid("Rack", go);
             animation.winTilesParent_15x15 = winTilesParent;
             animation.orginalParent_15x15 = container.transform;
         }
@@ -122,8 +126,8 @@ public static class GameScene
             rack.boardContainer_15x21 = container.transform;
             rack.rackTilePrefab_15x21 = RackTilePrefab("RackTile_15x21");
             // The 15x21 rack is split: four tiles in the first grid, the rest in the second.
-            rack.rackParent_15x21 = Kit.Obj<UIGrid>("Rack", go);
-            rack.rackParent_15x21_2 = Kit.Obj<UIGrid>("Rack_2", go);
+            rack.rackParent_15x21 = RackGrid("Rack", go);
+            rack.rackParent_15x21_2 = RackGrid("Rack_2", go);
             animation.winTilesParent_15x21 = winTilesParent;
             animation.orginalParent_15x21 = container.transform;
         }
@@ -142,6 +146,17 @@ public static class GameScene
         panel.playButtonSprite = Kit.Obj<UISprite>("PlayButton", go);
         panel.playbutton = panel.playButtonSprite.gameObject.AddComponent<UIButton>();
         return panel;
+    }
+
+    /// <summary>
+    /// A rack grid, sorted left to right: Shuffle swaps the tiles' positions and Reposition keeps that order;
+    /// CompleteSettlement moves a tile to the front of the second grid by giving it the first tile's place.
+    /// </summary>
+    static UIGrid RackGrid(string name, GameObject panel)
+    {
+        UIGrid grid = Kit.Obj<UIGrid>(name, panel);
+        grid.sorting = UIGrid.Sorting.Horizontal;
+        return grid;
     }
 
     /// <summary>

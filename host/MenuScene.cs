@@ -20,6 +20,9 @@ public static class MenuScene
     /// itemPrefabHeight gives each row type's height (its offset is the gap, none here).</summary>
     const int PoolSize = 8, CardHeight = 250, RowHeight = 150, HeaderHeight = 80;
 
+    /// <summary>The pooled lists' visible area (fewer rows than the pool).</summary>
+    const int ListWidth = 1080, ListHeight = 900;
+
     static Texture s_defaultImage;
 
     static Texture DefaultImage
@@ -158,6 +161,8 @@ public static class MenuScene
     static GameObject GameCardPrefab()
     {
         ScrollItemPositionTracker tracker = Kit.Prefab<ScrollItemPositionTracker>("GameCard");
+        // The table lays the cards out by this widget's height.
+        tracker.gameObject.AddComponent<UIWidget>().height = CardHeight;
         GameCard card = tracker.gameObject.AddComponent<GameCard>();
         card.scrollItemPositionTracker = tracker;
         card.defaultImageName = DefaultImageName;
@@ -265,6 +270,8 @@ public static class MenuScene
     {
         MyProfileController profile = Kit.Panel<MyProfileController>("ProfileScreen", uiRoot);
         ProfileParts(profile);
+        // The "+" over the picture, shown until the player has one (GetProfilePicture, ShowProfilePicture hide it).
+        profile.plusProfilePicOption = Kit.Obj<UISprite>("PlusProfilePicOption", profile.gameObject);
         // HighlightOption shows an option's first child.
         profile.dictionaryBg = Option("DictionaryOption", profile.gameObject);
         profile.challengeBg = Option("ChallengeOption", profile.gameObject);
@@ -411,11 +418,20 @@ public static class MenuScene
     static T Scroll<T>(GameObject parent, GameObject itemPrefab, int offset) where T : AbstractUpdateScroll
     {
         UIScrollView view = ScrollView(parent);
+        // The list's clip area, its top at the first row: a row dragged out of it is recycled
+        // (ScrollItemPositionTracker).
+        view.panel.clipping = UIDrawCall.Clipping.SoftClip;
+        view.panel.baseClipRegion = new Vector4(0f, -ListHeight / 2f, ListWidth, ListHeight);
         GameObject grid = Kit.Obj("Grid", view.gameObject);
+        // One column: a table's rows as tall as their widgets, a grid's cells one offset apart.
         if (typeof(T) == typeof(GenericTableHandler))
-            grid.AddComponent<UITable>();
+            grid.AddComponent<UITable>().columns = 1;
         else
-            grid.AddComponent<UIGrid>();
+        {
+            UIGrid cells = grid.AddComponent<UIGrid>();
+            cells.arrangement = UIGrid.Arrangement.Vertical;
+            cells.cellHeight = offset;
+        }
         T handler = grid.AddComponent<T>();
         handler.scrollView = view;
         handler.uiPanel = view.panel;

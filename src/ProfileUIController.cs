@@ -548,8 +548,8 @@ public class ProfileUIController : MonoBehaviour
 		UserRegistrationManager.OnUserReceived -= UserDetailsReceived;
 		ManipulateLoadingScreen (false);
 
-		GetCurrentUserObjects (false);
 		m_userSocialDataManagerObject.selectedUserObject = details;
+		GetCurrentUserObjects (false);
 	}
 
 	public virtual void UpdateButton()

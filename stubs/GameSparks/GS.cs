@@ -105,7 +105,12 @@ namespace GameSparks.Core
 				if (!(ext != null && GSMessage.handlers.TryGetValue(cls + "_" + ext, out factory))
 					&& !GSMessage.handlers.TryGetValue(cls, out factory))
 					return;
-				factory(pushed).NotifyListeners();
+				GSMessage built = factory(pushed);
+				built.NotifyListeners();
+				// A typed script message (ScriptMessage_X) is a script message too: the game hears
+				// "InGameMessage" both ways (NotificationsManager, MatchMakingPanelController).
+				if (built is ScriptMessage && !(built.GetType() == typeof(ScriptMessage)) && ScriptMessage.Listener != null)
+					ScriptMessage.Listener((ScriptMessage)built);
 			});
 		}
 

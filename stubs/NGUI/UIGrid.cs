@@ -1,6 +1,8 @@
 // Stand-in for NGUI's UIGrid (fixed-size cells) and UITable (cells sized by each child's widget): they list their
-// active children in child order and Reposition sets the children's local positions, top-left first.
+// active children in child order (a grid sorted horizontally: by local x) and Reposition sets the children's
+// local positions, top-left first.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
@@ -11,7 +13,16 @@ public class UIGrid : MonoBehaviour
 		Vertical,
 	}
 
+	public enum Sorting
+	{
+		None,
+		Horizontal,
+	}
+
 	public Arrangement arrangement = Arrangement.Horizontal;
+	/// <summary>Horizontal: the children are listed (and laid out) in the order of their local x, so moving
+	/// one changes its place; None keeps the child order.</summary>
+	public Sorting sorting = Sorting.None;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 	/// <summary>Cells per line before the next line starts; 0 is one line.</summary>
@@ -38,7 +49,8 @@ public class UIGrid : MonoBehaviour
 
 	public List<Transform> GetChildList()
 	{
-		return UITable.ActiveChildren(transform);
+		List<Transform> list = UITable.ActiveChildren(transform);
+		return sorting == Sorting.Horizontal ? list.OrderBy(t => t.localPosition.x).ToList() : list;
 	}
 
 	public Transform GetChild(int index)

@@ -1,12 +1,12 @@
 // The stand-in engine's own control surface (not a Unity API), for host/ and tests:
 //   AddScene(name, build), NewPrefab(name), AddResource(path, asset), Frame(), RunFrames(n),
 //   RunSeconds(s), RunUntil(cond, maxSeconds = 30), SetFocus(bool), Reset(), Exceptions, Log, Echo,
-//   PersistentDataPath, FrameSeconds.
+//   PersistentDataPath, FrameSeconds, Labels.
 // It also holds the player loop: object registry, lifecycle calls by name (Awake, OnEnable, Start,
 // Update, LateUpdate, OnDisable, OnDestroy), deferred destroys and scene loads.
 //
 // Frame order: time advances by FrameSeconds (times Time.timeScale), WWW answers due are delivered,
-// pending Starts, Update, due coroutines and Invokes, LateUpdate, end-of-frame coroutines, deferred
+// pending Starts, Update, due coroutines and Invokes, LateUpdate, OnGUI, end-of-frame coroutines, deferred
 // destroys, then a pending scene load. Exceptions thrown by game code are caught, added to Exceptions,
 // logged with Debug.LogException, and the loop goes on.
 using System;
@@ -28,6 +28,9 @@ namespace UnityEngine
 
         /// <summary>Debug.Log* lines: "msg", "Warning: msg", "Error: msg", "Exception: ...".</summary>
         public static readonly List<string> Log = new List<string>();
+
+        /// <summary>The texts GUI.Label was given by the last frame's OnGUI calls (nothing is drawn).</summary>
+        public static readonly List<string> Labels = new List<string>();
 
         /// <summary>When true, Debug.Log* lines are also printed to the console.</summary>
         public static bool Echo;
@@ -137,6 +140,7 @@ namespace UnityEngine
             s_timeScale = 1f;
             Exceptions.Clear();
             Log.Clear();
+            Labels.Clear();
         }
 
         /// <summary>One frame of the player loop.</summary>
@@ -166,6 +170,10 @@ namespace UnityEngine
                 s_phase = Phase.LateUpdate;
                 foreach (MonoBehaviour mb in Running())
                     if (mb.m_onEnabled && !mb.m_destroyed) SendMessageTo(mb, "LateUpdate", null);
+
+                Labels.Clear();
+                foreach (MonoBehaviour mb in Running())
+                    if (mb.m_onEnabled && !mb.m_destroyed) SendMessageTo(mb, "OnGUI", null);
 
                 s_phase = Phase.EndOfFrame;
                 Coroutines.RunEndOfFrame();

@@ -159,10 +159,10 @@ namespace UnityEngine
         public int fontSize;
     }
 
-    /// <summary>Nothing is drawn: OnGUI is never called.</summary>
+    /// <summary>Nothing is drawn: the engine calls OnGUI once a frame and a label's text goes to Engine.Labels.</summary>
     public static class GUI
     {
-        public static void Label(Rect position, string text, GUIStyle style) { }
-        public static void Label(Rect position, string text) { }
+        public static void Label(Rect position, string text, GUIStyle style) => Engine.Labels.Add(text);
+        public static void Label(Rect position, string text) => Engine.Labels.Add(text);
     }
 }

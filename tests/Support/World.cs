@@ -105,6 +105,13 @@ public static class World
             foreach (DictionaryEntry e in savedDict)
                 dict.Add(e.Key, e.Value);
         }
+        else if (current != null && current.GetType().IsGenericType && current.GetType().GetGenericTypeDefinition() == typeof(HashSet<>))
+        {
+            // e.g. the billing stand-in's receipts: a purchase let through must not reach the next test.
+            current.GetType().GetMethod("Clear").Invoke(current, null);
+            foreach (object item in (IEnumerable)value)
+                current.GetType().GetMethod("Add").Invoke(current, new[] { item });
+        }
     }
 
     /// <summary>Collections are copied, so a test's changes to them do not reach the next test.</summary>
