@@ -190,7 +190,8 @@ public static class GameScene
     {
         GameOverPanel panel = Kit.Obj<GameOverPanel>("GameOver_Panel", uiRoot, false);
         panel.gameplayManager = gpm;
-        // Container 1 is the local player's (ShowRecordData): orange as the player's tiles, blue the opponent's.
+        // Container 1 is the winner's, 2 the loser's (ShowRecordData); the local player's side orange as the
+        // player's tiles, the opponent's blue.
         panel.playerColor = new Color32(255, 140, 0, 255);
         panel.opponentcolor = new Color32(0, 120, 255, 255);
         // The player pictures (ShowPlayerData, ShowOpponentData, ImageClickedShowProfile) and the

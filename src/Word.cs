@@ -333,9 +333,9 @@ public class Word : MonoBehaviour {
     }
 
     /// <summary>
-    /// Walks from the first tile forward and from the last tile backward, one square per placed
-    /// tile, and reports a gap at any empty square. Committed tiles between new ones fill squares
-    /// too.
+    /// Walks every square from the first tile to the last (and back from the last tile, one square
+    /// per placed tile), and reports a gap at any empty square. Committed tiles between new ones fill
+    /// squares too.
     /// </summary>
     private bool HasGaps()
     {
@@ -343,9 +343,9 @@ public class Word : MonoBehaviour {
         if (direction == Direction.horizontal)
         {
             level = lettersInWord[0].columnIndex;
-            for (int i = 0; i < lettersInWord.Count; i++)
+            while (level <= lettersInWord[lettersInWord.Count - 1].columnIndex)
             {
-                if (!gameplayManager.gridCreator.tiles[lettersInWord[i].rowIndex, level].CheckIfFilled())
+                if (!gameplayManager.gridCreator.tiles[lettersInWord[0].rowIndex, level].CheckIfFilled())
                 {
                     return true;
                 }
@@ -364,9 +364,9 @@ public class Word : MonoBehaviour {
         else
         {
             level = lettersInWord[0].rowIndex;
-            for (int i = 0; i < lettersInWord.Count; i++)
+            while (level <= lettersInWord[lettersInWord.Count - 1].rowIndex)
             {
-                if (!gameplayManager.gridCreator.tiles[level, lettersInWord[i].columnIndex].CheckIfFilled())
+                if (!gameplayManager.gridCreator.tiles[level, lettersInWord[0].columnIndex].CheckIfFilled())
                 {
                     return true;
                 }

@@ -16,7 +16,7 @@ public class Server
     /// <summary>A user as the server keeps it (UserModel's fields).</summary>
     public static JObject User(string id, string name, object scriptData = null)
     {
-        JObject user = JObject.FromObject(new { userId = id, displayName = name, authToken = "t-" + id, leaderBoardBracket = "A" });
+        JObject user = JObject.FromObject(new { userId = id, displayName = name, authToken = "t-" + id, leaderBoardBracket = "3" });
         JObject data = JObject.FromObject(new { emailId = id + "@mail.test", facebookId = "", profilePicURL = "", rating = 500, userGameType = 1 });
         if (scriptData != null)
             data.Merge(JObject.FromObject(scriptData));

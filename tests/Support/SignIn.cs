@@ -8,7 +8,7 @@ public static class SignIn
     public static Server AnswersMenu(this Server server)
     {
         server.On("GetAppVersion", r => Server.ScriptData(new { AppVersion = GameConstants.serverCodeVersion }));
-        server.On("GetUserStats", r => Server.ScriptData(new { userStatsObject = new { userId = r.GetString("userId"), leaderBoardBracket = "A" } }));
+        server.On("GetUserStats", r => Server.ScriptData(new { userStatsObject = new { userId = r.GetString("userId"), leaderBoardBracket = "3" } }));
         return server;
     }
 }

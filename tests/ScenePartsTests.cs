@@ -1,0 +1,169 @@
+// The small parts the scenes carry (issue 8, job 6), each running where its scene puts it: analytics and
+// the connection check's view in the boot scene; the ad hook, letterbox, tab bar scaler, bar colours and
+// store page scaling in the menu; the letterbox and frame-rate readout in the game; the pooled lists'
+// recycling and paging (ScrollItemPositionTracker with GenericGridHandler and GenericTableHandler).
+// UnityAdsManager is a plain class no code calls: its RemoveAds is entered directly.
+// SpringEffectScroll is not a component and nothing calls it: nothing to test.
+using System.Linq;
+using GameAnalyticsSDK;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ScenePartsTests
+{
+    [Fact]
+    public void BootSceneStartsAnalyticsOnceAndShowsTheConnectionCheck()
+    {
+        World.Fresh();
+        PlayerPrefs.SetInt("TutorialDisplayed", 1);
+        World.Start(() => Show.ActiveScreen() == "BoardingScreen");
+        World.Until(() => false, 0.5f);
+
+        Assert.Equal(new[] { "Initialize" }, GameAnalytics.Calls);
+
+        InternetCheckTest check = World.Find<InternetCheckTest>();
+        check.CheckConnection();
+        Assert.Equal("Checking connection", check.messageLabel.text);
+        check.InternetResponse(false, "No connection");
+        Assert.Equal("No connection", check.messageLabel.text);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Theory]
+    [InlineData(null, "success", null)]
+    [InlineData("UNKNOWN", "failure", "Something went wrong. | OK")]
+    [InlineData("timeout", "failure", "Please check your internet connection | OK")]
+    public void RemoveAdsSendsTheUserAndReportsItsStatus(string error, string status, string popup)
+    {
+        Server server = Games.SignedIn(Games.Player("u1", "Ann"));
+        if (error != null)
+            server.On("UpdateUser", r => Server.Error(new { error }));
+        string reported = null;
+        UnityAdsManager ads = UnityAdsManager.GetUnityAdsManager();
+        ads.RemoveAdsUpdated = s => reported = s;
+
+        ads.RemoveAds(UserRegistrationManager.Instance.currentUser);
+        World.Until(() => reported != null);
+
+        JObject sent = JObject.Parse(server.Sent("UpdateUser").Single().GetString("UserObj"));
+        Assert.Equal("u1", (string)sent["userId"]);
+        Assert.True((bool)sent["scriptData"]["IsRemovedAdsPurchased"]);
+        Assert.Equal(status, reported);
+        Assert.Equal(popup, Show.Popup());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void MenuScenePartsHoldTheBarsTheTabBarAndTheStorePages()
+    {
+        Games.SignedIn(Games.Player("u1", "Ann"));
+        LetterboxController letterbox = LetterboxController.Instance;
+
+        // The ad hook sits on the menu's UI Root, the scene where ads show.
+        Assert.True(World.Find<ShowAdDemo>().isActiveAndEnabled);
+        // The games screen keeps the bars in its colours, even after something else changes them.
+        Assert.Equal(Color.white, letterbox.TopLetterbox.color);
+        letterbox.ChangeBottomLetterboxColour(Color.black);
+        World.Until(() => false, 0.1f);
+        Assert.Equal(Color.white, letterbox.BottomLetterbox.color);
+        // The tab bar spans the bottom bar.
+        UIWidget tabbar = MenuUIController.Instance.GetComponent<UIWidget>();
+        Assert.Equal(letterbox.BottomLetterbox.transform, tabbar.leftAnchor.target);
+        Assert.Equal(new[] { 0f, 1f }, new[] { tabbar.leftAnchor.relative, tabbar.rightAnchor.relative });
+
+        // Store pages scale by their distance from the clip centre over the centre's x (ScaleScroll):
+        // one page right, the centred page shrinks to nothing and the farther ones grow.
+        MenuUIController.Instance.ActivateStoreTab();
+        World.Until(() => false, 0.2f);
+        World.Find<StoreScreenController>().GoRight();
+        World.Until(() => false, 0.1f);
+        Assert.Equal(new[] { 1f, 0f, 1f, 2f, 3f }, World.Find<StoreScreenController>().GetComponentsInChildren<ScaleScroll>()
+            .Select(page => page.transform.localScale.x));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void GameSceneShowsTheFrameRateAndLetterboxesANarrowScreen()
+    {
+        Server server;
+        Match.Open(Games.Game("g1", "u1", "u2"), out server);
+        LetterboxController letterbox = LetterboxController.Instance;
+
+        // The readout's average settles on the frame time (30 frames a second).
+        World.Until(() => false, 2f);
+        Assert.Equal(new[] { "33.3 ms (30 fps)" }, Engine.Labels);
+        // 9:16 needs no bars.
+        Assert.Equal(0, letterbox.TopLetterbox.bottomAnchor.absolute);
+
+        Screen.height = 2340;
+        World.Until(() => false, 0.1f);
+
+        // The game's top bar (90) pushes the top of the screen down.
+        Assert.Equal(-90, letterbox.TopLetterbox.bottomAnchor.absolute);
+        Assert.Equal(0, letterbox.BottomLetterbox.topAnchor.absolute);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    // ---- pooled lists ----
+
+    /// <summary>The player drags the list up by dy (as NGUI moves it: the panel up, its clip offset down)
+    /// and it keeps moving up while frames run.</summary>
+    static void DragUp(UIScrollView view, float dy)
+    {
+        view.transform.localPosition += new Vector3(0f, dy, 0f);
+        view.panel.clipOffset -= new Vector2(0f, dy);
+        view.currentMomentum = new Vector3(0f, 1f, 0f);
+        World.Until(() => false, 0.3f);
+    }
+
+    static JObject[] Players(int count)
+    {
+        return Enumerable.Range(0, count).Select(i => Games.Player("p" + i, "P" + i)).ToArray();
+    }
+
+    [Fact]
+    public void ASearchGridRecyclesRowsDraggedOutAndAsksForTheNextPage()
+    {
+        Server server = Games.SignedIn(Games.Player("u1", "Ann"), s => s.On("GetUsers", r => Social.Page((int)r.GetInt("offset"), 2,
+            Players(10), Enumerable.Repeat(UserConstants.UserType.NonFriend, 10).ToArray())));
+        MenuUIController.Instance.ActivateFriendsTab();
+        World.Until(() => false, 0.3f);
+        World.Find<FriendsTabUIController>().SearchUserButtonClicked();
+        World.Until(() => false, 0.3f);
+        SearchUserUIController search = World.Find<SearchUserUIController>();
+        search.searchFieldInput.value = "p";
+        search.SearchUserNameSubmit();
+        World.Until(() => false, 0.5f);
+        Assert.Equal(8, search.gridHandler.itemList.Count);
+
+        // Rows 0 and 1 leave the top: they come back as rows 8 and 9, the last, so page 2 is asked for.
+        DragUp(search.gridHandler.scrollView, 320f);
+
+        Assert.Equal(new[] { "item_8", "item_9" }, search.gridHandler.itemList.Take(2).Select(row => row.name));
+        Assert.Equal("P8", search.gridHandler.itemList[0].GetComponent<UserConainerPopulateUiController>().userName.text);
+        Assert.Equal(new[] { 1, 2 }, server.Sent("GetUsers").Select(r => (int)r.GetInt("offset")));
+        Assert.Equal(20, search.gridHandler.listSize);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AGamesTableRecyclesCardsDraggedOutAndAsksForTheNextPage()
+    {
+        JObject[] cards = Enumerable.Range(0, 10).Select(i => Games.Card("c" + i, new[] { "u1", "u2" }, new[] { i, 0 },
+            Games.Player("u2", "Bob"), true)).ToArray();
+        Server server = Games.SignedIn(Games.Player("u1", "Ann"), s => s.On("GetGamesByState", r => Server.ScriptData(new { gameCards = cards })));
+        GenericTableHandler table = World.Find<OnGoingGamesController>().gridHandler;
+        Assert.Equal(8, table.itemList.Count);
+
+        DragUp(table.scrollView, 520f);
+
+        GameObject recycled = table.itemList[1];
+        Assert.Equal("item_9", recycled.name);
+        Assert.Equal("9 vs 0", recycled.GetComponent<GameCard>().scoresLabel.text);
+        // Under the card before it: one card height lower.
+        Assert.Equal(table.itemList[0].transform.localPosition.y - 250f, recycled.transform.localPosition.y);
+        Assert.Equal(2, server.Sent("GetGamesByState").Count);
+        Assert.Empty(Engine.Exceptions);
+    }
+}
