@@ -2,9 +2,7 @@
 // interstitial cache, show and the close event, as AdsManager uses them. Nothing is shown and no
 // network is used: cacheInterstitial caches a blank ad at once, and showInterstitial uses it up and
 // raises didCloseInterstitial at once. The stand-in's own control surface (tests only):
-//   Chartboost.AdsAvailable  whether cacheInterstitial finds an ad (default true).
 //   Chartboost.Shown         locations of the interstitials shown, in order.
-//   Chartboost.Reset()       empty cache, no subscribers, AdsAvailable true, Shown cleared.
 using System;
 using System.Collections.Generic;
 
@@ -31,7 +29,6 @@ namespace ChartboostSDK
     {
         public static event Action<CBLocation> didCloseInterstitial;
 
-        public static bool AdsAvailable = true;
         public static readonly List<CBLocation> Shown = new List<CBLocation>();
 
         static readonly HashSet<CBLocation> cached = new HashSet<CBLocation>();
@@ -43,8 +40,7 @@ namespace ChartboostSDK
 
         public static void cacheInterstitial(CBLocation location)
         {
-            if (AdsAvailable)
-                cached.Add(location);
+            cached.Add(location);
         }
 
         public static void showInterstitial(CBLocation location)
@@ -54,14 +50,6 @@ namespace ChartboostSDK
             Shown.Add(location);
             if (didCloseInterstitial != null)
                 didCloseInterstitial(location);
-        }
-
-        public static void Reset()
-        {
-            didCloseInterstitial = null;
-            AdsAvailable = true;
-            Shown.Clear();
-            cached.Clear();
         }
     }
 }

@@ -7,13 +7,10 @@ namespace Facebook.Unity
         public AccessToken(string tokenString, string userId)
         {
             TokenString = tokenString;
-            UserId = userId;
         }
 
         public static AccessToken CurrentAccessToken { get; internal set; }
 
         public string TokenString { get; private set; }
-
-        public string UserId { get; private set; }
     }
 }

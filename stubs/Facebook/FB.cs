@@ -6,7 +6,6 @@
 //                       .Cancel()); when null the login is cancelled, so by default nobody signs in.
 //   FB.GraphResponder   answers FB.API(query, method, form); when null the answer is an error.
 //   FB.NextShareResult  answer to the next FeedShare, used once; when null the dialog is cancelled.
-//   FB.Reset()          back to not initialised, not signed in, no answers set.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -17,9 +16,7 @@ namespace Facebook.Unity
 
     public enum HttpMethod
     {
-        GET,
-        POST,
-        DELETE
+        POST
     }
 
     public static class FB
@@ -33,15 +30,6 @@ namespace Facebook.Unity
         public static bool IsLoggedIn
         {
             get { return AccessToken.CurrentAccessToken != null; }
-        }
-
-        public static void Reset()
-        {
-            IsInitialized = false;
-            AccessToken.CurrentAccessToken = null;
-            NextLoginResult = null;
-            GraphResponder = null;
-            NextShareResult = null;
         }
 
         public static void Init(Action onInitComplete)

@@ -1,7 +1,6 @@
 // Stand-in for the GameAnalytics SDK's GameAnalytics class (namespace GameAnalyticsSDK): it only
 // records the calls made to it, nothing is sent. The stand-in's own control surface (tests only):
 //   GameAnalytics.Calls    names of the calls made, in order.
-//   GameAnalytics.Reset()  clears Calls.
 using System.Collections.Generic;
 
 namespace GameAnalyticsSDK
@@ -13,11 +12,6 @@ namespace GameAnalyticsSDK
         public static void Initialize()
         {
             Calls.Add("Initialize");
-        }
-
-        public static void Reset()
-        {
-            Calls.Clear();
         }
     }
 }

@@ -131,12 +131,5 @@ namespace GameSparks.Core
 				action();
 			}
 		}
-
-		internal static void Clear()
-		{
-			queue.Clear();
-			Available = false;
-			disconnected = false;
-		}
 	}
 }

@@ -154,8 +154,6 @@ namespace GameSparks.Core
 	{
 		public GSRequestData() { }
 
-		public GSRequestData(IDictionary<string, object> data) : base(data) { }
-
 		static object Store(object value)
 		{
 			GSData gs = value as GSData;

@@ -44,14 +44,6 @@ namespace GameSparks.Core
 			PlayerPrefs.SetString(GS.AuthTokenKey, authToken);
 		}
 
-		// Back to the start: no handler, default reachability, nothing queued, GS not connected.
-		public static void Reset()
-		{
-			Handler = null;
-			reachable = null;
-			GS.Clear();
-		}
-
 		internal static GSData Answer(GSData request, bool connected)
 		{
 			GSData answer = connected && Reachable && Handler != null ? Handler(request) : null;

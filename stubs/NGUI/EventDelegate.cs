@@ -1,4 +1,4 @@
-// Stand-in for NGUI's EventDelegate: a call kept in a list (UIButton.onClick, UIInput.onChange/onSubmit,
+// Stand-in for NGUI's EventDelegate: a call kept in a list (UIButton.onClick, UIInput.onChange,
 // UITweener.onFinished) and run by EventDelegate.Execute. A call on a MonoBehaviour method is kept as target +
 // method name, as NGUI serializes it, so an instantiated copy calls the copy's component.
 using System;
@@ -26,12 +26,6 @@ public class EventDelegate
 			mTarget = mb;
 			mMethodName = call.Method.Name;
 		}
-	}
-
-	public EventDelegate(MonoBehaviour target, string methodName)
-	{
-		mTarget = target;
-		mMethodName = methodName;
 	}
 
 	bool Matches(Callback call)

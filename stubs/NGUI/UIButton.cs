@@ -1,6 +1,5 @@
-// Stand-in for NGUI's input classes: UIButton (onClick, run on the OnClick message as NGUI's UICamera sends it while
-// the button is enabled; isEnabled; normal sprite; default colour), UIInput (value shown by its label, selection,
-// onChange/onSubmit), UIDragDropItem (interactable) and UICamera (the current camera and touch).
+// Stand-in for NGUI's input classes: UIButton (onClick; isEnabled; normal sprite; default colour), UIInput (value
+// shown by its label, selection, onChange), UIDragDropItem (interactable) and UICamera (the current camera and touch).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -62,11 +61,6 @@ public class UIButton : MonoBehaviour
 			if (w != null) w.color = value;
 		}
 	}
-
-	protected virtual void OnClick()
-	{
-		if (isEnabled) EventDelegate.Execute(onClick);
-	}
 }
 
 public class UIInput : MonoBehaviour
@@ -74,7 +68,6 @@ public class UIInput : MonoBehaviour
 	static UIInput mSelection;
 
 	public UILabel label;
-	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[SerializeField] string mValue = "";

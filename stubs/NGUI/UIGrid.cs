@@ -28,23 +28,9 @@ public class UIGrid : MonoBehaviour
 	/// <summary>Cells per line before the next line starts; 0 is one line.</summary>
 	public int maxPerLine = 0;
 
-	bool mReposition;
-
-	/// <summary>Set to lay the grid out again on its next update.</summary>
-	public bool repositionNow
-	{
-		get { return mReposition; }
-		set { if (value) { mReposition = true; enabled = true; } }
-	}
-
 	protected virtual void Start()
 	{
 		Reposition();
-	}
-
-	protected virtual void Update()
-	{
-		if (mReposition) Reposition();
 	}
 
 	public List<Transform> GetChildList()
@@ -61,7 +47,6 @@ public class UIGrid : MonoBehaviour
 
 	public void Reposition()
 	{
-		mReposition = false;
 		List<Transform> list = GetChildList();
 		for (int i = 0; i < list.Count; i++)
 		{

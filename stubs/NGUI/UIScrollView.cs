@@ -47,17 +47,12 @@ public class UIScrollView : MonoBehaviour
 
 public class SpringPanel : MonoBehaviour
 {
-	public Vector3 target = Vector3.zero;
-	public float strength = 10f;
-
 	/// <summary>Moves go's panel to local position pos at once (where the spring would stop); the clip
 	/// offset moves the other way, so the clip area stays where it is on screen.</summary>
 	public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
 	{
 		SpringPanel sp = go.GetComponent<SpringPanel>();
 		if (sp == null) sp = go.AddComponent<SpringPanel>();
-		sp.target = pos;
-		sp.strength = strength;
 
 		Transform t = go.transform;
 		Vector3 before = t.localPosition;

@@ -3,9 +3,6 @@
 // id, so IdsAvailable callbacks wait. The stand-in's own control surface (tests and host/ only):
 //   OneSignal.GiveIds(userId, pushToken)   the ids arrive: waiting IdsAvailable callbacks run.
 //   OneSignal.OpenNotification(data)       the player taps a notification with that additionalData.
-//   OneSignal.ReceiveNotification(data, isAppInFocus)   a notification arrives; returned so a test
-//                                          can read what the handler set (displayType, shown...).
-//   OneSignal.Reset()                      no handlers, no ids, nothing waiting.
 using System.Collections.Generic;
 
 public class OneSignal
@@ -15,7 +12,6 @@ public class OneSignal
     public delegate void IdsAvailableCallback(string playerID, string pushToken);
 
     static NotificationOpened openedHandler;
-    static NotificationReceived receivedHandler;
     static string userId;
     static string pushToken;
     static List<IdsAvailableCallback> waitingForIds = new List<IdsAvailableCallback>();
@@ -23,7 +19,6 @@ public class OneSignal
     public class UnityBuilder
     {
         NotificationOpened opened;
-        NotificationReceived received;
 
         public UnityBuilder HandleNotificationOpened(NotificationOpened handler)
         {
@@ -33,14 +28,12 @@ public class OneSignal
 
         public UnityBuilder HandleNotificationReceived(NotificationReceived handler)
         {
-            received = handler;
             return this;
         }
 
         public void EndInit()
         {
             openedHandler = opened;
-            receivedHandler = received;
         }
     }
 
@@ -74,23 +67,6 @@ public class OneSignal
         if (openedHandler != null)
             openedHandler(result);
         return result;
-    }
-
-    public static OSNotification ReceiveNotification(Dictionary<string, object> additionalData, bool isAppInFocus = true)
-    {
-        OSNotification notification = NewNotification(additionalData, isAppInFocus);
-        if (receivedHandler != null)
-            receivedHandler(notification);
-        return notification;
-    }
-
-    public static void Reset()
-    {
-        openedHandler = null;
-        receivedHandler = null;
-        userId = null;
-        pushToken = null;
-        waitingForIds.Clear();
     }
 
     static OSNotification NewNotification(Dictionary<string, object> additionalData, bool isAppInFocus)

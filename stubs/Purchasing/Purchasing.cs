@@ -11,29 +11,22 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType
     {
-        Consumable,
-        NonConsumable,
-        Subscription
+        NonConsumable
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
         ProductUnavailable,
         PaymentDeclined
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
     }
 
     public class ProductDefinition
@@ -151,11 +144,6 @@ namespace UnityEngine.Purchasing
     {
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            if (StoreStandIn.InitializationFailure.HasValue)
-            {
-                listener.OnInitializeFailed(StoreStandIn.InitializationFailure.Value);
-                return;
-            }
             List<Product> products = new List<Product>();
             foreach (ProductDefinition definition in builder.definitions)
             {
@@ -229,9 +217,6 @@ namespace UnityEngine.Purchasing
         // Answer of IAppleExtensions.RestoreTransactions (default false).
         public static bool RestoreAnswer;
 
-        // When set, UnityPurchasing.Initialize fails with this reason.
-        public static InitializationFailureReason? InitializationFailure;
-
         // metadata.localizedPriceString per product id, read when the store initialises (default "").
         public static readonly Dictionary<string, string> LocalizedPrices = new Dictionary<string, string>();
 
@@ -240,15 +225,6 @@ namespace UnityEngine.Purchasing
         public static void ApproveNextPurchase(string productId)
         {
             approvedProductId = productId;
-        }
-
-        public static void Reset()
-        {
-            approvedProductId = null;
-            receipts.Clear();
-            RestoreAnswer = false;
-            InitializationFailure = null;
-            LocalizedPrices.Clear();
         }
     }
 }

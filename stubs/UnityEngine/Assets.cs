@@ -1,6 +1,6 @@
-// Stand-in for Unity's asset objects: TextAsset (text/bytes), Texture and Texture2D (size and pixels
+// Stand-in for Unity's asset objects: TextAsset (text), Texture and Texture2D (size and pixels
 // kept; LoadImage keeps the bytes and reads a PNG's or JPEG's size; EncodeToPNG gives those bytes back
-// when the pixels were not changed, else a real PNG of the pixels), AudioClip (name and length).
+// when the pixels were not changed, else a real PNG of the pixels), AudioClip (name).
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -10,26 +10,20 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        readonly byte[] m_bytes;
         readonly string m_text;
         public TextAsset() : this("") { }
-        public TextAsset(string text) { m_text = text ?? ""; m_bytes = Encoding.UTF8.GetBytes(m_text); }
+        public TextAsset(string text) { m_text = text ?? ""; }
         public string text => m_text;
-        public byte[] bytes => m_bytes;
         public override string ToString() => m_text;
     }
 
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
+    public enum TextureFormat { RGB24 = 3 }
 
     public class Texture : Object
     {
         protected int m_width, m_height;
         public virtual int width { get => m_width; set => m_width = value; }
         public virtual int height { get => m_height; set => m_height = value; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
         protected Texture() { }
     }
 
@@ -37,7 +31,6 @@ namespace UnityEngine
     {
         Color32[] m_pixels;
         byte[] m_loaded;     // bytes given to LoadImage, while the pixels are unchanged
-        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
 
         public Texture2D(int width, int height)
         {
@@ -47,7 +40,6 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height)
         {
-            format = textureFormat;
         }
 
         Texture2D() { }
@@ -67,45 +59,11 @@ namespace UnityEngine
             m_loaded = null;
         }
 
-        public Color[] GetPixels()
-        {
-            Color32[] p = Pixels();
-            var c = new Color[p.Length];
-            for (int i = 0; i < p.Length; i++) c[i] = p[i];
-            return c;
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            Color32[] p = Pixels();
-            for (int i = 0; i < p.Length && i < colors.Length; i++) p[i] = colors[i];
-            m_loaded = null;
-        }
-
-        public Color GetPixel(int x, int y) => Pixels()[Math.Clamp(y, 0, m_height - 1) * m_width + Math.Clamp(x, 0, m_width - 1)];
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x < 0 || y < 0 || x >= m_width || y >= m_height) return;
-            Pixels()[y * m_width + x] = color;
-            m_loaded = null;
-        }
-
         /// <summary>Nothing is rendered: the read area stays as it was (blank).</summary>
         public void ReadPixels(Rect source, int destX, int destY) { m_loaded = null; }
 
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-        public bool Resize(int width, int height)
-        {
-            m_width = width;
-            m_height = height;
-            m_pixels = null;
-            m_loaded = null;
-            return true;
-        }
 
         /// <summary>Keeps the bytes; the size is read from a PNG or JPEG header. False for empty/unknown data.</summary>
         public bool LoadImage(byte[] data)
@@ -125,8 +83,6 @@ namespace UnityEngine
             m_loaded = (byte[])data.Clone();
             return true;
         }
-
-        public bool LoadImage(byte[] data, bool markNonReadable) => LoadImage(data);
 
         static bool ReadSize(byte[] d, out int w, out int h)
         {
@@ -157,8 +113,6 @@ namespace UnityEngine
         }
 
         public byte[] EncodeToPNG() => m_loaded != null ? (byte[])m_loaded.Clone() : Png.Encode(m_width, m_height, Pixels());
-        public byte[] EncodeToJPG() => EncodeToPNG();
-        public byte[] EncodeToJPG(int quality) => EncodeToPNG();
     }
 
     /// <summary>A plain RGBA PNG writer (no filtering).</summary>
@@ -226,21 +180,13 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length { get; private set; }
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
         AudioClip() { }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             return new AudioClip
             {
-                name = name,
-                samples = lengthSamples,
-                channels = channels,
-                frequency = frequency,
-                length = frequency > 0 ? (float)lengthSamples / frequency : 0f
+                name = name
             };
         }
     }

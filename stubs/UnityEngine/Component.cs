@@ -25,15 +25,7 @@ namespace UnityEngine
         public bool CompareTag(string t) => m_go.CompareTag(t);
 
         public T GetComponent<T>() => m_go.GetComponent<T>();
-        public Component GetComponent(Type type) => m_go.GetComponent(type);
-        public T[] GetComponents<T>() => m_go.GetComponents<T>();
-        public Component[] GetComponents(Type type) => m_go.GetComponents(type);
-        public T GetComponentInChildren<T>(bool includeInactive = false) => m_go.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => m_go.GetComponentInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_go.GetComponentsInChildren<T>(includeInactive);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => m_go.GetComponentsInChildren(type, includeInactive);
-        public T GetComponentInParent<T>() => m_go.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_go.GetComponentsInParent<T>(includeInactive);
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_go.SendMessage(methodName, value, options);
     }
 
@@ -83,7 +75,6 @@ namespace UnityEngine
             get => m_parent == null ? m_localEuler : m_parent.eulerAngles + m_localEuler;
             set => m_localEuler = m_parent == null ? value : value - m_parent.eulerAngles;
         }
-        public Quaternion rotation { get => Quaternion.Euler(eulerAngles); set => eulerAngles = value.eulerAngles; }
 
         public Vector3 lossyScale => m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
 
@@ -95,13 +86,9 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 p) => position + Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p) => Divide(p - position, lossyScale, p - position);
-        public Vector3 TransformDirection(Vector3 d) => d;
-        public Vector3 InverseTransformDirection(Vector3 d) => d;
 
         static Vector3 Divide(Vector3 a, Vector3 s, Vector3 keep) =>
             new Vector3(s.x != 0 ? a.x / s.x : keep.x, s.y != 0 ? a.y / s.y : keep.y, s.z != 0 ? a.z / s.z : keep.z);
-
-        public void Translate(Vector3 d) => position += d;
 
         public Transform parent { get => m_parent; set => SetParent(value, true); }
 
@@ -163,32 +150,7 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform FindChild(string n) => Find(n);
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_parent)
-                if (t == p) return true;
-            return false;
-        }
-
         public int GetSiblingIndex() => m_parent != null ? m_parent.m_children.IndexOf(this) : Engine.RootIndex(m_go);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (m_parent == null) return;
-            List<Transform> list = m_parent.m_children;
-            list.Remove(this);
-            list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in m_children.ToArray()) c.SetParent(null, true);
-        }
 
         /// <summary>Walks the live child list by index, as Unity does.</summary>
         public IEnumerator GetEnumerator()
@@ -199,12 +161,6 @@ namespace UnityEngine
 
     public class UnityException : Exception
     {
-        public UnityException() { }
         public UnityException(string message) : base(message) { }
-    }
-
-    public class MissingReferenceException : Exception
-    {
-        public MissingReferenceException(string message) : base(message) { }
     }
 }

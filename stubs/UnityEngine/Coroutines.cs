@@ -1,5 +1,5 @@
 // Stand-in for Unity's coroutine machinery (Coroutine, YieldInstruction, WaitForSeconds,
-// WaitForSecondsRealtime, WaitForEndOfFrame, CustomYieldInstruction, WaitUntil, WaitWhile,
+// WaitForEndOfFrame, CustomYieldInstruction, WaitUntil, WaitWhile,
 // AsyncOperation) and for MonoBehaviour.Invoke. A coroutine runs to its first yield when started;
 // the Engine's frame loop resumes it when its yield is due. A nested IEnumerator (and a
 // CustomYieldInstruction, which is one) runs inside its parent; a yielded Coroutine resumes the parent
@@ -17,7 +17,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal object wait;
@@ -36,8 +35,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -61,29 +58,9 @@ namespace UnityEngine
         public override bool keepWaiting => m_Predicate();
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        float m_WaitUntil = -1;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_WaitUntil < 0) m_WaitUntil = Time.realtimeSinceStartup + waitTime;
-                bool wait = Time.realtimeSinceStartup < m_WaitUntil - 1e-6f;
-                if (!wait) m_WaitUntil = -1;
-                return wait;
-            }
-        }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }
@@ -110,7 +87,7 @@ namespace UnityEngine
             invokes.Clear();
         }
 
-        internal static Coroutine Start(MonoBehaviour mb, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour mb, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (!mb || !mb.gameObject.activeInHierarchy || !Engine.LifecycleAllowed(mb.gameObject))
@@ -118,7 +95,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + (((object)mb.m_go != null) ? mb.m_go.name : "") + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = mb, routine = routine, methodName = methodName };
+            var co = new Coroutine { owner = mb, routine = routine };
             co.stack.Push(routine);
             all.Add(co);
             Step(co);
@@ -274,13 +251,6 @@ namespace UnityEngine
         {
             foreach (InvokeEntry e in invokes)
                 if (e.owner == (object)mb && (name == null || e.name == name)) e.cancelled = true;
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string name)
-        {
-            foreach (InvokeEntry e in invokes)
-                if (!e.cancelled && e.owner == (object)mb && (name == null || e.name == name)) return true;
-            return false;
         }
     }
 }

@@ -1,11 +1,11 @@
 // The stand-in engine's own control surface (not a Unity API), for host/ and tests:
 //   AddScene(name, build), NewPrefab(name), AddResource(path, asset), Frame(), RunFrames(n),
-//   RunSeconds(s), RunUntil(cond, maxSeconds = 30), SetFocus(bool), Reset(), Exceptions, Log, Echo,
+//   RunUntil(cond, maxSeconds = 30), SetFocus(bool), Reset(), Exceptions, Log,
 //   PersistentDataPath, FrameSeconds, Labels.
 // It also holds the player loop: object registry, lifecycle calls by name (Awake, OnEnable, Start,
 // Update, LateUpdate, OnDisable, OnDestroy), deferred destroys and scene loads.
 //
-// Frame order: time advances by FrameSeconds (times Time.timeScale), WWW answers due are delivered,
+// Frame order: time advances by FrameSeconds, WWW answers due are delivered,
 // pending Starts, Update, due coroutines and Invokes, LateUpdate, OnGUI, end-of-frame coroutines, deferred
 // destroys, then a pending scene load. Exceptions thrown by game code are caught, added to Exceptions,
 // logged with Debug.LogException, and the loop goes on.
@@ -32,17 +32,13 @@ namespace UnityEngine
         /// <summary>The texts GUI.Label was given by the last frame's OnGUI calls (nothing is drawn).</summary>
         public static readonly List<string> Labels = new List<string>();
 
-        /// <summary>When true, Debug.Log* lines are also printed to the console.</summary>
-        public static bool Echo;
-
         /// <summary>Folder for Application.persistentDataPath (default: temp/game-persistent), created on first use.</summary>
         public static string PersistentDataPath;
 
         internal enum Phase { None, Web, Start, Update, Coroutines, LateUpdate, EndOfFrame, Destroy }
 
-        internal static double s_time, s_unscaledTime;
+        internal static double s_time;
         internal static int s_frameCount;
-        internal static float s_timeScale = 1f;
         internal static bool s_inFrame;
         internal static Phase s_phase;
         static int s_building;
@@ -54,7 +50,7 @@ namespace UnityEngine
         static readonly List<(Object obj, double due)> s_pendingDestroy = new List<(Object, double)>();
         static readonly List<(string name, Action build)> s_scenes = new List<(string, Action)>();
         static readonly Dictionary<string, List<Object>> s_resources = new Dictionary<string, List<Object>>();
-        static Scene s_active = new Scene(-1, "", 0);
+        static Scene s_active = new Scene("", 0);
         static int s_sceneHandle;
 
         // ---- control surface ----
@@ -83,8 +79,6 @@ namespace UnityEngine
         {
             for (int i = 0; i < n; i++) Frame();
         }
-
-        public static void RunSeconds(float seconds) => RunFrames((int)Math.Ceiling(seconds / FrameSeconds - 1e-4));
 
         /// <summary>Runs frames until cond holds (checked before each frame); false after maxSeconds of frames.</summary>
         public static bool RunUntil(Func<bool> cond, float maxSeconds = 30f)
@@ -127,7 +121,7 @@ namespace UnityEngine
             s_pendingScene = null;
             s_loading = false;
             s_building = 0;
-            s_active = new Scene(-1, "", 0);
+            s_active = new Scene("", 0);
             Coroutines.Clear();
             WWW.ResetAll();
             PlayerPrefs.DeleteAll();
@@ -135,9 +129,8 @@ namespace UnityEngine
             Screen.ResetAll();
             Application.ResetAll();
             Debug.isDebugBuild = false;
-            s_time = s_unscaledTime = 0;
+            s_time = 0;
             s_frameCount = 0;
-            s_timeScale = 1f;
             Exceptions.Clear();
             Log.Clear();
             Labels.Clear();
@@ -151,8 +144,7 @@ namespace UnityEngine
             try
             {
                 s_frameCount++;
-                s_unscaledTime += FrameSeconds;
-                s_time += FrameSeconds * s_timeScale;
+                s_time += FrameSeconds;
 
                 s_phase = Phase.Web;
                 WWW.DeliverDue();
@@ -386,14 +378,6 @@ namespace UnityEngine
             go.m_dontDestroy = true;
         }
 
-        internal static Scene SceneOf(GameObject go)
-        {
-            GameObject root = go.Root;
-            if (root.m_asset) return new Scene(-1, "", 0);
-            if (root.m_dontDestroy) return new Scene(-1, "DontDestroyOnLoad", -1);
-            return s_active;
-        }
-
         static IEnumerable<GameObject> SceneObjects()
         {
             foreach (GameObject root in s_roots.ToArray())
@@ -526,7 +510,6 @@ namespace UnityEngine
         // ---- scenes ----
 
         internal static Scene ActiveScene => s_active;
-        internal static int SceneCount => s_scenes.Count;
 
         internal static int SceneIndex(string name)
         {
@@ -534,8 +517,6 @@ namespace UnityEngine
                 if (s_scenes[i].name == name || name.EndsWith("/" + s_scenes[i].name + ".unity")) return i;
             return -1;
         }
-
-        internal static string SceneName(int index) => index >= 0 && index < s_scenes.Count ? s_scenes[index].name : null;
 
         internal static void LoadScene(int index)
         {
@@ -565,7 +546,7 @@ namespace UnityEngine
             {
                 foreach (GameObject root in s_roots.ToArray())
                     if (!root.m_asset && !root.m_dontDestroy && !root.m_destroyed) DestroyGameObject(root);
-                s_active = new Scene(index, s_scenes[index].name, ++s_sceneHandle);
+                s_active = new Scene(s_scenes[index].name, ++s_sceneHandle);
                 Application.loadedLevel = index;
                 s_building++;
                 try
@@ -598,14 +579,6 @@ namespace UnityEngine
         }
 
         // ---- resources ----
-
-        internal static Object LoadResource(string path, Type type)
-        {
-            if (s_resources.TryGetValue(path.Trim('/'), out var list))
-                foreach (Object o in list)
-                    if (type.IsInstanceOfType(o) && !o.m_destroyed) return o;
-            return null;
-        }
 
         internal static Object[] LoadAllResources(string path, Type type)
         {

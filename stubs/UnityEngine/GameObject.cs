@@ -1,13 +1,12 @@
 // Stand-in for UnityEngine.GameObject: a named object with a Transform and components, active state
 // (SetActive cascades OnEnable/OnDisable to children, first activation runs Awake), component look-up
-// (by type or interface, in children and parents) and GameObject.Find over active scene objects.
+// (by type or interface, and in children) and GameObject.Find over active scene objects.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public enum SendMessageOptions { RequireReceiver }
 
     public sealed class GameObject : Object
     {
@@ -32,11 +31,6 @@ namespace UnityEngine
             Engine.AddRoot(this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         public Transform transform => m_transform;
         public GameObject gameObject => this;
         public bool activeSelf => m_activeSelf;
@@ -53,8 +47,6 @@ namespace UnityEngine
         }
 
         public bool active { get => activeInHierarchy; set => SetActive(value); }
-
-        public Scene scene => Engine.SceneOf(this);
 
         internal GameObject Root => m_transform.root.m_go;
 
@@ -86,50 +78,7 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in m_components)
-                if (type.IsInstanceOfType(c) && !c.m_destroyed) return c;
-            return null;
-        }
-
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_components)
-                if (c.GetType().Name == type && !c.m_destroyed) return c;
-            return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (Component c in m_components)
-                if (c is T t && !c.m_destroyed) list.Add(t);
-            return list.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (Component c in m_components)
-                if (type.IsInstanceOfType(c) && !c.m_destroyed) list.Add(c);
-            return list.ToArray();
-        }
-
         /// <summary>Depth first, this object included; only active objects unless includeInactive.</summary>
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            CollectInChildren(this, type, includeInactive, list);
-            return list.Count > 0 ? list[0] : null;
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<Component>();
@@ -137,13 +86,6 @@ namespace UnityEngine
             var result = new T[list.Count];
             for (int i = 0; i < list.Count; i++) result[i] = (T)(object)list[i];
             return result;
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            CollectInChildren(this, type, includeInactive, list);
-            return list.ToArray();
         }
 
         static void CollectInChildren(GameObject go, Type type, bool includeInactive, List<Component> list)
@@ -155,25 +97,6 @@ namespace UnityEngine
                 CollectInChildren(child.m_go, type, includeInactive, list);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                if (!t.m_go.activeInHierarchy) continue;
-                T c = t.m_go.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-                if (includeInactive || t.m_go.activeInHierarchy) list.AddRange(t.m_go.GetComponents<T>());
-            return list.ToArray();
-        }
-
         /// <summary>Calls the named method on every MonoBehaviour of this object (private ones too).</summary>
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
@@ -183,8 +106,6 @@ namespace UnityEngine
             if (!found && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         /// <summary>An active scene object by name, or by path "a/b" ("/a/b": from a root).</summary>
         public static GameObject Find(string name) => Engine.FindActive(name);

@@ -13,21 +13,11 @@ namespace UnityEngine
         internal override void EngineDisable() => Engine.SendMessageTo(this, "OnDisable", null);
         internal override void EngineDestroy() => Engine.SendMessageTo(this, "OnDestroy", null);
 
-        public static void print(object message) => Debug.Log(message);
-
         /// <summary>Runs to the first yield at once; null (with an error logged) if the object is inactive.</summary>
-        public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine, null);
+        public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
 
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => c.routine == routine && routine != null);
-        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine && routine != null);
-        public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.methodName == methodName);
-        public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
         public void Invoke(string methodName, float time) => Coroutines.AddInvoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Coroutines.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Coroutines.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Coroutines.CancelInvoke(this, methodName);
-        public bool IsInvoking() => Coroutines.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => Coroutines.IsInvoking(this, methodName);
     }
 }

@@ -18,8 +18,6 @@ namespace UnityEngine
 
         public virtual string name { get => m_name; set => m_name = value ?? ""; }
 
-        public int GetInstanceID() => m_id;
-
         static bool IsNull(Object o) => (object)o == null || o.m_destroyed;
 
         public static bool operator ==(Object x, Object y)
@@ -52,12 +50,7 @@ namespace UnityEngine
             return copy;
         }
 
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, true);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Instantiate(original, parent, instantiateInWorldSpace);
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, true);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Instantiate(original, parent, worldPositionStays);
 
         /// <summary>Destroyed at the end of the frame (or t seconds later).</summary>
         public static void Destroy(Object obj, float t = 0f) => Engine.ScheduleDestroy(obj, t);
@@ -76,6 +69,5 @@ namespace UnityEngine
             foreach (Object o in Engine.FindObjects(typeof(T))) list.Add((T)o);
             return list.ToArray();
         }
-        public static Object[] FindObjectsOfType(Type type) => new List<Object>(Engine.FindObjects(type)).ToArray();
     }
 }

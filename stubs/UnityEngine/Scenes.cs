@@ -2,28 +2,20 @@
 // scene declared with Engine.AddScene, at the end of the current frame (at once when no frame runs).
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         internal readonly int m_handle;
         readonly string m_name;
-        readonly int m_buildIndex;
 
-        internal Scene(int buildIndex, string name, int handle)
+        internal Scene(string name, int handle)
         {
-            m_buildIndex = buildIndex;
             m_name = name;
             m_handle = handle;
         }
 
         public string name => m_name ?? "";
-        public int buildIndex => m_buildIndex;
-        public bool isLoaded => m_handle != 0;
-        public int handle => m_handle;
-        public bool IsValid() => m_handle != 0;
-        public static bool operator ==(Scene a, Scene b) => a.m_handle == b.m_handle;
-        public static bool operator !=(Scene a, Scene b) => a.m_handle != b.m_handle;
         public override bool Equals(object o) => o is Scene s && s.m_handle == m_handle;
         public override int GetHashCode() => m_handle;
     }
@@ -31,9 +23,7 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static Scene GetActiveScene() => Engine.ActiveScene;
-        public static int sceneCountInBuildSettings => Engine.SceneCount;
         public static void LoadScene(int sceneBuildIndex) => Engine.LoadScene(sceneBuildIndex);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Engine.LoadScene(sceneBuildIndex);
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 

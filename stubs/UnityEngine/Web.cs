@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.WWW and WWWForm. There is no network: a request is answered by the static
 // WWW.Responder that host/ or a test sets (added member), on a later frame (isDone turns true at the
 // start of the next frame). With no responder the answer is an unreachable host's.
-// Added members, not in Unity: WWW.Responder, www.form, www.postData, www.requestHeaders,
-// WWWForm.Fields, WWWForm.BinaryFields (what the request carried, for the responder).
+// Added members, not in Unity: WWW.Responder, www.postData, WWWForm.BinaryFields (what the request
+// carried, for the responder).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -16,13 +16,9 @@ namespace UnityEngine
         const string Boundary = "----StandInFormBoundary7d2a";
 
         public void AddField(string fieldName, string value) => m_fields.Add((fieldName, value ?? ""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) =>
             m_files.Add((fieldName, contents ?? new byte[0], fileName ?? "file.dat", mimeType ?? "application/octet-stream"));
-
-        /// <summary>Added: the text fields, in order.</summary>
-        public IReadOnlyList<(string name, string value)> Fields => m_fields;
 
         /// <summary>Added: the binary fields, in order.</summary>
         public IReadOnlyList<(string name, byte[] data, string fileName, string mimeType)> BinaryFields => m_files;
@@ -76,20 +72,13 @@ namespace UnityEngine
         Texture2D m_texture;
 
         public string url { get; }
-        /// <summary>Added: the form given to the constructor (null for raw post data or GET).</summary>
-        public WWWForm form { get; }
         /// <summary>Added: the request body (null for GET).</summary>
         public byte[] postData { get; }
-        /// <summary>Added: the request headers.</summary>
-        public Dictionary<string, string> requestHeaders { get; }
 
         public bool isDone { get; private set; }
         public string error { get; private set; }
-        public float progress => isDone ? 1f : 0f;
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
         public string text => isDone ? m_text : "";
-        public byte[] bytes => isDone ? m_bytes : new byte[0];
-        public int bytesDownloaded => bytes.Length;
 
         /// <summary>The body read as an image (LoadImage of the bytes).</summary>
         public Texture2D texture
@@ -105,24 +94,14 @@ namespace UnityEngine
             }
         }
 
-        public WWW(string url) : this(url, null, null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form, form?.data, form?.headers) { }
-        public WWW(string url, byte[] postData) : this(url, null, postData, null) { }
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, null, postData, headers) { }
+        public WWW(string url) : this(url, null, null) { }
 
-        WWW(string url, WWWForm form, byte[] postData, Dictionary<string, string> headers)
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
-            this.form = form;
             this.postData = postData;
-            requestHeaders = headers != null ? new Dictionary<string, string>(headers) : new Dictionary<string, string>();
             m_frame = Engine.s_frameCount;
             s_pending.Add(this);
-        }
-
-        public void LoadImageIntoTexture(Texture2D tex)
-        {
-            if (tex != null && isDone) tex.LoadImage(m_bytes);
         }
 
         public void Dispose()
