@@ -5,7 +5,7 @@
 // at the copies; lists, arrays and [Serializable] classes are copied as new containers/instances.
 // FillBlanks: after a scene build, null serialized fields of engine-object types in the game's
 // components get blank objects (inactive, root level, named "owner.field"), null lists/arrays get
-// empty ones; so do the copies of a prefab, whose fields the editor would have filled. Textures, clips, text assets held by scene and prefab fields are marked as assets.
+// empty ones. Textures, clips, text assets held by scene and prefab fields are marked as assets.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -46,7 +46,6 @@ namespace UnityEngine
                     copyRoot.m_transform.eulerAngles = e;
                 }
             }
-            if (srcRoot.Root.m_asset) FillBlanks(new List<GameObject> { copyRoot });
             Engine.Refresh(copyRoot);
             return (Object)map[original];
         }
