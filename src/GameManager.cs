@@ -48,21 +48,21 @@ public class GameManager
 							OnGameRecieved(gameData);
 						}
 					}
-					else
-					{
-						if(response.Errors.GetString("error") == "timeout")
-						{
-							PopupManager.Instance.pressedButton += InternetDownSendToMainMenu;
-							PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
-						}
-						else
-						{
-							PopupManager.Instance.pressedButton += InternetDownSendToMainMenu;
-							PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK");
-						}
-
-					}
 				}
+			}
+			else
+			{
+				if(response.Errors.GetString("error") == "timeout")
+				{
+					PopupManager.Instance.pressedButton += InternetDownSendToMainMenu;
+					PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+				}
+				else
+				{
+					PopupManager.Instance.pressedButton += InternetDownSendToMainMenu;
+					PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK");
+				}
+
 			}
 		});
 	}

@@ -427,9 +427,7 @@ public class GamePlayManager : MonoBehaviour
         if (message.messageType == "GameOver")
         {
             WillGameBeOver = true;
-            // First waits for an animation or message display to start, then for all of them to
-            // end; if none ever starts, this wait does not finish.
-            yield return new WaitUntil(() => (gameplayAnimationController.IsWinAnimationRunning || gameplayAnimationController.IsLoseAnimationRunning || gamePanel_Current.showingMessages));
+            // Waits for any running animation or message display to end; with none, goes straight on.
             yield return new WaitWhile(() => (gameplayAnimationController.IsWinAnimationRunning || gameplayAnimationController.IsLoseAnimationRunning || gamePanel_Current.showingMessages));
             gameOver = true;
         }

@@ -60,9 +60,14 @@ public class GameEventsTests
     {
         JObject last = RoundOne();
         Push("GameUpdated", last);
-        last["outcome"] = outcome;
-        last["winnerPlayerId"] = winner;
-        Push("GameOver", last, "u2", "GAME_OVER");
+        Push("GameOver", Over(last, outcome, winner), "u2", "GAME_OVER");
+    }
+
+    static JObject Over(JObject game, string outcome, string winner)
+    {
+        game["outcome"] = outcome;
+        game["winnerPlayerId"] = winner;
+        return game;
     }
 
     static bool Animating(GamePlayManager gpm)
@@ -110,11 +115,17 @@ public class GameEventsTests
     [InlineData("NOT_STARTED", "", "Match Over! No players have played a word.", "menu")]
     [InlineData("NOT_STARTED", "u1", "Match over! Your opponent didn't play a word in time.", "menu")]
     [InlineData("NOT_STARTED", "u2", "Match over! You didn't play a word in time.", "menu")]
-    public void GameOverEndsOnItsOutcome(string outcome, string winner, string popup, string ending)
+    // Issue 11: the game's end pushed alone, with nothing running on the board.
+    [InlineData("FORFEITED", "u1", "Bob resigned!\nCongrats - YOU WIN!", "win", true)]
+    [InlineData("WON", "u2", null, "lose", true)]
+    public void GameOverEndsOnItsOutcome(string outcome, string winner, string popup, string ending, bool alone = false)
     {
         GamePlayManager gpm = Open(Games.Game("g1", "u1", "u2", played: new[] { "u1", "u2" }), out Server server);
         GameOverPanel results = gpm.gameOverScreen;
-        End(outcome, winner);
+        if (alone)
+            Push("GameOver", Over(Games.Game("g1", "u1", "u2", played: new[] { "u1", "u2" }), outcome, winner), "u2", "GAME_OVER");
+        else
+            End(outcome, winner);
 
         if (popup != null)
         {
@@ -134,6 +145,21 @@ public class GameEventsTests
             Assert.Equal(ending, new[] { "win", "lose", "draw" }.Single(p => ((GameObject)Kit.Get(results, p + "Panel")).activeSelf));
             Assert.True(gpm.GameOver);
         }
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>Issue 11: Ann resigns; the server's GameOver that follows shows her the results.</summary>
+    [Fact]
+    public void OwnResignThenGameOverShowsTheResults()
+    {
+        GamePlayManager gpm = Open(Games.Game("g1", "u1", "u2"), out Server server);
+        Match.Tap(gpm.gamePanel_Current.Resign);
+        Match.Answer();
+        Assert.Equal("UpdateGameTurn FORFEIT", Match.LastTurn(server, out _));
+        Push("GameOver", Over(Games.Game("g1", "u1", "u2"), "FORFEITED", "u2"), "u1", "FORFEIT");
+        Assert.True(World.Until(() => gpm.gameOverScreen.gameObject.activeSelf, 5f), Show.Text() + World.Errors());
+        Assert.True(((GameObject)Kit.Get(gpm.gameOverScreen, "losePanel")).activeSelf);
+        Assert.True(World.Until(() => server.Sent("GetGameRecord").Count == 1, 2f));
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -45,6 +45,22 @@ public class GamePlayTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    /// <summary>Issue 11: the server refuses or never answers the game's load: its popup, then OK back to the games.</summary>
+    [Theory]
+    [InlineData("timeout", "Please check your internet connection")]
+    [InlineData("unknown", "Something went wrong.")]
+    public void RefusedLoadSendsThePlayerBackToTheGames(string error, string popup)
+    {
+        Server server = Games.SignedIn(Games.Player("u1", "Ann"));
+        server.On("GetGameByChallengeId", r => Server.Error(new { error }));
+        GamePlayManager.SetGameAndStart("c1", new GamePlayManager.PlayersInfo { playerId = "u1", opponentId = "u2" });
+        Assert.True(World.Until(() => Show.Popup() != null, 2f), Show.Text());
+        Assert.Equal(popup, World.Find<PopupController>().messageLabel.text);
+        World.Find<PopupController>().OkButtonPressed();
+        Assert.True(World.Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MenuScene" && Show.ActiveScreen() == "GamesScreen" && Show.Loader() == null), Show.Text());
+        Assert.Empty(Engine.Exceptions);
+    }
+
     // ---- 2. place tiles: the score shown, a placement refused, clear, shuffle ----
 
     [Fact]
