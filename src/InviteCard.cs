@@ -22,6 +22,7 @@ public class InviteCard : MonoBehaviour {
 
     public void Init (InviteCardModel currentInvite, int index) {
         listIndex = index;
+        GetComponent<ScrollItemPositionTracker>().index = index;
         currentInviteCard = currentInvite;
         PopulateCard();
     }

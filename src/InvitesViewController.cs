@@ -38,6 +38,9 @@ public class InvitesViewController : MonoBehaviour, IManipulateItemsInScroll {
     }
     private void InvitesRecieved (List<InviteCardModel> invites) {
         LoadingManager.Instance.ShowLoading(false);
+        if(m_currentPage > 0) {
+            invites.InsertRange(0, currentInvites);
+        }
         if(invites.Count == 0) {
             defaultContent.SetActive(true);
             return;
@@ -96,6 +99,6 @@ public class InvitesViewController : MonoBehaviour, IManipulateItemsInScroll {
     public void LoadNextPage()
     {
         m_proccessingRequest = true;
-        this.GetInvites(m_currentPage, 40);
+        this.GetInvites(++m_currentPage, 40);
     }
 }

@@ -35,13 +35,15 @@ public class OnGoingGamesController : MonoBehaviour, IManipulateItemsInScroll
     }
 
     /// <summary>
-    /// An empty list keeps the placeholder shown and returns early, leaving currentGames and
-    /// m_proccessingRequest unchanged.
+    /// A later page joins the games already listed. An empty first page keeps the placeholder
+    /// shown and returns early, leaving currentGames and m_proccessingRequest unchanged.
     /// </summary>
     private void GamesRecieved(List<GameCardModel> ongoingGames)
     {
         LoadingManager.Instance.ShowLoading(false);
         defaultContent.SetActive(false);
+        if (m_currentPage > 0)
+            ongoingGames.InsertRange(0, currentGames);
         if (ongoingGames.Count == 0)
         {
             defaultContent.SetActive(true);
@@ -136,12 +138,9 @@ public class OnGoingGamesController : MonoBehaviour, IManipulateItemsInScroll
         obj.GetComponent<GameCard>().Init(currentGames[index], index);
     }
 
-    /// <summary>
-    /// m_currentPage is never incremented, so this requests page 0 again.
-    /// </summary>
     public void LoadNextPage()
     {
         m_proccessingRequest = true;
-        GetOnGoingGames(m_currentPage, 40);
+        GetOnGoingGames(++m_currentPage, 40);
     }
 }

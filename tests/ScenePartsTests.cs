@@ -147,12 +147,27 @@ public class ScenePartsTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    [Fact]
-    public void AGamesTableRecyclesCardsDraggedOutAndAsksForTheNextPage()
+    /// <summary>Drags the list up a card at a time until shown holds; false after 60 cards.</summary>
+    static bool DragUntil(UIScrollView view, System.Func<bool> shown)
     {
-        JObject[] cards = Enumerable.Range(0, 10).Select(i => Games.Card("c" + i, new[] { "u1", "u2" }, new[] { i, 0 },
+        for (int i = 0; i < 60 && !shown(); i++)
+            DragUp(view, 250f);
+        return shown();
+    }
+
+    /// <summary>The server's list in pages of 40, as GetGamesByState asks for them.</summary>
+    static object Page(GameSparks.Core.GSData request, string key, JObject[] all)
+    {
+        return Server.ScriptData(new JObject { [key] = new JArray(all.Skip(40 * (int)request.GetInt("PageNumber")).Take(40)) });
+    }
+
+    /// <summary>Issue 12: 52 ongoing games; the end of the first 40 asks for page 1, and every game is reached.</summary>
+    [Fact]
+    public void AGamesTableRecyclesCardsDraggedOutAndPagesOn()
+    {
+        JObject[] cards = Enumerable.Range(0, 52).Select(i => Games.Card("c" + i, new[] { "u1", "u2" }, new[] { i, 0 },
             Games.Player("u2", "Bob"), true)).ToArray();
-        Server server = Games.SignedIn(Games.Player("u1", "Ann"), s => s.On("GetGamesByState", r => Server.ScriptData(new { gameCards = cards })));
+        Server server = Games.SignedIn(Games.Player("u1", "Ann"), s => s.On("GetGamesByState", r => Page(r, "gameCards", cards)));
         GenericTableHandler table = World.Find<OnGoingGamesController>().gridHandler;
         Assert.Equal(8, table.itemList.Count);
 
@@ -163,7 +178,27 @@ public class ScenePartsTests
         Assert.Equal("9 vs 0", recycled.GetComponent<GameCard>().scoresLabel.text);
         // Under the card before it: one card height lower.
         Assert.Equal(table.itemList[0].transform.localPosition.y - 250f, recycled.transform.localPosition.y);
-        Assert.Equal(2, server.Sent("GetGamesByState").Count);
+
+        Assert.True(DragUntil(table.scrollView, () => table.itemList.Any(c => c.GetComponent<GameCard>().scoresLabel.text == "51 vs 0")));
+        Assert.Equal(new[] { 0, 1 }, server.Sent("GetGamesByState").Take(2).Select(r => (int)r.GetInt("PageNumber")));
+        Assert.Equal(52, table.listSize);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>Issue 12: 45 invitations, more than the pool of 8 and than a page: every one is reached.</summary>
+    [Fact]
+    public void AnInvitationsGridRecyclesCardsDraggedOutAndPagesOn()
+    {
+        JObject[] invites = Enumerable.Range(0, 45).Select(i => Games.Invite("c" + i, Games.Player("p" + i, "P" + i))).ToArray();
+        Server server = Games.SignedIn(Games.Player("u1", "Ann"), s => s.On("GetGamesByState", r => Page(r, "inviteCards", invites)));
+        GamesTabUIController.Instance.ShowInvitations();
+        World.Until(() => false, 0.5f);
+        GenericGridHandler grid = World.Find<InvitesViewController>().gridHandler;
+        Assert.Equal(8, grid.itemList.Count);
+
+        Assert.True(DragUntil(grid.scrollView, () => grid.itemList.Any(c => c.GetComponent<InviteCard>().playerName.text == "P44")));
+        Assert.Equal(new[] { 0, 1 }, server.Sent("GetGamesByState").Where(r => r.GetGSData("States").GetStringList("states").Contains("RECEIVED"))
+            .Take(2).Select(r => (int)r.GetInt("PageNumber")));
         Assert.Empty(Engine.Exceptions);
     }
 }
