@@ -84,8 +84,7 @@ public static class MenuScene
     public static void PopupPrefabs(PopupManager popups)
     {
         Kit.Set(popups, "NoAdsIAPModal", Kit.Prefab<NoAdsPopup>("NoAdsPopup").gameObject);
-        // No class of the first commit serves the challenge offer's buttons.
-        Kit.Set(popups, "ChallengeModeIAPModal", Kit.Prefab("ChallengeModePopup"));
+        Kit.Set(popups, "ChallengeModeIAPModal", Kit.Prefab<ChallengeModePopup>("ChallengeModePopup").gameObject);
         Kit.Set(popups, "RankedModeIAPModal", Kit.Prefab<RankedModePopup>("RankedModePopup").gameObject);
         MyRankModal rank = Kit.Prefab<MyRankModal>("MyRankModal");
         Widgets(rank);
@@ -331,6 +330,7 @@ public static class MenuScene
         // The remove-ads screen: its RemoveAdsPurchase hears the purchase answers while it shows.
         setting.shopScreen = Kit.Obj("ShopScreen", setting.gameObject, false);
         setting.removeAds = setting.shopScreen.AddComponent<RemoveAdsPurchase>();
+        setting.removeAds.settings = setting;
     }
 
     static GameObject ChangePasswordPrefab()

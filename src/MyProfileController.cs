@@ -85,6 +85,19 @@ public class MyProfileController : ProfileUIController
         }
     }
 
+    /// <summary>
+    /// The chosen Facebook picture, once downloaded and shown, is uploaded so its address goes
+    /// to the server with the user.
+    /// </summary>
+    public override void OnImageDownload(string userId)
+    {
+        base.OnImageDownload(userId);
+        if (userId.Equals(m_selectedUser.userId) && m_userRegistrationManager.currentUser.scriptData.IsFacebookImageUploaded)
+        {
+            TempUpload();
+        }
+    }
+
     void TempUpload()
     {
         UploadFile.instance.profileTexture = profileTexture;

@@ -216,7 +216,7 @@ public class ProfileUIController : MonoBehaviour
 	/// <summary>
 	/// The event fires for every finished download, so only the shown player's picture is reloaded.
 	/// </summary>
-	public void OnImageDownload(string userId)
+	public virtual void OnImageDownload(string userId)
 	{
 		if (userId.Equals (m_selectedUser.userId)) {
 			string fileLocation = m_selectedUser.scriptData.profilePicURL;

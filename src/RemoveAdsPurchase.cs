@@ -4,10 +4,12 @@ using UnityEngine.Purchasing;
 
 /// <summary>
 /// The settings screen's remove-ads buttons: buys or restores through IAPsManager and, like the
-/// store screen, removes ads for any product that comes back.
+/// store screen, flags and removes ads for any product that comes back.
 /// </summary>
 public class RemoveAdsPurchase : MonoBehaviour
 {
+    public SettingUIController settings;
+
     void OnEnable()
     {
         IAPsManager.OnIAPPurchaseSucceeded += OnPurchaseSucceeded;
@@ -41,9 +43,21 @@ public class RemoveAdsPurchase : MonoBehaviour
     void OnPurchaseSucceeded(Product product)
     {
         MonoSingleton<LoadingManager>.Instance.ShowLoading(false, "Please wait...");
-        // Every product includes no ads; SetIAPSettings copies the receipts into PlayerPrefs and the user.
+        // Every product includes no ads; the others are flagged in PlayerPrefs as the store screen
+        // flags them, SetIAPSettings sends them with the user and the screen shows the purchase.
+        string id = product.definition.id;
+        bool package = id == StoreScreenController.PackageId;
+        if (package || id == StoreScreenController.BoardId)
+            PlayerPrefs.SetInt("Board15x21Purchased", 1);
+        if (package || id == StoreScreenController.ChallengeId)
+            PlayerPrefs.SetInt("ChallengeModePurchased", 1);
+        if (package || id == StoreScreenController.RankedId)
+            PlayerPrefs.SetInt("RankedModePurchased", 1);
+        if (package)
+            PlayerPrefs.SetInt("PackagePurchased", 1);
         MonoSingleton<AdsManager>.Instance.PurchaseNoAds();
         MonoSingleton<UserRegistrationManager>.Instance.SetIAPSettings(true);
+        settings.ShowAdsScreen();
     }
 
     void OnPurchaseFailed(Product product)

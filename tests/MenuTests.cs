@@ -267,6 +267,11 @@ public class MenuTests
         Assert.Equal(offer == "ChallengeModePopup" ? 0 : 1, PlayerPrefs.GetInt("showChallengeIAP", 1));
         // With no offer shown, the friend requests are checked instead.
         Assert.Equal(offer == null, server.Sent("GetFriends").Any());
+        // Issue 13: the offer's close button takes it away.
+        if (offer != null)
+            GameObject.Find(offer).SendMessage("Close");
+        World.Until(() => false, 0.1f);
+        Assert.Null(GameObject.Find(offer ?? "none"));
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -204,10 +204,9 @@ public class ProfileTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    [Fact]
-    public void FacebookPictureOnANewProfileIsDownloadedThenUploaded()
+    /// <summary>A fresh picture cache; the web answers Facebook's picture and the upload; the addresses asked.</summary>
+    static List<string> FacebookAndUpload()
     {
-        Server server = World.Fresh().AnswersMenu();
         Engine.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
         var urls = new List<string>();
         WWW.Responder = www =>
@@ -215,6 +214,14 @@ public class ProfileTests
             urls.Add(www.url);
             return www.url.Contains("graph.facebook.com") ? (null, new Texture2D(100, 100).EncodeToPNG(), null) : ("{\"uri\":\"https://pics.test/u1.png\"}", null, null);
         };
+        return urls;
+    }
+
+    [Fact]
+    public void FacebookPictureOnANewProfileIsDownloadedThenUploaded()
+    {
+        Server server = World.Fresh().AnswersMenu();
+        List<string> urls = FacebookAndUpload();
         PlayerPrefs.SetInt("TutorialDisplayed", 1);
         GSServer.SaveSession("u1");
         server.Users["u1"] = Games.Player("u1", "");
@@ -230,6 +237,28 @@ public class ProfileTests
         Assert.Equal("u1", World.Find<CreateProfileUIController>().profileTexture.mainTexture.name);
         JToken user = Updated(server)["scriptData"];
         Assert.Equal(("fb9", "https://pics.test/u1.png", true), ((string)user["facebookId"], (string)user["profilePicURL"], (bool)user["IsFacebookImageUploaded"]));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>Issue 13: on My Profile, a Facebook-linked player's Facebook picture is downloaded, shown
+    /// and uploaded, and the upload's address goes to the server.</summary>
+    [Fact]
+    public void FacebookPictureOnMyProfileIsDownloadedThenUploaded()
+    {
+        JObject ann = Games.Player("u1", "Ann");
+        ann["scriptData"]["facebookId"] = "fb9";
+        Server server = Games.SignedIn(ann);
+        List<string> urls = FacebookAndUpload();
+        MyProfileController profile = MyProfile();
+
+        profile.UploadPicture();
+        profile.FacebookButtonPressed();
+        Run();
+
+        Assert.Equal(new[] { "https://graph.facebook.com/fb9/picture?type=normal", UploadFile.instance.uploadURL }, urls);
+        Assert.Equal("u1", profile.profileTexture.mainTexture.name);
+        JToken user = Updated(server)["scriptData"];
+        Assert.Equal(("https://pics.test/u1.png", true), ((string)user["profilePicURL"], (bool)user["IsFacebookImageUploaded"]));
         Assert.Empty(Engine.Exceptions);
     }
 

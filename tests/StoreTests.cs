@@ -177,8 +177,9 @@ public class StoreTests
         Assert.Null(Show.Loader());
         Assert.Equal(approved ? 1 : 0, PlayerPrefs.GetInt("AdsPurchased"));
         Assert.Equal(approved ? new[] { "1000" } : new string[0], server.Sent("UpdateUser").Select(SentFlags));
-        settings.RemoveAds();
+        // Issue 13: the open screen shows the purchase at once.
         Assert.Equal(approved, settings.purchasedContainer.activeSelf);
+        Assert.Equal(!approved, settings.purchaseContainer.activeSelf);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -200,6 +201,35 @@ public class StoreTests
         Assert.Equal(popup, Show.Popup());
         Assert.Null(Show.Loader());
         Assert.Equal(0, PlayerPrefs.GetInt("AdsPurchased"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>Issue 13: a restore from settings brings back the ranked product bought on another install:
+    /// it is flagged, sent, and matchmaking's ranked lock goes.</summary>
+    [Fact]
+    public void RestoreInSettingsFlagsEachProductThatComesBack()
+    {
+        Server server = Menu();
+        StoreStandIn.ApproveNextPurchase(StoreScreenController.RankedId);
+        OpenStore().PurchasePack(StoreScreenController.RankedId);
+        World.Until(() => server.Sent("UpdateUser").Any());
+        foreach (string key in Prefs)
+            PlayerPrefs.SetInt(key, 0);
+        MenuUIController.Instance.ActivateSettingTab();
+        World.Until(() => false, 0.3f);
+        SettingUIController settings = World.Find<SettingUIController>();
+        settings.RemoveAds();
+        StoreStandIn.RestoreAnswer = true;
+
+        settings.PressedRestoreButton();
+        World.Until(() => server.Sent("UpdateUser").Count == 2);
+
+        Assert.Equal("10010", PrefFlags());
+        Assert.Equal("1001", SentFlags(server.Sent("UpdateUser").Last()));
+        Assert.True(settings.purchasedContainer.activeSelf);
+        GamesTabUIController.Instance.GotoMatchMaking();
+        World.Until(() => World.Find<MatchMakingPanelController>() != null);
+        Assert.False(World.Find<MatchMakingPanelController>().rankedLocked.activeSelf);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -309,10 +339,13 @@ public class StoreTests
                 break;
             case "matchmakingBoard":
             case "matchmakingRanked":
+            case "matchmakingChallenge":
                 GamesTabUIController.Instance.GotoMatchMaking();
                 World.Until(() => World.Find<MatchMakingPanelController>() != null);
                 if (entry == "matchmakingBoard")
                     World.Find<MatchMakingPanelController>().PressedBoardLock();
+                else if (entry == "matchmakingChallenge")
+                    World.Find<MatchMakingPanelController>().PressedChallengeLock();
                 else
                     World.Find<MatchMakingPanelController>().PressedRankLock();
                 break;
@@ -337,6 +370,7 @@ public class StoreTests
     [InlineData("invite15x21Challenge", "You have not yet purchased 15x21 board and Challenge Mode. | Go to Store | Cancel", "Package")]
     [InlineData("matchmakingBoard", "You have not yet purchased 15x21 board. Please go to the store to purchase. | Go to Store | Cancel", "Board15x21")]
     [InlineData("matchmakingRanked", null, "Ranked")]
+    [InlineData("matchmakingChallenge", null, "Challenge")]
     [InlineData("profileChallenge", "You have not yet purchased the Challenge mode yet. Please go to the store to purchase. | Go to Store | Cancel", "Challenge")]
     [InlineData("rematch", "You have not yet purchased Ranked Mode, 15x21 board. | Go to Store | Cancel", "Package")]
     public void ALockedModeOpensTheStoreAtItsPage(string entry, string popup, string page)
@@ -360,6 +394,8 @@ public class StoreTests
             Assert.Equal(popup, Show.Popup());
             PopupManager.Instance.PressedButton(PopupManager.ButtonAction.Yes);
         }
+        else if (entry == "matchmakingChallenge")
+            World.Find<ChallengeModePopup>().ViewInStore();
         else
             World.Find<RankedModePopup>().ViewInStore();
         World.Until(() => false, 0.3f);
