@@ -157,16 +157,23 @@ public class StoreTests
 
     // ---- 2. remove ads from the settings ----
 
+    /// <summary>The settings tab with its remove-ads screen open.</summary>
+    static SettingUIController RemoveAdsScreen()
+    {
+        MenuUIController.Instance.ActivateSettingTab();
+        World.Until(() => false, 0.3f);
+        SettingUIController settings = World.Find<SettingUIController>();
+        settings.RemoveAds();
+        return settings;
+    }
+
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
     public void RemoveAdsInSettingsBuysTheNoAdsProduct(bool approved)
     {
         Server server = Menu();
-        MenuUIController.Instance.ActivateSettingTab();
-        World.Until(() => false, 0.3f);
-        SettingUIController settings = World.Find<SettingUIController>();
-        settings.RemoveAds();
+        SettingUIController settings = RemoveAdsScreen();
         Assert.True(settings.purchaseContainer.activeInHierarchy);
 
         if (approved)
@@ -189,10 +196,7 @@ public class StoreTests
     public void RestoreInSettingsShowsAPopupOnlyWhenItFails(bool answer, string popup)
     {
         Menu();
-        MenuUIController.Instance.ActivateSettingTab();
-        World.Until(() => false, 0.3f);
-        SettingUIController settings = World.Find<SettingUIController>();
-        settings.RemoveAds();
+        SettingUIController settings = RemoveAdsScreen();
         StoreStandIn.RestoreAnswer = answer;
 
         settings.PressedRestoreButton();
@@ -215,10 +219,7 @@ public class StoreTests
         World.Until(() => server.Sent("UpdateUser").Any());
         foreach (string key in Prefs)
             PlayerPrefs.SetInt(key, 0);
-        MenuUIController.Instance.ActivateSettingTab();
-        World.Until(() => false, 0.3f);
-        SettingUIController settings = World.Find<SettingUIController>();
-        settings.RemoveAds();
+        SettingUIController settings = RemoveAdsScreen();
         StoreStandIn.RestoreAnswer = true;
 
         settings.PressedRestoreButton();
