@@ -297,6 +297,8 @@ public static class MenuScene
         profile.scroll = Kit.Obj<UIPanel>("Scroll View", screen);
         profile.scrollView = profile.scroll.gameObject.AddComponent<UIScrollView>();
         Widgets(profile);
+        // An NGUI button takes its presses through its collider.
+        profile.profileButton.gameObject.AddComponent<BoxCollider>();
         return screen;
     }
 

@@ -109,13 +109,14 @@ public class ApiRequestHandler : MonoBehaviour {
 				yield return www; 
 
 				EvaluateResponse<T>(www, manager);
+				www.Dispose();
 			}
 		}else
 		{
-			yield return null;
-
 			//			If request is processing already then add it in queue and process later
 			CreateRequetQueue<T>( hashtable,  manager,  endUrl, headerRequired, imageData );
+
+			yield return null;
 		}
 	}
 
@@ -175,8 +176,20 @@ public class ApiRequestHandler : MonoBehaviour {
 		// "200".
 		if(www.error == null && www.text.Equals(string.Empty) == false)
 		{
-			// T must match the JSON shape, because members are filled by name.
-			var JSONDATA = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(www.text);
+			// T must match the JSON shape, because members are filled by name; a body that does not
+			// read as T is answered as a failed connection.
+			T JSONDATA;
+			try
+			{
+				JSONDATA = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(www.text);
+			}
+			catch(Newtonsoft.Json.JsonException)
+			{
+				this.m_ifHandlerProcessing = false;
+				CheckForOnHoldRequest();
+				manager.ShowAlertAction("Error in Connection...Please try again later! ");
+				return;
+			}
 
 			//			Finding final response coming from server
 			string statusReceived = string.Empty;
@@ -200,7 +213,7 @@ public class ApiRequestHandler : MonoBehaviour {
 			}else
 			{
 				CheckForOnHoldRequest();
-				manager.ShowAlertAction(www.error);
+				manager.ShowAlertAction("Error in Connection...Please try again later! ");
 			}
 
 		}else

@@ -46,6 +46,7 @@ public class ApplicationInitialiser : MonoBehaviour
            
             MonoSingleton<UserRegistrationManager>.Instance.GetUserById(userId);            
             
+            MonoSingleton<UserRegistrationManager>.Instance.userRegisterdEvent -= UserAuthenticatedCallback;
             MonoSingleton<UserRegistrationManager>.Instance.userRegisterdEvent += UserAuthenticatedCallback;
         }
         else

@@ -21,6 +21,7 @@ public class ForgotPasswordController : MonoBehaviour {
     /// </summary>
     private void OnEnable()
     {
+        submitButton.SetActive(true);
         loginButton.SetActive(false);
         emailObject.SetActive(true);
         backButton.SetActive(true);

@@ -46,6 +46,7 @@ public class GameSparkManager : MonoSingleton<GameSparkManager>
                                                                                      {
                                                                                          Debug.LogError("gamesparks time out");
                                                                                          PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection");
+                                                                                         PopupManager.Instance.pressedButton -= HandleNoInternet;
                                                                                          PopupManager.Instance.pressedButton += HandleNoInternet;
                                                                                      }
                                                                                  }));

@@ -27,6 +27,7 @@ public class InternetCheck : MonoSingleton<InternetCheck> {
 		{
 			status(false);
 		}
+		www.Dispose();
 	}
 
 	bool m_internetStatus;

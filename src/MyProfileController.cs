@@ -75,6 +75,7 @@ public class MyProfileController : ProfileUIController
         m_userRegistrationManager.userRefereshed -= CurrentUserDetailsReceived;
         uploadObject.SetActive(false);
         UploadFile.instance.fileUploaded -= ShowProfilePicture;
+        m_userProfileManagerObject.updatedUserPrefsOnGS -= OnUpdatedUserPrefsOnGS;
     }
 
     void OnUpdatedUserPrefsOnGS(string status)

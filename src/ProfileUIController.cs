@@ -547,6 +547,9 @@ public class ProfileUIController : MonoBehaviour
 		// Unsubscribes before anything else, so only one OnUserReceived is handled per request.
 		UserRegistrationManager.OnUserReceived -= UserDetailsReceived;
 		ManipulateLoadingScreen (false);
+		// No such user: asking again would only get the same answer.
+		if (details == null)
+			return;
 
 		m_userSocialDataManagerObject.selectedUserObject = details;
 		GetCurrentUserObjects (false);

@@ -172,7 +172,7 @@ public class ScreenTransitionManager : MonoBehaviour
         }
         else
         {
-            string preScreen = PreviousScreens.Pop();
+            string preScreen = CurrentScreen;
             CurrentScreen = preScreen;
 
             for (int i = 0; i < listOfAllThePanels.Count; i++)

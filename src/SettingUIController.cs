@@ -251,6 +251,7 @@ public class SettingUIController: MonoBehaviour
 			}
 
 		}
+		m_settingState = eSettingStates.None;
 	}
 
 

@@ -150,7 +150,7 @@ public class UserConainerPopulateUiController : MonoBehaviour
     {
         SoundManager.instance.PlaySound(SoundManager.SoundEffectId.responseclick);
         // The handler is subscribed just before the send so only this card reacts; it removes
-        // itself on success.
+        // itself on the result.
         m_userSocialDataManagerObject.requestSentEvent += OnFriendRequestSent;
         m_userSocialDataManagerObject.SendFriendRequest(m_userObject.displayName, m_userObject.userId);
     }
@@ -185,6 +185,7 @@ public class UserConainerPopulateUiController : MonoBehaviour
 
     void OnFriendRequestSent(string status)
     {
+        m_userSocialDataManagerObject.requestSentEvent -= OnFriendRequestSent;
         if (status.Equals("success"))
         {
             if (ScreenTransitionManager.CurrentScreen.Equals("SearchUserScreen"))
@@ -194,7 +195,6 @@ public class UserConainerPopulateUiController : MonoBehaviour
                 m_userSocialDataManagerObject.searchedUsersType[m_index] = (int)UserConstants.UserType.RequestSent;
             }
             ChangeUiBasedOnUserType(UserConstants.UserType.RequestSent);
-            m_userSocialDataManagerObject.requestSentEvent -= OnFriendRequestSent;
         }
     }
 

@@ -53,7 +53,9 @@ public class UserProfileController : ProfileUIController {
 		case UserConstants.UserType.NonFriend:
 			profileButtonLabel.text = "Send friend request";
 			profileButtonLabel.alpha = 1f;
+			m_userSocialDataManagerObject.requestSentEvent -= OnFriendRequestSent;
 			m_userSocialDataManagerObject.requestSentEvent += OnFriendRequestSent;
+			EventDelegate.Remove (profileButton.onClick, SendChallengeRequest);
 			EventDelegate.Add (profileButton.onClick, SendFriendRequest); 
 			profileButton.enabled = true;
 			break;
@@ -72,6 +74,7 @@ public class UserProfileController : ProfileUIController {
 			} else {
 				profileButton.enabled = true;
 				profileButtonLabel.alpha = 1f;
+				EventDelegate.Remove (profileButton.onClick, SendFriendRequest);
 				EventDelegate.Add (profileButton.onClick, SendChallengeRequest);
 			}
 			break;
@@ -136,7 +139,7 @@ public class UserProfileController : ProfileUIController {
 		{
 			MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong", "Yes", "No", "OK", true, null);
 			// Failure restores the button so the player can try again.
-			profileButton.isEnabled = true;
+			profileButton.enabled = true;
 			profileButtonLabel.alpha = 1f;
 		}
 	}

@@ -143,6 +143,8 @@ public class UserProfileManager
                   DebugUtils.LogWarning (" upload failed ");
                   status = "failure";
                   if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "LoginScene") {
+                      MonoSingleton<LoadingManager>.Instance.ShowLoading(false, "Please wait...", LoadingManager.LoaderType.Default);
+                      UpdatedPrefsOnGS (status);
                       return;
                   }
                   if (uploadResponse.Errors.GetString("error") == "timeout")

@@ -174,7 +174,7 @@ public class UserRegistrationManager : MonoSingleton<UserRegistrationManager>
 					if (OnUserReceived != null) {
 						OnUserReceived.Invoke (anotherUserResponse.userObject);
 					}
-				if (anotherUserResponse.userObject.userId == currentUser.userId) {
+				if (anotherUserResponse.userObject != null && anotherUserResponse.userObject.userId == currentUser.userId) {
 					currentUser = anotherUserResponse.userObject;
 					if (userRefereshed != null) {
 						userRefereshed.Invoke ();
@@ -216,7 +216,7 @@ public class UserRegistrationManager : MonoSingleton<UserRegistrationManager>
 					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK", true);
 				}
 			} else {
-				string errorDescription = response.Errors.BaseData ["ErrorMessage"].ToString ();
+				string errorDescription = response.Errors.GetString ("ErrorMessage");
 				if (errorDescription == "name already exists") {
 					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Username already exists. Please choose another.", "Yes", "No", "OK", true);
 

@@ -168,6 +168,7 @@ public class AccountTests
     [InlineData("LoginButton", ".AuthenticationRequest", "DETAILS", "UNRECOGNISED", "Incorrect Username or Password.")]
     [InlineData("LoginButton", ".AuthenticationRequest", "DETAILS", "LOCKED", "Too many incorrect login attempts. You are temporarily locked out from this account.")]
     [InlineData("LoginButton", ".AuthenticationRequest", "error", "timeout", "Please check your internet connection")]
+    [InlineData("LoginButton", ".AuthenticationRequest", "DETAILS", "OTHER", "Something went wrong.")]
     public void SignInErrorShowsItsPopup(string button, string request, string key, string value, string message)
     {
         Server server = Boarding();

@@ -345,11 +345,11 @@ public class MenuTests
 
     [Theory]
     [InlineData(false, "Error in Connection...Please try again later! ")]
-    [InlineData(true, null)]
+    [InlineData(true, "Error in Connection...Please try again later! ")]
     public void DemoFailureReachesTheAlert(bool answered, string shown)
     {
         DemoView demo = Demo();
-        // Answered: a body with a status other than 200 passes www.error (none) to the alert.
+        // Answered: a body with a status other than 200.
         if (answered)
             WWW.Responder = www => { www.responseHeaders["Status"] = "HTTP/1.1 500 Internal Server Error"; return ("{}", null, null); };
 
@@ -357,6 +357,27 @@ public class MenuTests
         World.Until(() => demo.message.text != "Fetcing data from server", 2f);
 
         Assert.Equal(shown, demo.message.text);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>Issue 17: a request with fields, made while another is in flight, goes out once that one is
+    /// answered, even by a body that does not read.</summary>
+    [Fact]
+    public void RequestMadeWhileAnotherRunsIsSentAfterIt()
+    {
+        DemoView demo = Demo();
+        var asked = new List<string>();
+        WWW.Responder = www => { asked.Add(www.url); www.responseHeaders["Status"] = "HTTP/1.1 200 OK"; return ("not json", null, null); };
+        var fields = new System.Collections.Hashtable { ["q"] = "1" };
+
+        ApiRequestHandler.instance.HitApi<DemoResponseModel>(fields, DemoManager.InstantiateDemoManager(), "http://api.test/a");
+        Engine.RunFrames(1);
+        ApiRequestHandler.instance.HitApi<DemoResponseModel>(fields, DemoManager.InstantiateDemoManager(), "http://api.test/b");
+        World.Until(() => asked.Count == 2, 2f);
+        World.Until(() => false, 0.5f);
+
+        Assert.Equal(new[] { "http://api.test/a", "http://api.test/b" }, asked);
+        Assert.Equal("Error in Connection...Please try again later! ", demo.message.text);
         Assert.Empty(Engine.Exceptions);
     }
 }

@@ -108,6 +108,22 @@ public class ProfileTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    /// <summary>Issue 17: a player the server does not know is asked for once, not again and again.</summary>
+    [Fact]
+    public void ProfileOfAPlayerTheServerLacksIsAskedForOnce()
+    {
+        Server server = Games.SignedIn(Ann);
+        GameObject.Find("UI Root").transform.Find("GameOver_Panel").gameObject.SetActive(true);
+        Run(0.5f);
+
+        World.Find<GameOverPanel>().ImageClickedShowProfile("u9");
+        Run(2f);
+
+        Assert.Single(server.Sent("GetUserById"), r => r.GetString("userId") == "u9");
+        Assert.Null(Show.Loader());
+        Assert.Empty(Engine.Exceptions);
+    }
+
     // ---- 6. my profile ----
 
     [Fact]
@@ -339,6 +355,38 @@ public class ProfileTests
         Assert.Equal("u3", server.Sent("GetUserRelation").Single().GetString("otherPlayerId"));
         UserProfileController profile = World.Find<UserProfileController>();
         Assert.Equal(new[] { "Cid", button }, Labels(profile.displayName, profile.profileButtonLabel));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>Issue 17: a refused friend request gives the button back; the same profile shown later as a
+    /// friend's challenges only, and the request's handler is held once.</summary>
+    [Fact]
+    public void ProfileButtonDoesWhatTheShownRelationOffers()
+    {
+        Server server = Leaderboard();
+        UserConstants.UserType relation = NonFriend;
+        server.On("GetUserRelation", r => Server.ScriptData(new { userRelation = (int)relation }));
+        server.On("SendFriendRequest", r => Server.Error(new JObject { ["error"] = "UNKNOWN" }));
+        World.Find<LeaderboardViewController>().leaderboardGrid.GetComponentsInChildren<LeaderboardItem>()[0].OnItemClicked();
+        Run();
+        UserProfileController profile = World.Find<UserProfileController>();
+
+        EventDelegate.Execute(profile.profileButton.onClick);
+        Run();
+        World.Find<PopupController>().OkButtonPressed();
+        Assert.True(profile.profileButton.isEnabled);
+
+        profile.GoBack();
+        Run(0.5f);
+        relation = Friends;
+        World.Find<LeaderboardViewController>().leaderboardGrid.GetComponentsInChildren<LeaderboardItem>()[0].OnItemClicked();
+        Run();
+        EventDelegate.Execute(profile.profileButton.onClick);
+        Run(0.5f);
+
+        Assert.Single(server.Sent("SendFriendRequest"));
+        Assert.NotNull(GameObject.Find("MatchMakingScreen"));
+        Assert.Single(UserSocialDataManager.GetUserSocialDataManager().requestSentEvent.GetInvocationList());
         Assert.Empty(Engine.Exceptions);
     }
 

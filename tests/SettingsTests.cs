@@ -120,6 +120,26 @@ public class SettingsTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    /// <summary>Issue 17: a cancelled log out is not done by the OK of a later popup.</summary>
+    [Fact]
+    public void LogOutCancelledThenAnotherPopupsOkKeepsTheSession()
+    {
+        SettingUIController settings = Settings();
+        server.On("UpdateUser", r => Server.Error(new { error = "UNKNOWN" }));
+        settings.PerformLogout();
+        World.Find<PopupController>().NoButtonPressed();
+
+        settings.ToggleNotification();
+        World.Until(() => Show.Popup() != null);
+        Assert.Equal("Something went wrong. | OK", Show.Popup());
+        World.Find<PopupController>().OkButtonPressed();
+        World.Until(() => false, 1f);
+
+        Assert.Equal("MenuScene", SceneManager.GetActiveScene().name);
+        Assert.True(GS.Authenticated);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     [Fact]
     public void SessionEndedElsewhereSignsOutOnOk()
     {

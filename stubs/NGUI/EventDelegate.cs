@@ -73,6 +73,14 @@ public class EventDelegate
 		return ed;
 	}
 
+	public static bool Remove(List<EventDelegate> list, Callback callback)
+	{
+		if (list == null) return false;
+		foreach (EventDelegate del in list)
+			if (del != null && del.Matches(callback)) return list.Remove(del);
+		return false;
+	}
+
 	public static void Set(List<EventDelegate> list, Callback callback)
 	{
 		if (list == null) return;
