@@ -53,6 +53,7 @@ public class AdsManager : MonoSingleton<AdsManager> {
         {
             PopupManager.Instance.ShowAdsPopup();
             adCounter = 0;
+            PlayerPrefs.SetInt("adCounter", adCounter);
             PlayerPrefs.SetInt("showAdIAP", 0);
             firstShowAdsIAP = false;
             // Stops further popup checks once the offer is shown.
@@ -63,6 +64,7 @@ public class AdsManager : MonoSingleton<AdsManager> {
         {
             PopupManager.Instance.ShowAdsPopup();
             adCounter = 0;
+            PlayerPrefs.SetInt("adCounter", adCounter);
             Chartboost.didCloseInterstitial -= DidCloseInterstitial;
         }      
     }
@@ -126,6 +128,7 @@ public class AdsManager : MonoSingleton<AdsManager> {
         {
             ShowInterstitial();
             adAttempts = 0;
+            PlayerPrefs.SetInt ("adAttempts", adAttempts);
         }
           
     }

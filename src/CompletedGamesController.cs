@@ -57,10 +57,11 @@ public class CompletedGamesController : MonoBehaviour
 	}	
 
     /// <summary>
-    /// Clears the list.
+    /// Clears the list and stops any card building still running for an earlier fetch.
     /// </summary>
     private void ClearList()
     {
+        StopAllCoroutines();
         // Clear prefab instances
         while (completedGamesGrid.transform.childCount > 0)
         {
@@ -97,7 +98,9 @@ public class CompletedGamesController : MonoBehaviour
         if (this.gameObject.activeInHierarchy)
         {
             // StartCoroutine fails on an inactive object, so the card build is skipped if the
-            // screen was hidden before the response came back.
+            // screen was hidden before the response came back. A second fetch's answer (enable and
+            // focus together) replaces the cards of the first instead of adding to them.
+            ClearList();
             StartCoroutine(CR_StaggerCardCreation(0));
         }
     }

@@ -103,15 +103,21 @@ public class GameCard : MonoBehaviour
             theirMove.text = currentGameCard.challengeState == "ISSUED" ? "Pending" : "Their Play";
         }
 
-        // Labels are set only for these values; otherwise the prefab's own text stays.
+        // Each label is set for every game, so a reused card keeps none of the previous game's text.
         if(currentGameCard.gameMode == "CHALLENGE")        
             gameMode.text = "Challenge";
+        else
+            gameMode.text = "Dictionary";
 
         if(currentGameCard.gameType == "UNRANKED")        
             gameType.text = "Unranked";        
+        else
+            gameType.text = "Ranked";
 
         if(currentGameCard.boardSize == "15x21")        
             boardSize.text = "15x21";
+        else
+            boardSize.text = "15x15";
 
         if (currentGameCard.opponent.scriptData.profilePicURL != null)
         {

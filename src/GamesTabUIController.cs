@@ -161,8 +161,9 @@ public class GamesTabUIController : MonoSingleton<GamesTabUIController>
 
         new LogEventRequest_GetGamesByState().Set_States(reqData).Set_PageNumber(pageNumber).Set_NumOfEntries(numberOfEntries).Send((response) =>
         {
-            // No HasErrors check here, unlike the other requests, so a failed reply reaches the
-            // deserializer directly.
+            // A failed reply has no script data to count.
+            if (response.HasErrors)
+                return;
             var inviteCards = JsonConvert.DeserializeObject<InviteCardResponse>(response.ScriptData.JSON);
             if (inviteCards.inviteCards != null)
             {

@@ -163,7 +163,7 @@ public class GenericGridHandler : AbstractUpdateScroll
             topElement = itemNumber + 1;
             bottomElement = itemNumber + poolSize;
             mainUiHandler.PopulateScrollItemWithData(obj, bottomElement);
-			obj.transform.localPosition += new Vector3(startPosition.x,startPosition.y - CalculatedOffset,0);
+			obj.transform.localPosition += new Vector3(0, -CalculatedOffset,0);
             // When the newly shown row is the last in the list, requests the next page.
             if (listSize - 1 == (itemNumber + poolSize))
             {
@@ -175,7 +175,7 @@ public class GenericGridHandler : AbstractUpdateScroll
             topElement = itemNumber - poolSize;
             bottomElement = itemNumber - 1;
             mainUiHandler.PopulateScrollItemWithData(obj, (itemNumber - poolSize));
-			obj.transform.localPosition += new Vector3(startPosition.x, startPosition.y + CalculatedOffset,0);
+			obj.transform.localPosition += new Vector3(0, CalculatedOffset,0);
         }
         isUpdatingList = false;
     }
@@ -192,14 +192,14 @@ public class GenericGridHandler : AbstractUpdateScroll
             topElement = itemNumber - poolSize;
             bottomElement = itemNumber - 1;
             mainUiHandler.PopulateScrollItemWithData(obj, (itemNumber - poolSize));
-            obj.transform.localPosition += new Vector3(startPosition.x - CalculatedOffset, startPosition.y, 0);
+            obj.transform.localPosition += new Vector3(-CalculatedOffset, 0, 0);
         }
         else if (!IsMovementRight && listSize > (itemNumber + poolSize)) //item moved left
         {
             topElement = itemNumber + 1;
             bottomElement = itemNumber + poolSize;
             mainUiHandler.PopulateScrollItemWithData(obj, itemNumber + poolSize);
-            obj.transform.localPosition += new Vector3(startPosition.x + CalculatedOffset, startPosition.y, 0);
+            obj.transform.localPosition += new Vector3(CalculatedOffset, 0, 0);
         }
 
         isUpdatingList = false;

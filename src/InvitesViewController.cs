@@ -32,6 +32,7 @@ public class InvitesViewController : MonoBehaviour, IManipulateItemsInScroll {
     public void LoadInvites () {
         m_currentPage = 0;
         GetInvites(m_currentPage, 40);
+        InviteCard.RemoveCardAtIndex -= this.RemoveInviteCardOnDecline;
         InviteCard.RemoveCardAtIndex += this.RemoveInviteCardOnDecline;
         LoadingManager.Instance.ShowLoading(true);
         gridHandler.ClearGrid();
@@ -42,6 +43,10 @@ public class InvitesViewController : MonoBehaviour, IManipulateItemsInScroll {
             invites.InsertRange(0, currentInvites);
         }
         if(invites.Count == 0) {
+            PopupManager.Instance.PrevGameInvites = invites.Count;
+            NGUITools.SetActive(parentUI.invitationsIndicator, false);
+            currentInvites = invites;
+            m_proccessingRequest = false;
             defaultContent.SetActive(true);
             return;
         }
@@ -80,7 +85,10 @@ public class InvitesViewController : MonoBehaviour, IManipulateItemsInScroll {
         Set_PageNumber(pageNumber).
         Set_NumOfEntries(numberOfEntries).
         Send((response) => {
-           
+           LoadingManager.Instance.ShowLoading(false);
+           if(response.HasErrors) {
+               return;
+           }
            InviteCardResponse result = JsonConvert.DeserializeObject<InviteCardResponse>(response.ScriptData.JSON); 
 
             if(result.inviteCards != null) {

@@ -52,6 +52,9 @@ public class LeaderboardViewController : MonoBehaviour {
 
         NGUITools.DestroyChildren (leaderboardGrid.transform);
         playerCardInScrollWidget = null;
+        // The player's card shows again only if this bracket ranks the player.
+        NGUITools.SetActive(playerLeaderboardCard.gameObject, false);
+        leaderboardScrollPanel.bottomAnchor.Set(1f, 94);
         m_BracketNumber = GameConstants.GetBracketNumberFromName(bracket);
         GetEntriesByBracket(m_BracketNumber);
     }

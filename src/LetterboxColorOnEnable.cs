@@ -19,11 +19,13 @@ public class LetterboxColorOnEnable : MonoBehaviour
     }
 
     /// <summary>
-    /// Reapplies the colours each frame if something else changed them. Assumes the controller
-    /// instance already exists.
+    /// Reapplies the colours each frame if something else changed them, once the controller
+    /// instance exists.
     /// </summary>
     private void Update()
     {
+        if (LetterboxController.Instance == null)
+            return;
         if (LetterboxController.Instance.TopLetterbox != null && LetterboxController.Instance.TopLetterbox.color != topColour)
         {
             LetterboxController.Instance.ChangeTopLetterboxColour(topColour);

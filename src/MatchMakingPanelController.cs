@@ -90,6 +90,7 @@ public class MatchMakingPanelController : MonoBehaviour {
 		ChallengeStartedMessage.Listener -= OnChallengeStarted;
 		ScriptMessage_InGameMessage.Listener -= InGameMessageRecieved;
 		MonoSingleton<PopupManager>.Instance.pressedButton -= PressedPopupButton;
+		GameManager.OnGameRecieved -= GameDetailsFound;
 		selectedUser = null;
 	}
 

@@ -56,18 +56,23 @@ public class MenuUIController : MonoSingleton<MenuUIController>
         m_userSocialDataManagerObject = UserSocialDataManager.GetUserSocialDataManager();
     }
     /// <summary>
-    /// Subscribes ShowFriendPopup on every call and never unsubscribes, so each focus regain or
-    /// stats callback adds another handler to friendsSearchCompleteEvent.
+    /// ShowFriendPopup is subscribed once, however often a focus regain or stats callback calls
+    /// this; OnDestroy releases it.
     /// </summary>
     public void CheckFriendsAndInvites()
     {
         GamesTabUIController.Instance.CheckLatestInvitationTime();
+        m_userSocialDataManagerObject.friendsSearchCompleteEvent -= ShowFriendPopup;
         m_userSocialDataManagerObject.friendsSearchCompleteEvent += ShowFriendPopup;
         m_userSocialDataManagerObject.GetFriendRequest(1);
     }
     void ShowFriendPopup(string requestType, bool hasErrors)
     {
         PopupManager.Instance.ShowFriendPopup(m_userSocialDataManagerObject.friendRequest.Count);
+    }
+    void OnDestroy()
+    {
+        UserSocialDataManager.GetUserSocialDataManager().friendsSearchCompleteEvent -= ShowFriendPopup;
     }
     /// <summary>
     /// modalOpened is reset here so at most one purchase popup opens per pass: the ranked popup
@@ -112,12 +117,12 @@ public class MenuUIController : MonoSingleton<MenuUIController>
     }
 
     /// <summary>
-    /// status is not checked, so the bracket is copied from userStats whatever the request result
-    /// was.
+    /// The bracket is copied from userStats only when the request succeeded.
     /// </summary>
     void OnGetUserStats(UserStatsModel userStats, string status)
     {
-        UserRegistrationManager.Instance.PlayerLeaderboardBracket = userStats.leaderBoardBracket;
+        if (status == "success")
+            UserRegistrationManager.Instance.PlayerLeaderboardBracket = userStats.leaderBoardBracket;
 
         if (!modalOpened && showChallengeModal && userStats.gamesWon >= PopupManager.Instance.WinsBeforeChallengePopup)
         {

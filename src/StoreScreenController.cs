@@ -78,6 +78,7 @@ public class StoreScreenController : MonoSingleton<StoreScreenController>
     {
         IAPsManager.OnIAPPurchaseSucceeded -= OnPurchaseCompleted;
         IAPsManager.OnIAPPurchaseFailed -= OnPurchaseFailed;
+        centerOnChild.onCenter -= ObjectCentered;
 
         // reset the page to the first item
         centeredPanelIndex = 0;

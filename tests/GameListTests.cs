@@ -112,6 +112,24 @@ public class GameListTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    /// <summary>Issue 18: the screen shown and focus regained together, then focus regained while the
+    /// cards are still being built (in batches of 5): each fetch's cards replace the last's.</summary>
+    [Fact]
+    public void CompletedGamesShowOnceWhateverFetchesOverlap()
+    {
+        JObject[] records = Enumerable.Range(1, 7).Select(i => Games.Record("g" + i, "u1", 40, "u2", 20, Bob)).ToArray();
+        Server server = Games.SignedIn(Ann, s => s.On("GetCompletedGames", r => Server.ScriptData(new { completedGames = records })));
+        GamesTabUIController.Instance.ShowCompletedGames();
+        Engine.SetFocus(true);
+        World.Until(() => false, 1f);
+        Engine.SetFocus(true);
+        World.Until(() => false, 6f);
+
+        Assert.Equal(3, server.Sent("GetCompletedGames").Count);
+        Assert.Equal(7, Cards<CompletedGameCard>().Length);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     [Theory]
     [InlineData("WON", "u1", false, "win")]
     [InlineData("WON", "u2", false, "lose")]
@@ -216,10 +234,13 @@ public class GameListTests
         Assert.Null(Show.Loader());
     }
 
+    /// <summary>Issue 18: focus regained on the invitations reloads them; a decline still removes one card.</summary>
     [Fact]
     public void DeclineRemovesTheCard()
     {
         Server server = Invitations(Games.Invite("c1", Bob), Games.Invite("c2", Cy));
+        Engine.SetFocus(true);
+        World.Until(() => false, 0.5f);
 
         Cards<InviteCard>()[0].OnDeclineClicked();
         Assert.Equal(GameConstants.confirmGameRequestDecline + " | Yes | No", Show.Popup());
@@ -234,6 +255,22 @@ public class GameListTests
         World.Until(() => Cards<InviteCard>().Length == 0);
         Assert.True(World.Find<InvitesViewController>().defaultContent.activeSelf);
         Assert.False(GamesTabUIController.Instance.invitationsIndicator.activeSelf);
+        Assert.Null(Show.Loader());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>Issue 18: the invitations refused, or answered without a list: the loader goes.</summary>
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void InvitationsRefusedHideTheLoader(bool refused)
+    {
+        Server server = Games.SignedIn(Ann, s => Lists(s));
+        server.On("GetGamesByState", r => refused ? Server.Error(new { error = "timeout" }) : Server.ScriptData(new { }));
+        GamesTabUIController.Instance.ShowInvitations();
+        World.Until(() => false, 0.5f);
+
+        Assert.Empty(Cards<InviteCard>());
         Assert.Null(Show.Loader());
         Assert.Empty(Engine.Exceptions);
     }

@@ -244,6 +244,8 @@ public class MenuTests
         World.Until(() => Show.Popup() != null, 2f);
 
         Assert.Equal(popup, Show.Popup());
+        // Issue 18: the start's check and the focus regain leave one friend popup handler.
+        Assert.Single(UserSocialDataManager.GetUserSocialDataManager().friendsSearchCompleteEvent.GetInvocationList(), h => h.Target is MenuUIController);
         PopupManager.Instance.PressedButton(PopupManager.ButtonAction.Yes);
         World.Until(() => false, 0.5f);
         Assert.Equal(screen, Show.ActiveScreen());

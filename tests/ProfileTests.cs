@@ -339,6 +339,33 @@ public class ProfileTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    /// <summary>Issue 18: from a bracket that ranks Ann (out of its list: her card shows) to one where her rank
+    /// is 0 or she has no entry: her card goes and the list takes its room.</summary>
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void LeaderboardHidesThePlayersCardInABracketWithoutTheirRank(bool rankZero)
+    {
+        Server server = Games.SignedIn(Ann);
+        server.On("GetLeaderBoardEntriesByBracket", r =>
+        {
+            int bracket = (int)r.GetInt("BracketNumber");
+            object mine = bracket == 0 ? Entry(Ann, 9, 0) : rankZero ? Entry(Ann, 0, bracket) : null;
+            return Server.ScriptData(new { leaderboardEntries = new[] { Entry(Cid, 1, bracket) }, playerLeaderboardEntry = mine });
+        });
+        MenuUIController.Instance.ActivateLeaderboardTab();
+        Run(0.5f);
+        LeaderboardViewController board = World.Find<LeaderboardViewController>();
+        Assert.True(board.playerLeaderboardCard.gameObject.activeSelf);
+
+        board.SelectBracket("Gold");
+        Run(0.5f);
+
+        Assert.False(board.playerLeaderboardCard.gameObject.activeSelf);
+        Assert.Equal(94, board.leaderboardScrollPanel.bottomAnchor.absolute);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     [Theory]
     [InlineData(Friends, "Challenge")]
     [InlineData(FriendRequest, "Request pending")]

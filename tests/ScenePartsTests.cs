@@ -72,14 +72,16 @@ public class ScenePartsTests
         Assert.Equal(letterbox.BottomLetterbox.transform, tabbar.leftAnchor.target);
         Assert.Equal(new[] { 0f, 1f }, new[] { tabbar.leftAnchor.relative, tabbar.rightAnchor.relative });
 
-        // Store pages scale by their distance from the clip centre over the centre's x (ScaleScroll):
-        // one page right, the centred page shrinks to nothing and the farther ones grow.
+        // Store pages (200 apart) scale down with their distance from the clip centre over the clip
+        // width (ScaleScroll, 1080): the centred page full size, on the first page (centre 0) too.
         MenuUIController.Instance.ActivateStoreTab();
         World.Until(() => false, 0.2f);
+        System.Func<float[]> widths = () => World.Find<StoreScreenController>().GetComponentsInChildren<ScaleScroll>()
+            .Select(page => (float)System.Math.Round(page.transform.localScale.x * 1080)).ToArray();
+        Assert.Equal(new[] { 1080f, 880f, 680f, 480f, 280f }, widths());
         World.Find<StoreScreenController>().GoRight();
         World.Until(() => false, 0.1f);
-        Assert.Equal(new[] { 1f, 0f, 1f, 2f, 3f }, World.Find<StoreScreenController>().GetComponentsInChildren<ScaleScroll>()
-            .Select(page => page.transform.localScale.x));
+        Assert.Equal(new[] { 880f, 1080f, 880f, 680f, 480f }, widths());
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -136,11 +138,14 @@ public class ScenePartsTests
         search.SearchUserNameSubmit();
         World.Until(() => false, 0.5f);
         Assert.Equal(8, search.gridHandler.itemList.Count);
+        // A start position set on the grid (issue 18) moves no recycled row off its slot.
+        search.gridHandler.startPosition = new Vector3(30f, 40f, 0f);
 
         // Rows 0 and 1 leave the top: they come back as rows 8 and 9, the last, so page 2 is asked for.
         DragUp(search.gridHandler.scrollView, 320f);
 
         Assert.Equal(new[] { "item_8", "item_9" }, search.gridHandler.itemList.Take(2).Select(row => row.name));
+        Assert.Equal(search.gridHandler.itemList[7].transform.localPosition - new Vector3(0f, 150f, 0f), search.gridHandler.itemList[0].transform.localPosition);
         Assert.Equal("P8", search.gridHandler.itemList[0].GetComponent<UserConainerPopulateUiController>().userName.text);
         Assert.Equal(new[] { 1, 2 }, server.Sent("GetUsers").Select(r => (int)r.GetInt("offset")));
         Assert.Equal(20, search.gridHandler.listSize);
@@ -167,6 +172,9 @@ public class ScenePartsTests
     {
         JObject[] cards = Enumerable.Range(0, 52).Select(i => Games.Card("c" + i, new[] { "u1", "u2" }, new[] { i, 0 },
             Games.Player("u2", "Bob"), true)).ToArray();
+        cards[1]["gameMode"] = "CHALLENGE";
+        cards[1]["gameType"] = "UNRANKED";
+        cards[1]["boardSize"] = "15x21";
         Server server = Games.SignedIn(Games.Player("u1", "Ann"), s => s.On("GetGamesByState", r => Page(r, "gameCards", cards)));
         GenericTableHandler table = World.Find<OnGoingGamesController>().gridHandler;
         Assert.Equal(8, table.itemList.Count);
@@ -176,6 +184,9 @@ public class ScenePartsTests
         GameObject recycled = table.itemList[1];
         Assert.Equal("item_9", recycled.name);
         Assert.Equal("9 vs 0", recycled.GetComponent<GameCard>().scoresLabel.text);
+        // Issue 18: game 9's labels, none of game 1's (a challenge, unranked, 15x21) that the card showed.
+        GameCard card = recycled.GetComponent<GameCard>();
+        Assert.Equal(new[] { "Dictionary", "Ranked", "15x15" }, new[] { card.gameMode.text, card.gameType.text, card.boardSize.text });
         // Under the card before it: one card height lower.
         Assert.Equal(table.itemList[0].transform.localPosition.y - 250f, recycled.transform.localPosition.y);
 
