@@ -30,6 +30,9 @@ public class BoardExpander : MonoBehaviour {
 	{
 		m_ScrollResetPosition = boardScroll.transform.localPosition;
 		
+		// A pinch leaves the doubled scale in the tween, so the scale taken on an earlier enable
+		// goes back first.
+		if (!m_NormalMagnificationVector.Equals(Vector3.zero)) boardTween.to = m_NormalMagnificationVector;
 		m_NormalMagnificationVector = boardTween.to;
 		// Pinch zoom uses twice the tween's configured scale; tap zoom uses the scale as set in
 		// the inspector.

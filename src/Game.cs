@@ -169,6 +169,7 @@ public class Game
             // stays unchanged.
             if (playerData[0].turnAction == "SKIP" && playerData[1].turnAction == "SKIP") // both players skipped
             {
+                ids.Clear();
                 ids.Add(players[0]);
                 ids.Add(players[1]);
                 gameAction = "DRAW";

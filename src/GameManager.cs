@@ -185,15 +185,15 @@ public class GameManager
 			}
 			else if (field.FieldType == typeof(List<string>) || field.FieldType == typeof(string[]))
 			{
-				field.SetValue(serializeData, (field.FieldType == typeof(List<string>)) ? gsData.GetStringList(field.Name) : gsData.GetStringList(field.Name).ToArray());
+				field.SetValue(serializeData, (field.FieldType == typeof(List<string>)) ? gsData.GetStringList(field.Name) : gsData.GetStringList(field.Name)?.ToArray());
 			}
 			else if (field.FieldType == typeof(List<int>) || field.FieldType == typeof(int[]))
 			{
-				field.SetValue(serializeData, (field.FieldType == typeof(List<int>)) ? gsData.GetIntList(field.Name) : gsData.GetIntList(field.Name).ToArray());
+				field.SetValue(serializeData, (field.FieldType == typeof(List<int>)) ? gsData.GetIntList(field.Name) : gsData.GetIntList(field.Name)?.ToArray());
 			}
 			else if (field.FieldType == typeof(List<float>) || field.FieldType == typeof(float[]))
 			{
-				field.SetValue(serializeData, (field.FieldType == typeof(List<float>)) ? gsData.GetFloatList(field.Name) : gsData.GetFloatList(field.Name).ToArray());
+				field.SetValue(serializeData, (field.FieldType == typeof(List<float>)) ? gsData.GetFloatList(field.Name) : gsData.GetFloatList(field.Name)?.ToArray());
 			}
 			else if (field.FieldType.IsClass && !field.FieldType.IsGenericType && !field.FieldType.IsArray)
 			{

@@ -82,10 +82,10 @@ public class GameOverPanel : MonoBehaviour {
 		gameObject.SetActive(true);
 		playersInfo = players;
 		SetView(gameOverType);
-		SetData(currentGame);
+		MonoSingleton<LoadingManager>.Instance.ShowLoading(false, "Please wait...");
 		// The record fetch started in SetData shows its own loading indicator again and hides it
 		// in its callback.
-		MonoSingleton<LoadingManager>.Instance.ShowLoading(false, "Please wait...");
+		SetData(currentGame);
 	}
 	
 	void SetData(Game currentGame)
@@ -297,6 +297,7 @@ public class GameOverPanel : MonoBehaviour {
 		tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
 		tex.Apply();
 		byte[] screenshot = tex.EncodeToPNG();
+		Destroy(tex);
 		WWWForm wwwForm = new WWWForm();
 		// Time.time in the name gives each upload in a session a distinct file name.
 		string picName = "POW_" + Time.time + ".png";
@@ -541,6 +542,8 @@ public class GameOverPanel : MonoBehaviour {
 					}
 					else
 					{
+						// No invite went out, so the rematch button works again.
+						rematchSent = false;
 						if (response.HasErrors)
 						{
 							if (response.Errors.GetString("error") == "timeout")

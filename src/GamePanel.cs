@@ -78,6 +78,13 @@ public class GamePanel : MonoBehaviour
         MonoSingleton<PopupManager>.Instance.pressedButton -= ChallengeConfirmation;
         MonoSingleton<PopupManager>.Instance.pressedButton -= ResignConfirmation;
     }
+    private void OnDestroy()
+    {
+        // The pass and submit confirmations are let go only when the panel is gone, as their
+        // popup may still be answered after the panel is enabled again.
+        MonoSingleton<PopupManager>.Instance.pressedButton -= PassPopupConfirmation;
+        MonoSingleton<PopupManager>.Instance.pressedButton -= ProceedWithSubmit;
+    }
     public void Play()
     {
         SoundManager.instance.PlaySound(46);

@@ -92,8 +92,8 @@ public class GamePlayAnimationController : MonoBehaviour
     {
         InitializeBoardSize();
 
-        // Only the last pass of the inner loop decides the flag, so a letter is matched against
-        // the final entry of lettersToAnimate alone.
+        // The inner loop stops at the first entry of lettersToAnimate that matches, so a matched
+        // letter gets no fixed tile.
         bool flag = false;
 
         // Index false is taken as this player and true as the opponent; both last-turn states are
@@ -111,6 +111,7 @@ public class GamePlayAnimationController : MonoBehaviour
                         if (lettersToAnimate[i].rowIndex == players_LastTurnBoardState[j].rowIndex && lettersToAnimate[i].columnIndex == players_LastTurnBoardState[j].columnIndex && lettersToAnimate[i].owner == players_LastTurnBoardState[j].owner && lettersToAnimate[i].letter == players_LastTurnBoardState[j].letter)
                         {
                             flag = false;
+                            break;
                         }
                         else
                         {
@@ -141,6 +142,7 @@ public class GamePlayAnimationController : MonoBehaviour
                         if (lettersToAnimate[i].rowIndex == opp_LastTurnBoardState[j].rowIndex && lettersToAnimate[i].columnIndex == opp_LastTurnBoardState[j].columnIndex && lettersToAnimate[i].owner == opp_LastTurnBoardState[j].owner && lettersToAnimate[i].letter == opp_LastTurnBoardState[j].letter)
                         {
                             flag = false;
+                            break;
                         }
                         else
                         {
@@ -337,6 +339,8 @@ public class GamePlayAnimationController : MonoBehaviour
     {
         for (int i = 0; i < m_ToggleTiles.Count; i++)
         {
+            // Pairs the blinking left out (a tile with no alpha tween) are skipped here too.
+            if (m_ToggleTiles[i].tile1.tweenAlpha == null || m_ToggleTiles[i].tile2.tweenAlpha == null) continue;
             m_ToggleTiles[i].tile1.tweenAlpha.value = 1;
             m_ToggleTiles[i].tile2.tweenAlpha.value = 1;
             m_ToggleTiles[i].tile1.tweenAlpha.enabled = false;
@@ -434,12 +438,12 @@ public class GamePlayAnimationController : MonoBehaviour
 
             if (lastIndexRight >= 0)
             {
-                m_LoseTiles[lastIndexRight].ShowMotionLines(1);
+                m_LoseTiles[m_LoseTiles.Count / 2 + lastIndexRight].ShowMotionLines(1);
             }
 
             if (lastIndexDown >= 0)
             {
-                m_LoseTiles[lastIndexDown].ShowMotionLines(2);
+                m_LoseTiles[m_LoseTiles.Count / 2 + lastIndexDown].ShowMotionLines(2);
             }
 
             if (lastIndexLeft >= 0)
@@ -489,9 +493,9 @@ public class GamePlayAnimationController : MonoBehaviour
 
     private IEnumerator CR_AnimateWinTiles(float waitTime = 0.75f)
     {
-        // Runs two pulse passes: count 0 and 1 animate, and the call at count 2 ends the sequence
-        // and cleans up.
-        if (m_WinTileAnimateCount <= 1)
+        // Runs two pulse passes: count 0 and 1 animate, and the call at count 2 (or with no winning
+        // tiles, the first call) ends the sequence and cleans up.
+        if (m_WinTileAnimateCount <= 1 && m_WinTiles.Count > 0)
         {
             IsWinAnimationRunning = true;
             yield return new WaitForSeconds(waitTime);

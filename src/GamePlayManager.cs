@@ -115,6 +115,12 @@ public class GamePlayManager : MonoBehaviour
         PopupManager.Instance.pressedButton -= OnGameOverPopupOkClicked;
     }
 
+    void OnDestroy()
+    {
+        // A reply to the opponent details request that comes after the scene closed finds no handler.
+        UserRegistrationManager.OnUserReceived -= OpponentDetailsrecieved;
+    }
+
     /// <summary>
     /// Stores the ids as statics and then reloads the game scene, whose Start picks them up.
     /// </summary>

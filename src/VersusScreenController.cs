@@ -77,6 +77,12 @@ public class VersusScreenController : MonoBehaviour
         DownloadAndCacheImages.instance.ImageDownloaded -= OnImageDownloaded;
     }
 
+    void OnDestroy()
+    {
+        // A profile reply that comes after the screen is gone finds no handler.
+        UserRegistrationManager.OnUserReceived -= OpponentDetailsrecieved;
+    }
+
 
     public static void SaveDataAndShowVersusScreen(string id, GamePlayManager.PlayersInfo info, bool matchMaking, string mode, string type, string board, bool instantiated = false
         )

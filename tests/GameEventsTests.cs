@@ -186,6 +186,8 @@ public class GameEventsTests
         Assert.True(World.Until(() => gpm.gameplayAnimationController.IsLoseAnimationRunning, 2f));
         Assert.True(World.Until(() => !Animating(gpm) && !panel.showingMessages, 10f));
         Assert.Null(Show.Popup());
+        // No second tile was laid under a letter that flew off (issue 19).
+        Assert.Equal("GOD", string.Concat(gpm.rackController.rackTilesOnBoard.Select(t => t.rackLetter.letter).Where("GOD".Contains)));
         Assert.False(panel.challengeButton_15x15.gameObject.activeSelf);
         Assert.True(panel.nextMoveButton_15x15.gameObject.activeSelf);
         Assert.Equal("Bob's challenge failed", panel.inGameMessagesLabel.text);
@@ -407,6 +409,13 @@ public class GameEventsTests
         World.Until(() => false, 1f);
         Input.SetTouches();
         Assert.Equal(4f, board.transform.localScale.x);
+
+        // Issue 19: disabled and enabled again after the pinch, a tap zooms as before.
+        expander.enabled = false;
+        expander.enabled = true;
+        board.SendMessage("OnDoubleClick");
+        World.Until(() => false, 1f);
+        Assert.Equal(new Vector3(2f, 2f, 1f), board.transform.localScale);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -150,6 +150,25 @@ public class GamePlayTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    /// <summary>Issue 19: both passed this round: the draw names each player once; a game read back from the
+    /// form a turn sends it in keeps its unset arrays unset.</summary>
+    [Fact]
+    public void BothPassedIsADrawForEachPlayerOnceAndTheGameReadsBack()
+    {
+        JObject game = Games.Game("c1", "u1", "u2", played: new[] { "u1", "u2" });
+        Games.Turn(game, 0, "SKIP", 0, new string[0], "CATSDOG");
+        Games.Turn(game, 1, "SKIP", 0, new string[0], "CATSDOG");
+        Game current = Match.Open(game, out Server server).currentGame;
+        current.CalculateTurnWinner();
+        World.Until(() => Match.Turns(server).Length > 0, 2f);
+        Assert.Equal("UpdateGameTurn DRAW", Match.LastTurn(server, out JObject turn));
+        Assert.Equal(new[] { "u1", "u2" }, turn["PlayerIds"]["ids"].ToObject<string[]>());
+
+        Game back = (Game)GameManager.GSDataToObject(GameManager.ObjectToGSData(new Game { id = "c1", activeTurnNumber = 2 }));
+        Assert.Equal(new object[] { "c1", 2, null, null }, new object[] { back.id, back.activeTurnNumber, back.players, back.pool });
+        Assert.Empty(Engine.Exceptions);
+    }
+
     // ---- 6. challenge mode: both have played; Ann challenges Bob's word, or goes on ----
 
     [Theory]
