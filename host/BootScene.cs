@@ -1,5 +1,6 @@
 // Scene 0, "LoginScene": the managers that live for the whole run (root objects: MonoSingleton keeps
 // them across scene loads), the prefabs they instantiate, and the sign-in panels under "UI Root".
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class BootScene
@@ -41,7 +42,8 @@ public static class BootScene
         Scenes.CsvReader();
 
         GameObject uiRoot = Kit.Obj("UI Root");
-        uiRoot.AddComponent<ScreenTransitionManager>().myUIRoot = uiRoot.transform;
+        ScreenTransitionManager transitions = uiRoot.AddComponent<ScreenTransitionManager>();
+        transitions.myUIRoot = uiRoot.transform;
         Kit.Obj("LoadingScreen", uiRoot).AddComponent<IamPanel>();
 
         TutorialUIController tutorial = Kit.Panel<TutorialUIController>("OnboardingTutorial", uiRoot);
@@ -52,7 +54,11 @@ public static class BootScene
         // AuthenticateUser reads the typed email from the input's label.
         landing.emailId = Kit.Obj<UIInput>("EmailInput", landing.gameObject);
         landing.emailId.label = Kit.Obj<UILabel>("EmailLabel", landing.emailId.gameObject);
-        Kit.Panel<ForgotPasswordController>("ForgotPasswordScreen", uiRoot);
+        // Destroyed when left (ForgotPasswordController.ChangeToBoardingScreen): it comes from a prefab.
+        ForgotPasswordController forgot = Kit.Prefab<ForgotPasswordController>("ForgotPasswordScreen");
+        forgot.gameObject.AddComponent<IamPanel>();
+        MenuScene.Widgets(forgot);
+        transitions.listOfPanelPrefabs = new List<GameObject> { forgot.gameObject };
 
         CreateProfileUIController profile = Kit.Panel<CreateProfileUIController>("ProfileEditScreen", uiRoot);
         profile.uploadButton = Kit.Obj<UIButton>("UploadButton", profile.gameObject);

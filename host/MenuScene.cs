@@ -446,7 +446,7 @@ public static class MenuScene
     /// <summary>For a prefab's component: each empty inspector field of a widget type (GameObject, an
     /// engine or NGUI component, ProfileFrame) gets a child of its own named after the field; texture
     /// fields get the default picture. Fields pointing at the game's other components are set by hand.</summary>
-    static void Widgets(Component owner)
+    public static void Widgets(Component owner)
     {
         Assembly engine = typeof(GameObject).Assembly;
         for (Type t = owner.GetType(); t != null && t.Assembly != engine; t = t.BaseType)

@@ -220,6 +220,11 @@ public class AccountTests
 
         forgot.ChangeToBoardingScreen();
         Assert.Equal("BoardingScreen", Show.ActiveScreen());
+        // The screen was destroyed on leaving: opening it again shows the request form afresh.
+        World.Find<LandingScreenUIController>().ForgotPasswordClicked();
+        World.Until(() => Show.ActiveScreen() == "ForgotPasswordScreen");
+        Assert.Equal("Forgot password?", World.Find<ForgotPasswordController>().headingLabel.text);
+        Assert.True(World.Find<ForgotPasswordController>().submitButton.activeSelf);
         Assert.Empty(Engine.Exceptions);
     }
 
