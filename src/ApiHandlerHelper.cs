@@ -2,7 +2,7 @@ using System.Collections;
 using System;
 
 /// <summary>
-/// Holds the arguments of a deferred request; callingObj keeps T so the request can be replayed
+/// Holds the arguments of a deferred request; responseType keeps T so the request can be replayed
 /// through reflection.
 /// </summary>
 public class ApiHandlerHelper {
@@ -11,12 +11,12 @@ public class ApiHandlerHelper {
 	public Hashtable hashtable;
 	public string endUrl;
 	public bool ifHeaderRequired;
-	public Type callingObj;
+	public Type responseType;
 	public byte[] imageData;
 
 	public void StoreGenerticType<T>()
 	{
-		callingObj = typeof(T);
+		responseType = typeof(T);
 	}
 
 	public ApiHandlerHelper(BaseManager manager, Hashtable hashTable, string endUrl, bool ifHeaderRequired, byte[] data = null)

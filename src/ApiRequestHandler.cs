@@ -237,7 +237,7 @@ public class ApiRequestHandler : MonoBehaviour {
 			//			Relaxing compiler here using reflection. Make sure we alwasys Hit API manually
 			typeof(ApiRequestHandler)
 				.GetMethod("HitApi", new Type[]{ typeof(Hashtable), typeof(BaseManager), typeof(string), typeof(bool), typeof(byte[]) })
-				.MakeGenericMethod(helper.callingObj)
+				.MakeGenericMethod(helper.responseType)
 				.Invoke(this, new object[]{ helper.hashtable, helper.manager, helper.endUrl, helper.ifHeaderRequired, helper.imageData });
 		}
 	}

@@ -144,9 +144,9 @@ public class CompletedGamesController : MonoBehaviour
     /// <returns>The game card images loading routine.</returns>
     private IEnumerator CR_LoadGameCardImages()
     {
-        foreach (CompletedGameCard record in completedGameCards)
+        foreach (CompletedGameCard card in completedGameCards)
         {
-            record.LoadCardImages();
+            card.LoadCardImages();
             // Half a second between image loads, so a batch of 5 takes about 2.5 seconds before
             // the next batch begins.
             yield return new WaitForSeconds(0.5f);

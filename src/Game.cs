@@ -76,8 +76,8 @@ public class Game
     public void SubmitPlayerTurn(string action, int score = 0, List<GameBoardLetter> letters = null, List<int> rackLeft = null, List<string> words = null)
     {
         WordSubmitted(action);
-        LettersContainer LetterContainerTemp = new LettersContainer();
-        LetterContainerTemp.letters = letters;
+        LettersContainer lettersContainer = new LettersContainer();
+        lettersContainer.letters = letters;
         GSRequestData turnRackRequestData = new GSRequestData();
         turnRackRequestData.AddNumberList("turnRack",rackLeft);
         GSRequestData turnWordMadeRequestData = new GSRequestData();
@@ -87,7 +87,7 @@ public class Game
             .Set_ChallengeId(id)
             .Set_Action(action)
             .Set_Score(score)
-            .Set_TurnBoardState(GameManager.ObjectToGSData(LetterContainerTemp))
+            .Set_TurnBoardState(GameManager.ObjectToGSData(lettersContainer))
             .Set_TurnRack(turnRackRequestData)
             .Set_TurnWordsMade(turnWordMadeRequestData)
             .Set_FromDevice("YES")
@@ -241,15 +241,15 @@ public class Game
     /// </summary>
     public void GameOver(string action = "GAME_OVER")
     {
-        var rackValues = new GSRequestData();
+        var emptyData = new GSRequestData();
         new LogEventRequest_UpdateGameTurn()
             .Set_ChallengeId(id)
             .Set_Action(action)
             .Set_NumOfLettersToReplace(0)
-            .Set_Board(rackValues)
-            .Set_Rack(rackValues)
+            .Set_Board(emptyData)
+            .Set_Rack(emptyData)
             .Set_Score(0)
-            .Set_PlayerIds(rackValues)
+            .Set_PlayerIds(emptyData)
             .SetDurable(true)
             .Send((response) =>
             {
@@ -383,9 +383,9 @@ public class Game
     {
         if (challengeOpponent)
         {
-            GamePlayManager GameManager = GameObject.Find("GamePlayManager").GetComponent<GamePlayManager>();
+            GamePlayManager gamePlayManager = GameObject.Find("GamePlayManager").GetComponent<GamePlayManager>();
             // Checks the words the opponent made on their last turn.
-            bool validate = GameManager.word.IfWordsAreValid(playerData[GetPlayerIndex(other: true)].turnWordsMade);
+            bool validate = gamePlayManager.word.IfWordsAreValid(playerData[GetPlayerIndex(other: true)].turnWordsMade);
             if (!validate) // current player is wrong
             {
                 // An invalid word removes the opponent's tiles from this turn. A valid word

@@ -150,56 +150,56 @@ public class GameManager
 			Debug.LogError("Missing type Data Cannot Deserialize");
 			return null;
 		}
-		Type gameObjectType = Type.GetType(gsData.GetString("type"));
-		if (gameObjectType == null || !expectedType.IsAssignableFrom(gameObjectType))
+		Type objectType = Type.GetType(gsData.GetString("type"));
+		if (objectType == null || !expectedType.IsAssignableFrom(objectType))
 		{
 			Debug.LogError("Unexpected type Data Cannot Deserialize");
 			return null;
 		}
-		object serializeData = Activator.CreateInstance(gameObjectType);
+		object result = Activator.CreateInstance(objectType);
 
 
-		foreach (var field in gameObjectType.GetFields())
+		foreach (var field in objectType.GetFields())
 		{
 			if (field.IsNotSerialized)
 				continue;
 			if (field.FieldType == typeof(string))
 			{
-				field.SetValue(serializeData, gsData.GetString(field.Name));
+				field.SetValue(result, gsData.GetString(field.Name));
 			}
 			else if (field.FieldType == typeof(int))
 			{
-				field.SetValue(serializeData, (int)(gsData.GetNumber(field.Name).Value));
+				field.SetValue(result, (int)(gsData.GetNumber(field.Name).Value));
 			}
 			else if (field.FieldType == typeof(float))
 			{
-				field.SetValue(serializeData, (float)(gsData.GetFloat(field.Name).Value));
+				field.SetValue(result, (float)(gsData.GetFloat(field.Name).Value));
 			}
 			else if (field.FieldType == typeof(bool))
 			{
-				field.SetValue(serializeData, gsData.GetBoolean(field.Name));
+				field.SetValue(result, gsData.GetBoolean(field.Name));
 			}
 			else if (field.FieldType == typeof(DateTime))
 			{
-				field.SetValue(serializeData, gsData.GetDate(field.Name));
+				field.SetValue(result, gsData.GetDate(field.Name));
 			}
 			else if (field.FieldType == typeof(List<string>) || field.FieldType == typeof(string[]))
 			{
-				field.SetValue(serializeData, (field.FieldType == typeof(List<string>)) ? gsData.GetStringList(field.Name) : gsData.GetStringList(field.Name)?.ToArray());
+				field.SetValue(result, (field.FieldType == typeof(List<string>)) ? gsData.GetStringList(field.Name) : gsData.GetStringList(field.Name)?.ToArray());
 			}
 			else if (field.FieldType == typeof(List<int>) || field.FieldType == typeof(int[]))
 			{
-				field.SetValue(serializeData, (field.FieldType == typeof(List<int>)) ? gsData.GetIntList(field.Name) : gsData.GetIntList(field.Name)?.ToArray());
+				field.SetValue(result, (field.FieldType == typeof(List<int>)) ? gsData.GetIntList(field.Name) : gsData.GetIntList(field.Name)?.ToArray());
 			}
 			else if (field.FieldType == typeof(List<float>) || field.FieldType == typeof(float[]))
 			{
-				field.SetValue(serializeData, (field.FieldType == typeof(List<float>)) ? gsData.GetFloatList(field.Name) : gsData.GetFloatList(field.Name)?.ToArray());
+				field.SetValue(result, (field.FieldType == typeof(List<float>)) ? gsData.GetFloatList(field.Name) : gsData.GetFloatList(field.Name)?.ToArray());
 			}
 			else if (field.FieldType.IsClass && !field.FieldType.IsGenericType && !field.FieldType.IsArray)
 			{
 				if(gsData.GetGSData(field.Name) != null)
 				{
-					field.SetValue(serializeData, GSDataToObject(gsData.GetGSData(field.Name), field.FieldType));
+					field.SetValue(result, GSDataToObject(gsData.GetGSData(field.Name), field.FieldType));
 				}
 
 			}
@@ -216,7 +216,7 @@ public class GameManager
 					object GetObject = GSDataToObject(data, listElementType);
 					list.Add(GetObject);
 				}
-				field.SetValue(serializeData, list);
+				field.SetValue(result, list);
 			}
 			else if (field.FieldType.IsArray)
 			{
@@ -226,18 +226,18 @@ public class GameManager
 
 				var dataArray = Array.CreateInstance(field.FieldType.GetElementType(), arrData.Count);
 
-				object[] dataArr = new object[arrData.Count];
+				object[] elements = new object[arrData.Count];
 				for(int i = 0; i < arrData.Count ; i++)
 				{
-					dataArr[i] = GSDataToObject(arrData[i], field.FieldType.GetElementType());
+					elements[i] = GSDataToObject(arrData[i], field.FieldType.GetElementType());
 				}
 
-				 Array.Copy(dataArr, dataArray, dataArr.Length);
+				 Array.Copy(elements, dataArray, elements.Length);
 
-				field.SetValue(serializeData, dataArray);
+				field.SetValue(result, dataArray);
 			}
 		}
-		return serializeData;
+		return result;
 	}
 
 }

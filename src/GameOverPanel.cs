@@ -173,61 +173,61 @@ public class GameOverPanel : MonoBehaviour {
 	
 	void ShowRecordData()
 	{
-		GameOverDataContainer winnerContainer, looserContainer;
-		PlayerType winnerPlayerType = new PlayerType(), looserPlayerType = new PlayerType();
-		// Container 1 always shows the local user: if the user won, the winner record goes there,
-		// otherwise the record named looser does, so "winner" here means the local player.
+		GameOverDataContainer playerContainer, opponentContainer;
+		PlayerType playerRecord = new PlayerType(), opponentRecord = new PlayerType();
+		// The local player's record is the winner one if the user won, and the record named looser
+		// otherwise; it goes in container 1 when the user won and in container 2 when not.
 		if (gameRecord.winner.id.Equals(MonoSingleton<UserRegistrationManager>.Instance.currentUser.userId))
 		{
-			winnerPlayerType = gameRecord.winner;
-			looserPlayerType = gameRecord.looser;
-			winnerContainer = gameOverDataContainer1;
-			looserContainer = gameOverDataContainer2;
+			playerRecord = gameRecord.winner;
+			opponentRecord = gameRecord.looser;
+			playerContainer = gameOverDataContainer1;
+			opponentContainer = gameOverDataContainer2;
 		}
 		else
 		{
-			winnerPlayerType = gameRecord.looser;
-			looserPlayerType = gameRecord.winner;
-			winnerContainer = gameOverDataContainer2;
-			looserContainer = gameOverDataContainer1;
+			playerRecord = gameRecord.looser;
+			opponentRecord = gameRecord.winner;
+			playerContainer = gameOverDataContainer2;
+			opponentContainer = gameOverDataContainer1;
 		}
 
-		winnerContainer.SetBgColor(playerColor);
-		looserContainer.SetBgColor(opponentcolor);
+		playerContainer.SetBgColor(playerColor);
+		opponentContainer.SetBgColor(opponentcolor);
 
 		var isPlayerRankedUnlocked = true;
-		var isFriendRankedUnlocked = true;
+		var isOpponentRankedUnlocked = true;
 		// Only RANKED games read the unlock flags; other game types always show as unlocked.
 		if (gameRecord.gameType == "RANKED")
 		{
-			isPlayerRankedUnlocked = winnerPlayerType.rankedUnlocked;
-			isFriendRankedUnlocked = looserPlayerType.rankedUnlocked;
+			isPlayerRankedUnlocked = playerRecord.rankedUnlocked;
+			isOpponentRankedUnlocked = opponentRecord.rankedUnlocked;
 		}
 
-		looserContainer.GetBracket(playersInfo.opponentId, (userstats, status) =>
+		opponentContainer.GetBracket(playersInfo.opponentId, (userstats, status) =>
 		{
-			winnerContainer.profileFrame.SetFrame(MonoSingleton<UserRegistrationManager>.Instance.PlayerLeaderboardBracket);
+			playerContainer.profileFrame.SetFrame(MonoSingleton<UserRegistrationManager>.Instance.PlayerLeaderboardBracket);
 		});
-		winnerContainer.SetData(playersInfo.playersName, winnerPlayerType.rankBefore.ToString(), winnerPlayerType.rankAfter.ToString(),
-		                        winnerPlayerType.score.ToString(), winnerPlayerType.ratingBefore, winnerPlayerType.ratingAfter, gameRecord.gameType, 
+		playerContainer.SetData(playersInfo.playersName, playerRecord.rankBefore.ToString(), playerRecord.rankAfter.ToString(),
+		                        playerRecord.score.ToString(), playerRecord.ratingBefore, playerRecord.ratingAfter, gameRecord.gameType, 
 		                        gameRecord.turnNumber, isPlayerRankedUnlocked);
 
-		looserContainer.SetData(playersInfo.opponentsName, looserPlayerType.rankBefore.ToString(), looserPlayerType.rankAfter.ToString(),
-		                         looserPlayerType.score.ToString(), looserPlayerType.ratingBefore, looserPlayerType.ratingAfter, gameRecord.gameType, 
-		                         gameRecord.turnNumber, isFriendRankedUnlocked);
+		opponentContainer.SetData(playersInfo.opponentsName, opponentRecord.rankBefore.ToString(), opponentRecord.rankAfter.ToString(),
+		                         opponentRecord.score.ToString(), opponentRecord.ratingBefore, opponentRecord.ratingAfter, gameRecord.gameType, 
+		                         gameRecord.turnNumber, isOpponentRankedUnlocked);
 		
 		if (!playersInfo.playerPicUrl.Equals(string.Empty))
 		{
-			winnerContainer.DownloadProfilePic(playersInfo.playerPicUrl, playersInfo.playerId);
+			playerContainer.DownloadProfilePic(playersInfo.playerPicUrl, playersInfo.playerId);
 		}
 		if (!playersInfo.opponentPicUrl.Equals(string.Empty))
 		{
-			looserContainer.DownloadProfilePic(playersInfo.opponentPicUrl, playersInfo.opponentId);
+			opponentContainer.DownloadProfilePic(playersInfo.opponentPicUrl, playersInfo.opponentId);
 		}
 
 		// Stores the post-match ratings of the local player and the opponent for the next match.
-		GamePlayManager.info.playerRating = winnerPlayerType.ratingAfter;
-		GamePlayManager.info.opponentRating = looserPlayerType.ratingAfter;
+		GamePlayManager.info.playerRating = playerRecord.ratingAfter;
+		GamePlayManager.info.opponentRating = opponentRecord.ratingAfter;
 	}
 
 	void ShowGameTypeScreen(bool won, bool lost, bool draw)

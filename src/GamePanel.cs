@@ -140,7 +140,7 @@ public class GamePanel : MonoBehaviour
     public void Shuffle()
     {
         SoundManager.instance.PlaySound(50);
-        List<RackTile> newTiles = new List<RackTile>();
+        List<RackTile> tilesOnRack = new List<RackTile>();
         if (gameplayManager.currentGame.boardSize == "15x15")
         {
             // Only tiles still parented to the rack are shuffled. For 15x21 the rack is split
@@ -150,7 +150,7 @@ public class GamePanel : MonoBehaviour
                 Debug.Log(gameplayManager.rackController.rackTiles[i].transform.parent.name);
                 if (gameplayManager.rackController.rackTiles[i].transform.parent == gameplayManager.rackController.rackParent_15x15.transform)
                 {
-                    newTiles.Add(gameplayManager.rackController.rackTiles[i]);
+                    tilesOnRack.Add(gameplayManager.rackController.rackTiles[i]);
                 }
             }
         }
@@ -160,19 +160,19 @@ public class GamePanel : MonoBehaviour
             {
                 if (gameplayManager.rackController.rackTiles[i].transform.parent == gameplayManager.rackController.rackParent_15x21.transform || gameplayManager.rackController.rackTiles[i].transform.parent == gameplayManager.rackController.rackParent_15x21_2.transform)
                 {
-                    newTiles.Add(gameplayManager.rackController.rackTiles[i]);
+                    tilesOnRack.Add(gameplayManager.rackController.rackTiles[i]);
                 }
             }
         }
         // A temporary GameObject holds one tile's localPosition during each swap and is destroyed
         // after the loop. Every tile is swapped with a random index, which may be itself.
         GameObject swapHelper = new GameObject();
-        for (int i = 0; i < newTiles.Count; i++)
+        for (int i = 0; i < tilesOnRack.Count; i++)
         {
-            int newIndex = UnityEngine.Random.Range(0, newTiles.Count);
-            swapHelper.transform.localPosition = newTiles[i].transform.localPosition;
-            newTiles[i].transform.localPosition = newTiles[newIndex].transform.localPosition;
-            newTiles[newIndex].transform.localPosition = swapHelper.transform.localPosition;
+            int newIndex = UnityEngine.Random.Range(0, tilesOnRack.Count);
+            swapHelper.transform.localPosition = tilesOnRack[i].transform.localPosition;
+            tilesOnRack[i].transform.localPosition = tilesOnRack[newIndex].transform.localPosition;
+            tilesOnRack[newIndex].transform.localPosition = swapHelper.transform.localPosition;
         }
         Destroy(swapHelper);
         // Reposition runs after the positions are swapped. The 15x21 rack then also needs

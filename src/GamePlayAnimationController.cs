@@ -94,7 +94,7 @@ public class GamePlayAnimationController : MonoBehaviour
 
         // The inner loop stops at the first entry of lettersToAnimate that matches, so a matched
         // letter gets no fixed tile.
-        bool flag = false;
+        bool createFixedTile = false;
 
         // Index false is taken as this player and true as the opponent; both last-turn states are
         // rebuilt as fixed tiles before the temporary tiles go on top.
@@ -110,16 +110,16 @@ public class GamePlayAnimationController : MonoBehaviour
                     {
                         if (lettersToAnimate[i].rowIndex == players_LastTurnBoardState[j].rowIndex && lettersToAnimate[i].columnIndex == players_LastTurnBoardState[j].columnIndex && lettersToAnimate[i].owner == players_LastTurnBoardState[j].owner && lettersToAnimate[i].letter == players_LastTurnBoardState[j].letter)
                         {
-                            flag = false;
+                            createFixedTile = false;
                             break;
                         }
                         else
                         {
-                            flag = true;
+                            createFixedTile = true;
                         }
                     }
 
-                    if (flag)
+                    if (createFixedTile)
                     {
                         // Letters from that turn that do not match are placed as fixed tiles so
                         // they stay on the board under the flying ones.
@@ -141,16 +141,16 @@ public class GamePlayAnimationController : MonoBehaviour
                     {
                         if (lettersToAnimate[i].rowIndex == opp_LastTurnBoardState[j].rowIndex && lettersToAnimate[i].columnIndex == opp_LastTurnBoardState[j].columnIndex && lettersToAnimate[i].owner == opp_LastTurnBoardState[j].owner && lettersToAnimate[i].letter == opp_LastTurnBoardState[j].letter)
                         {
-                            flag = false;
+                            createFixedTile = false;
                             break;
                         }
                         else
                         {
-                            flag = true;
+                            createFixedTile = true;
                         }
                     }
 
-                    if (flag)
+                    if (createFixedTile)
                     {
                         gameplayManager.rackController.CreateFixedTiles(opp_LastTurnBoardState[j]);
                     }

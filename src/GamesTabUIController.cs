@@ -164,10 +164,10 @@ public class GamesTabUIController : MonoSingleton<GamesTabUIController>
             // A failed reply has no script data to count.
             if (response.HasErrors)
                 return;
-            var inviteCards = JsonConvert.DeserializeObject<InviteCardResponse>(response.ScriptData.JSON);
-            if (inviteCards.inviteCards != null)
+            var inviteCardResponse = JsonConvert.DeserializeObject<InviteCardResponse>(response.ScriptData.JSON);
+            if (inviteCardResponse.inviteCards != null)
             {
-                PopupManager.Instance.ShowInvitePopup(inviteCards.inviteCards.Count);
+                PopupManager.Instance.ShowInvitePopup(inviteCardResponse.inviteCards.Count);
             }
         });
     }

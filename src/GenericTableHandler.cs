@@ -165,9 +165,9 @@ public class GenericTableHandler : AbstractUpdateScroll
             // Populate first, because prefabType may change with the data and that sets the height
             // used below.
             mainUiHandler.PopulateScrollItemWithData(obj, (bottomElement));
-            int i = obj.GetComponent<ScrollItemPositionTracker>().prefabType;
+            int prefabType = obj.GetComponent<ScrollItemPositionTracker>().prefabType;
 
-            obj.transform.localPosition = new Vector3(startPosition.x, topY - offsetY - itemPrefabHeight[i] / 2 - (float)offset, 0);
+            obj.transform.localPosition = new Vector3(startPosition.x, topY - offsetY - itemPrefabHeight[prefabType] / 2 - (float)offset, 0);
 
             bottomGameObject = obj;
             // Finds the new top item by name, so items must be named "item_" plus their row index.
@@ -187,9 +187,9 @@ public class GenericTableHandler : AbstractUpdateScroll
             bottomElement = itemNumber - 1;
             mainUiHandler.PopulateScrollItemWithData(obj, (topElement));
 
-            int i = obj.GetComponent<ScrollItemPositionTracker>().prefabType;
+            int prefabType = obj.GetComponent<ScrollItemPositionTracker>().prefabType;
 			// Mirrors the upward case: the item is placed above the current top item.
-			obj.transform.localPosition = new Vector3(startPosition.x, bottomY + offsetY + itemPrefabHeight[i] / 2 + offset, 0);
+			obj.transform.localPosition = new Vector3(startPosition.x, bottomY + offsetY + itemPrefabHeight[prefabType] / 2 + offset, 0);
             topGameObject = obj;
             bottomGameObject = transform.Find("item_" + bottomElement).gameObject;
         }

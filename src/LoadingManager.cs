@@ -77,15 +77,15 @@ public class LoadingManager : MonoSingleton<LoadingManager> {
 
     private void CheckForRotation()
     {
-        GameObject gamePlayManager = GameObject.Find("GamePlayManager");
+        GameObject gamePlayManagerObject = GameObject.Find("GamePlayManager");
         GameObject gameOverPanel = GameObject.Find("GameOver_Panel");
         GameObject userProfileNonFriend = GameObject.Find("UserProfile _NonFriend");
 
-        if (gamePlayManager!=null)
+        if (gamePlayManagerObject!=null)
         {
-            GamePlayManager test = gamePlayManager.GetComponent<GamePlayManager>();
+            GamePlayManager gamePlayManager = gamePlayManagerObject.GetComponent<GamePlayManager>();
 
-            if (test.currentGame.boardSize == "15x21")
+            if (gamePlayManager.currentGame.boardSize == "15x21")
             {
                 if (!NGUITools.GetActive(gameOverPanel) && !NGUITools.GetActive(userProfileNonFriend))
                 {

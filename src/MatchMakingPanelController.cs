@@ -238,8 +238,8 @@ public class MatchMakingPanelController : MonoBehaviour {
 					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK", true, null);
 			} else {
 				MonoSingleton<LoadingManager>.Instance.ShowLoading (false, "Please wait...", LoadingManager.LoaderType.Default);
-				foreach (GetChallengeResponse._Challenge._PlayerDetail gChallengePlayers in response.Challenge.Challenged)
-					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "You have challenged: " + gChallengePlayers.Name, "Yes", "No", "OK", true, null);
+				foreach (GetChallengeResponse._Challenge._PlayerDetail challengedPlayer in response.Challenge.Challenged)
+					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "You have challenged: " + challengedPlayer.Name, "Yes", "No", "OK", true, null);
 			}
 		});
 	}

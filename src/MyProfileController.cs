@@ -54,11 +54,11 @@ public class MyProfileController : ProfileUIController
         }
         else
         {
-            string tempURL = m_userRegistrationManager.currentUser.scriptData.profilePicURL;
-            DownloadAndCacheImages.instance.LoadImageFromFile(profileTexture, defaultImageTexture, tempURL,
+            string profilePicURL = m_userRegistrationManager.currentUser.scriptData.profilePicURL;
+            DownloadAndCacheImages.instance.LoadImageFromFile(profileTexture, defaultImageTexture, profilePicURL,
                 m_userRegistrationManager.currentUser.userId, "DefaultUserImage");
             // The plus option stays visible only when the user has no picture URL.
-            if (!tempURL.Equals(string.Empty))
+            if (!profilePicURL.Equals(string.Empty))
             {
                 plusProfilePicOption.gameObject.SetActive(false);
             }
@@ -95,11 +95,11 @@ public class MyProfileController : ProfileUIController
         base.OnImageDownload(userId);
         if (userId.Equals(m_selectedUser.userId) && m_userRegistrationManager.currentUser.scriptData.IsFacebookImageUploaded)
         {
-            TempUpload();
+            UploadFacebookPicture();
         }
     }
 
-    void TempUpload()
+    void UploadFacebookPicture()
     {
         UploadFile.instance.profileTexture = profileTexture;
         UploadFile.instance.UploadScreenShot(profileTexture.mainTexture as Texture2D);

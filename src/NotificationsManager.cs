@@ -57,7 +57,7 @@ public class NotificationsManager : MonoSingleton<NotificationsManager>
 
     private void MessageHandler(ScriptMessage message)
     {
-        var test = JsonConvert.DeserializeObject<Message>(message.Data.JSON);
+        var parsedMessage = JsonConvert.DeserializeObject<Message>(message.Data.JSON);
         switch (message.ExtCode)
         {
             case "InGameMessage":
@@ -65,7 +65,7 @@ public class NotificationsManager : MonoSingleton<NotificationsManager>
         }
         if (OnMessageRecieved != null)
         {
-            OnMessageRecieved(test);
+            OnMessageRecieved(parsedMessage);
         }
     }
 }

@@ -80,12 +80,12 @@ public class OnGoingGamesController : MonoBehaviour, IManipulateItemsInScroll
                 {
                     LoadingManager.Instance.ShowLoading(false);
                     var jsonMessage = response.ScriptData.JSON;
-                    GameCardResponse loginResponse = JsonConvert.DeserializeObject<GameCardResponse>(jsonMessage);
+                    GameCardResponse gameCardResponse = JsonConvert.DeserializeObject<GameCardResponse>(jsonMessage);
                     // A response with no gameCards leaves the loading overlay hidden and the grid
                     // empty, and no placeholder is shown.
-                    if (loginResponse.gameCards != null)
+                    if (gameCardResponse.gameCards != null)
                     {
-                        GamesRecieved(loginResponse.gameCards);
+                        GamesRecieved(gameCardResponse.gameCards);
                     }
                     return;
                 }

@@ -244,14 +244,14 @@ public class PopupManager : MonoSingleton<PopupManager> {
 
     private void CheckForRotation()
     {
-        GameObject gamePlayManager = GameObject.Find("GamePlayManager");
+        GameObject gamePlayManagerObject = GameObject.Find("GamePlayManager");
         GameObject gameOverPanel = GameObject.Find("GameOver_Panel");
 
-        if (gamePlayManager != null)
+        if (gamePlayManagerObject != null)
         {
-            GamePlayManager test = gamePlayManager.GetComponent<GamePlayManager>();
+            GamePlayManager gamePlayManager = gamePlayManagerObject.GetComponent<GamePlayManager>();
 
-            if(test.currentGame.boardSize == "15x21")
+            if(gamePlayManager.currentGame.boardSize == "15x21")
             {
                 if (gameOverPanel!=null && gameOverPanel.activeInHierarchy)
                 {

@@ -209,8 +209,8 @@ public class ProfileUIController : MonoBehaviour
 
 	public virtual void GetProfilePicture(UserModel selectedUser)
 	{
-		string fileLocation = selectedUser.scriptData.profilePicURL;
-		DownloadAndCacheImages.instance.LoadImageFromFile (profileTexture, defaultImageTexture, fileLocation, selectedUser.userId, "DefaultUserImage"); 
+		string profilePicURL = selectedUser.scriptData.profilePicURL;
+		DownloadAndCacheImages.instance.LoadImageFromFile (profileTexture, defaultImageTexture, profilePicURL, selectedUser.userId, "DefaultUserImage"); 
 	}
 
 	/// <summary>
@@ -219,8 +219,8 @@ public class ProfileUIController : MonoBehaviour
 	public virtual void OnImageDownload(string userId)
 	{
 		if (userId.Equals (m_selectedUser.userId)) {
-			string fileLocation = m_selectedUser.scriptData.profilePicURL;
-			DownloadAndCacheImages.instance.LoadImageFromFile (profileTexture, defaultImageTexture, fileLocation, m_selectedUser.userId, "DefaultUserImage"); 
+			string profilePicURL = m_selectedUser.scriptData.profilePicURL;
+			DownloadAndCacheImages.instance.LoadImageFromFile (profileTexture, defaultImageTexture, profilePicURL, m_selectedUser.userId, "DefaultUserImage"); 
 
 			MonoSingleton<LoadingManager>.Instance.ShowLoading (false, "Please wait...", LoadingManager.LoaderType.Default, false, false);
 		}

@@ -36,7 +36,7 @@ public class RackController : MonoBehaviour
     /// Active turn number the rack was last filled from the game's shared rack. It stops a repeat
     /// FillRack on the same turn from adding the tiles twice.
     /// </summary>
-    private int currentRackNumber;
+    private int lastFilledTurnNumber;
 
     private Vector3 upperGridEmelentStartPosition = Vector3.zero;
     private Vector3 lowerGridEmelentStartPosition = Vector3.zero;
@@ -91,14 +91,14 @@ public class RackController : MonoBehaviour
         {
             // Same turn already filled, so return without touching the rack or repositioning the
             // grid.
-            if(gameplayManager.currentGame.activeTurnNumber == currentRackNumber)
+            if(gameplayManager.currentGame.activeTurnNumber == lastFilledTurnNumber)
             {
 
                 return;
             }
             else
             {
-                currentRackNumber = gameplayManager.currentGame.activeTurnNumber;
+                lastFilledTurnNumber = gameplayManager.currentGame.activeTurnNumber;
                 foreach(int index in gameplayManager.currentGame.rack)
                 {
                     AddTileToRackByIndex(index, gameplayManager.currentGame.rack.Count);

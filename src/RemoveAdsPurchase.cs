@@ -46,14 +46,14 @@ public class RemoveAdsPurchase : MonoBehaviour
         // Every product includes no ads; the others are flagged in PlayerPrefs as the store screen
         // flags them, SetIAPSettings sends them with the user and the screen shows the purchase.
         string id = product.definition.id;
-        bool package = id == StoreScreenController.PackageId;
-        if (package || id == StoreScreenController.BoardId)
+        bool isPackage = id == StoreScreenController.PackageId;
+        if (isPackage || id == StoreScreenController.BoardId)
             PlayerPrefs.SetInt("Board15x21Purchased", 1);
-        if (package || id == StoreScreenController.ChallengeId)
+        if (isPackage || id == StoreScreenController.ChallengeId)
             PlayerPrefs.SetInt("ChallengeModePurchased", 1);
-        if (package || id == StoreScreenController.RankedId)
+        if (isPackage || id == StoreScreenController.RankedId)
             PlayerPrefs.SetInt("RankedModePurchased", 1);
-        if (package)
+        if (isPackage)
             PlayerPrefs.SetInt("PackagePurchased", 1);
         MonoSingleton<AdsManager>.Instance.PurchaseNoAds();
         MonoSingleton<UserRegistrationManager>.Instance.SetIAPSettings(true);

@@ -64,17 +64,17 @@ public partial class SoundManager : MonoBehaviour
     {
         for (int i = 0; i < soundFiles.Length; i++)
         {
-            AudioClip _tmpClip = (AudioClip)soundFiles[i];
-            AudioClipWithPlayIndex _tmpAudioClip = new AudioClipWithPlayIndex();
+            AudioClip clip = (AudioClip)soundFiles[i];
+            AudioClipWithPlayIndex clipWithPlayIndex = new AudioClipWithPlayIndex();
             // A clip name is a comma-separated index list: "3,7" answers PlaySound(3) and
             // PlaySound(7). Parts are not trimmed, so "3, 7" stores " 7".
-            string[] playIndex = _tmpClip.name.Split(',');
+            string[] playIndex = clip.name.Split(',');
             for (int k = 0; k < playIndex.Length; k++)
             {
-                _tmpAudioClip.playIndexes.Add(playIndex[k]);
+                clipWithPlayIndex.playIndexes.Add(playIndex[k]);
             }
-            _tmpAudioClip.clip = _tmpClip;
-            audioClipsWithPlayIndexes.Add(_tmpAudioClip);
+            clipWithPlayIndex.clip = clip;
+            audioClipsWithPlayIndexes.Add(clipWithPlayIndex);
         }
     }
 

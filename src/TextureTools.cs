@@ -27,8 +27,8 @@ public class TextureTools {
 		}
 
 		
-		Color32[] data = source.GetPixels32(); 
-		Color32[] data2 = new Color32[ targetWidth * targetHeight ];
+		Color32[] sourcePixels = source.GetPixels32(); 
+		Color32[] targetPixels = new Color32[ targetWidth * targetHeight ];
 		
 		for( int y = 0; y < targetHeight; y++ )
 		{
@@ -37,19 +37,19 @@ public class TextureTools {
 				// Clamping keeps the Ceil lookups below inside the source at the last row and
 				// column.
 				Vector2 p = new Vector2(Mathf.Clamp(xOffset + x / factor, 0, sourceWidth - 1), Mathf.Clamp(yOffset +y / factor, 0, sourceHeight - 1));
-				Color32 p1 = data[Mathf.FloorToInt(p.x) + sourceWidth * Mathf.FloorToInt(p.y)];
-				Color32 p2 = data[Mathf.FloorToInt(p.x) + sourceWidth * Mathf.CeilToInt (p.y)];
-				Color32 p3 = data[Mathf.CeilToInt (p.x) + sourceWidth * Mathf.FloorToInt (p.y)];
-				Color32 p4 = data[Mathf.CeilToInt (p.x ) + sourceWidth * Mathf.CeilToInt (p.y)];
+				Color32 p1 = sourcePixels[Mathf.FloorToInt(p.x) + sourceWidth * Mathf.FloorToInt(p.y)];
+				Color32 p2 = sourcePixels[Mathf.FloorToInt(p.x) + sourceWidth * Mathf.CeilToInt (p.y)];
+				Color32 p3 = sourcePixels[Mathf.CeilToInt (p.x) + sourceWidth * Mathf.FloorToInt (p.y)];
+				Color32 p4 = sourcePixels[Mathf.CeilToInt (p.x ) + sourceWidth * Mathf.CeilToInt (p.y)];
 				Vector2 f = new Vector2(Mathf.Repeat(p.x, 1), Mathf.Repeat(p.y, 1));
 
 				// Calculate the texel; == bilinear filtering
-				data2[x + y * targetWidth] = Color.Lerp(Color.Lerp(p1, p2, f.y), Color.Lerp(p3, p4, f.y), f.x);
+				targetPixels[x + y * targetWidth] = Color.Lerp(Color.Lerp(p1, p2, f.y), Color.Lerp(p3, p4, f.y), f.x);
 			}
 		}
 		
 		Texture2D tex = new Texture2D(targetWidth, targetHeight); // recreate the Texture and set the Changed Values
-		tex.SetPixels32(data2);
+		tex.SetPixels32(targetPixels);
 		// Apply(true) also rebuilds the mipmaps.
 		tex.Apply(true);
 		return tex;

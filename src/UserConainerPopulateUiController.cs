@@ -137,10 +137,10 @@ public class UserConainerPopulateUiController : MonoBehaviour
     /// The flags map in order to add, play, respond, sent-request and view-profile; exactly one is
     /// true for each known user type.
     /// </summary>
-    void ToggleSelectionOptions(bool isAddButtonActive, bool isAddedTextActive, bool isRespondRequestActive, bool isSentRequestActive, bool isViewProfileActive)
+    void ToggleSelectionOptions(bool isAddButtonActive, bool isPlayButtonActive, bool isRespondRequestActive, bool isSentRequestActive, bool isViewProfileActive)
     {
         addButton.SetActive(isAddButtonActive);
-        playButton.SetActive(isAddedTextActive);
+        playButton.SetActive(isPlayButtonActive);
         respondRequest.SetActive(isRespondRequestActive);
         sentRequestText.SetActive(isSentRequestActive);
         viewProfile.SetActive(isViewProfileActive);
@@ -158,28 +158,28 @@ public class UserConainerPopulateUiController : MonoBehaviour
     public void RespondFriendRequest(string buttonName)
     {
         m_userSocialDataManagerObject.friendRequestRespondEvent += OnFriendRequestResponded;
-        List<UserModel> tempList = null;
+        List<UserModel> userList = null;
         // The response is applied to the list this screen was built from, so m_index must index
         // into that same list.
         if (ScreenTransitionManager.CurrentScreen.Equals("UserFriendsScreen"))
         {
-            tempList = m_userSocialDataManagerObject.friendRequest;
+            userList = m_userSocialDataManagerObject.friendRequest;
         }
         else
         {
-            tempList = m_userSocialDataManagerObject.searchedUsers;
+            userList = m_userSocialDataManagerObject.searchedUsers;
         }
 
         if (buttonName.Equals("AcceptRequest"))
         {
             SoundManager.instance.PlaySound(SoundManager.SoundEffectId.medals);
             // A response code of 0 accepts the request and 1 declines it.
-            m_userSocialDataManagerObject.RespondFriendRequest(m_userObject, 0, tempList, m_index);
+            m_userSocialDataManagerObject.RespondFriendRequest(m_userObject, 0, userList, m_index);
         }
         else
         {
             SoundManager.instance.PlaySound(SoundManager.SoundEffectId.countdownsuddendeath2);
-            m_userSocialDataManagerObject.RespondFriendRequest(m_userObject, 1, tempList, m_index);
+            m_userSocialDataManagerObject.RespondFriendRequest(m_userObject, 1, userList, m_index);
         }
     }
 

@@ -127,9 +127,9 @@ public class UserProfileManager
     //Updating user prefs on GS after update.
     public void UpdatePreferencesOnGS (UserModel user)
     {
-        var up_Json = JsonConvert.SerializeObject (user);
+        var userJson = JsonConvert.SerializeObject (user);
         new GameSparks.Api.Requests.LogEventRequest ().SetEventKey ("UpdateUser")
-                  .SetEventAttribute ("UserObj", "" + up_Json)
+                  .SetEventAttribute ("UserObj", "" + userJson)
                   .Send ((uploadResponse) =>
           {
               string status = string.Empty;

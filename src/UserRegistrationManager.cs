@@ -295,9 +295,9 @@ public class UserRegistrationManager : MonoSingleton<UserRegistrationManager>
             user.scriptData.purchasedChallenge = Convert.ToInt32(PlayerPrefs.GetInt("ChallengeModePurchased", 0) == 1 || MonoSingleton<IAPsManager> .Instance.HasPurchasedProduct (StoreScreenController.ChallengeId) || hasPackage);
             user.scriptData.purchasedRank = Convert.ToInt32(PlayerPrefs.GetInt("RankedModePurchased", 0) == 1 || MonoSingleton<IAPsManager> .Instance.HasPurchasedProduct (StoreScreenController.RankedId) || hasPackage);
             
-			var up_Json = JsonConvert.SerializeObject(user);
+			var userJson = JsonConvert.SerializeObject(user);
 			new GameSparks.Api.Requests.LogEventRequest().SetEventKey("UpdateUser")
-				.SetEventAttribute("UserObj", "" + up_Json)
+				.SetEventAttribute("UserObj", "" + userJson)
 				.Send((uploadResponse) => {
 					string updateIAPStatus = string.Empty;
 					if (!uploadResponse.HasErrors) {

@@ -224,31 +224,31 @@ public class Word : MonoBehaviour {
     /// </summary>
     private bool IsConnectedToBoard()
     {
-        bool returnBool = false;
+        bool isConnected = false;
         for (int i = 0; i < lettersInWord.Count; i++)
         {
             if (lettersInWord[i].rightNeighbourIndex < gameplayManager.gridCreator.numOfColumns && gameplayManager.gridCreator.tiles[lettersInWord[i].rowIndex, lettersInWord[i].rightNeighbourIndex].CheckIfFilled() &&
                 lettersOnBoard.Contains(gameplayManager.gridCreator.tiles[lettersInWord[i].rowIndex, lettersInWord[i].rightNeighbourIndex].letter))
             {
-                returnBool = true;
+                isConnected = true;
             }
             if (lettersInWord[i].leftNeighbourIndex >= 0 && gameplayManager.gridCreator.tiles[lettersInWord[i].rowIndex, lettersInWord[i].leftNeighbourIndex].CheckIfFilled() &&
                 lettersOnBoard.Contains(gameplayManager.gridCreator.tiles[lettersInWord[i].rowIndex, lettersInWord[i].leftNeighbourIndex].letter))
             {
-                returnBool = true;
+                isConnected = true;
             }
             if (lettersInWord[i].upNeighbourIndex >= 0 && gameplayManager.gridCreator.tiles[lettersInWord[i].upNeighbourIndex, lettersInWord[i].columnIndex].CheckIfFilled() &&
                 lettersOnBoard.Contains(gameplayManager.gridCreator.tiles[lettersInWord[i].upNeighbourIndex, lettersInWord[i].columnIndex].letter))
             {
-                returnBool = true;
+                isConnected = true;
             }
             if (lettersInWord[i].downNeighbourIndex < gameplayManager.gridCreator.numOfRows && gameplayManager.gridCreator.tiles[lettersInWord[i].downNeighbourIndex, lettersInWord[i].columnIndex].CheckIfFilled() &&
                 lettersOnBoard.Contains(gameplayManager.gridCreator.tiles[lettersInWord[i].downNeighbourIndex, lettersInWord[i].columnIndex].letter))
             {
-                returnBool = true;
+                isConnected = true;
             }
         }
-        return returnBool;
+        return isConnected;
     }
 
     private bool FirstWordFromCenterOfBoard()
