@@ -37,8 +37,7 @@ public class Alphabets
         }
         else
         {
-            char[] _alphabet = alphabet.ToCharArray();
-            return char.ToUpper(_alphabet[0]) - 'A';
+            return char.ToUpper(alphabet[0]) - 'A';
         }
     }
 }

@@ -153,9 +153,8 @@ public class ApiRequestHandler : MonoBehaviour {
 	}
 
 	//	Helper function to hit the server
-	private WWW HitServerForData(string particularUrl, WWWForm formDetails, Dictionary<string,string> header)
+	private WWW HitServerForData(string url, WWWForm formDetails, Dictionary<string,string> header)
 	{
-		string url = particularUrl;
 		WWW dataFromServer;
 
 		if(formDetails!=null)

@@ -68,9 +68,7 @@ public class FileOperationsManager
 
         CreateDirectory();
 
-        string path = mainDirectoryPath + "/" + fileSavePath;
-
-        return path;
+        return mainDirectoryPath + "/" + fileSavePath;
     }
 
     /// <summary>

@@ -173,7 +173,7 @@ public class GameManager
 			}
 			else if (field.FieldType == typeof(float))
 			{
-				field.SetValue(result, (float)(gsData.GetFloat(field.Name).Value));
+				field.SetValue(result, gsData.GetFloat(field.Name).Value);
 			}
 			else if (field.FieldType == typeof(bool))
 			{
@@ -213,8 +213,7 @@ public class GameManager
 				var list = Activator.CreateInstance(field.FieldType) as IList;
 				foreach (GSData data in listData)
 				{
-					object GetObject = GSDataToObject(data, listElementType);
-					list.Add(GetObject);
+					list.Add(GSDataToObject(data, listElementType));
 				}
 				field.SetValue(result, list);
 			}

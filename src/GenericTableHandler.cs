@@ -167,7 +167,7 @@ public class GenericTableHandler : AbstractUpdateScroll
             mainUiHandler.PopulateScrollItemWithData(obj, (bottomElement));
             int prefabType = obj.GetComponent<ScrollItemPositionTracker>().prefabType;
 
-            obj.transform.localPosition = new Vector3(startPosition.x, topY - offsetY - itemPrefabHeight[prefabType] / 2 - (float)offset, 0);
+            obj.transform.localPosition = new Vector3(startPosition.x, topY - offsetY - itemPrefabHeight[prefabType] / 2 - offset, 0);
 
             bottomGameObject = obj;
             // Finds the new top item by name, so items must be named "item_" plus their row index.

@@ -363,7 +363,7 @@ public class MatchMakingPanelController : MonoBehaviour {
 			if (response.HasErrors) {}
 			else {
 				if (response.ScriptData.ContainsKey ("rating")) {
-					int playerRating = (int)response.ScriptData.GetInt ("rating").Value;
+					int playerRating = response.ScriptData.GetInt ("rating").Value;
 					MonoSingleton<UserRegistrationManager>.Instance.currentUser.scriptData.rating = playerRating;
 				}
 			}

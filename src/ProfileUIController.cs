@@ -251,8 +251,7 @@ public class ProfileUIController : MonoBehaviour
 	public int GetLetterScore(char letter)
 	{
 		int letterIndex = Char.ToUpper (letter) - 65;
-		int score = Alphabets.alphabets [letterIndex].score;
-		return score;
+		return Alphabets.alphabets [letterIndex].score;
 	}
 
 	/// <summary>

@@ -29,8 +29,7 @@ public class ResetPasswordController : MonoBehaviour {
 		// transitions may move it.
 		transform.localPosition = Vector3.zero;
 
-		UIWidget tmpWidget = GetComponent<UIWidget>();
-		tmpWidget.SetAnchor (transform.parent);
+		GetComponent<UIWidget>().SetAnchor (transform.parent);
 }
 
 	void OnDisable(){

@@ -172,9 +172,6 @@ public class ScreenTransitionManager : MonoBehaviour
         }
         else
         {
-            string preScreen = CurrentScreen;
-            CurrentScreen = preScreen;
-
             for (int i = 0; i < listOfAllThePanels.Count; i++)
             {
                 if (listOfAllThePanels[i].name.Equals(CurrentScreen))
