@@ -76,7 +76,7 @@ public class ApplicationInitialiser : MonoBehaviour
         else
         {
             ScreenTransitionManager.CurrentScreen = "GamesScreen";
-            SceneManager.LoadScene(1);
+            SceneManager.LoadScene((int)GameScreen.Tabbar);
         }
     }
 

@@ -190,7 +190,7 @@ public class CreateProfileUIController : MonoBehaviour {
 		// CurrentScreen is set before the scene load so the next scene opens on the friends
 		// screen.
 		ScreenTransitionManager.CurrentScreen = "UserFriendsScreen";
-		SceneManager.LoadScene (1);
+		SceneManager.LoadScene ((int)GameScreen.Tabbar);
 	}
 
 	public void InputLabelClicked(){

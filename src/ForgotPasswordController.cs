@@ -43,7 +43,7 @@ public class ForgotPasswordController : MonoBehaviour {
         if (!Validations.IsValidEmailAddress(emailInput.value))
         {
             PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please enter a valid email");
-            SoundManager.instance.PlaySound (7);
+            SoundManager.instance.PlaySound (SoundManager.SoundEffects.Reload);
             return;
         }
         SoundManager.instance.PlaySound(4);

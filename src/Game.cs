@@ -259,7 +259,7 @@ public class Game
                     if(response.Errors.GetString("challengeInstanceId") == "ISSUED")
                     {
                         ScreenTransitionManager.CurrentScreen = "GamesScreen";
-                        SceneManager.LoadScene(1);
+                        SceneManager.LoadScene((int)GameScreen.Tabbar);
                     }
                     else if (response.Errors.GetString("error") == "timeout")
                     {
@@ -438,6 +438,6 @@ public class Game
     {
         MonoSingleton<PopupManager>.Instance.pressedButton -= InternetDownSendToMainMenu;
         ScreenTransitionManager.CurrentScreen = "GamesScreen";
-        SceneManager.LoadScene(1);
+        SceneManager.LoadScene((int)GameScreen.Tabbar);
     }
 }

@@ -71,7 +71,7 @@ public class GameManager
 	{
 		PopupManager.Instance.pressedButton -= InternetDownSendToMainMenu;
 		ScreenTransitionManager.CurrentScreen = "GamesScreen";
-		UnityEngine.SceneManagement.SceneManager.LoadScene(1);
+		UnityEngine.SceneManagement.SceneManager.LoadScene((int)GameScreen.Tabbar);
 	}
 
 	public static GSRequestData ObjectToGSData(object obj)

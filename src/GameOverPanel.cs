@@ -568,10 +568,10 @@ public class GameOverPanel : MonoBehaviour {
 			if (SceneManager.GetActiveScene().name == "Scrabble")
 			{
 				ScreenTransitionManager.CurrentScreen = "StoreScreen";
-				ScreenTransitionManager.StartingScreenName[1] = "StoreScreen";
+				ScreenTransitionManager.StartingScreenName[(int)GameScreen.Tabbar] = "StoreScreen";
 				// From the game scene the store is reached by loading scene 1 with the store set
 				// as its starting screen.
-				SceneManager.LoadScene(1);
+				SceneManager.LoadScene((int)GameScreen.Tabbar);
 			}
 			else
 			{

@@ -291,7 +291,7 @@ public class GamePanel : MonoBehaviour
         else
         {
             ScreenTransitionManager.CurrentScreen = "GamesScreen";
-            SceneManager.LoadScene(1);
+            SceneManager.LoadScene((int)GameScreen.Tabbar);
 
         }
     }

@@ -684,7 +684,7 @@ public class GamePlayManager : MonoBehaviour
     {
         PopupManager.Instance.pressedButton -= OnGameOverExpiredEvent;
         ScreenTransitionManager.CurrentScreen = "GamesScreen";
-        SceneManager.LoadScene(1);
+        SceneManager.LoadScene((int)GameScreen.Tabbar);
     }
     #endregion
 
@@ -836,6 +836,6 @@ public class GamePlayManager : MonoBehaviour
     {
         PopupManager.Instance.pressedButton -= InternetDownSendToMainMenu;
         ScreenTransitionManager.CurrentScreen = "GamesScreen";
-        SceneManager.LoadScene(1);
+        SceneManager.LoadScene((int)GameScreen.Tabbar);
     }
 }

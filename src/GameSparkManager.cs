@@ -60,7 +60,7 @@ public class GameSparkManager : MonoSingleton<GameSparkManager>
         if (SceneManager.GetActiveScene().name == "Scrabble")
         {
             PopupManager.Instance.pressedButton -= HandleNoInternet;
-            SceneManager.LoadScene(1);
+            SceneManager.LoadScene((int)GameScreen.Tabbar);
         }
     }
 

@@ -126,13 +126,13 @@ public class LandingScreenUIController : MonoBehaviour{
 
 		if (!Validations.IsValidEmailAddress(email)) {
 			MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please enter a valid email", "Yes", "No", "OK", true, null);
-			SoundManager.instance.PlaySound(7);
+			SoundManager.instance.PlaySound(SoundManager.SoundEffects.Reload);
 			return;
 		}
 
 		if (!Validations.CheckPasswordLength (password.value)) {
 			MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Password can't be less than 8 characters", "Yes", "No", "OK", true, null);
-			SoundManager.instance.PlaySound(7);
+			SoundManager.instance.PlaySound(SoundManager.SoundEffects.Reload);
 			return;
 		}
 
@@ -140,7 +140,7 @@ public class LandingScreenUIController : MonoBehaviour{
 		if(buttonName.Equals("SignupButton") && !Validations.MatchPasswords(password.value, confirmpassword.value))
 		{
 			MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "The entered passwords don't match", "Yes", "No", "OK", true, null);
-			SoundManager.instance.PlaySound(7);
+			SoundManager.instance.PlaySound(SoundManager.SoundEffects.Reload);
 			return;
 		}
 

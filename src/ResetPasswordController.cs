@@ -97,8 +97,8 @@ public class ResetPasswordController : MonoBehaviour {
 			userRegistrationManager.currentUser.scriptData.IsResetPassword = false;
 			ScreenTransitionManager.CurrentScreen = "GamesScreen"; 
 			// The scene at index 1 is told to start on the games screen.
-			ScreenTransitionManager.StartingScreenName [1] = "GamesScreen";
-			SceneManager.LoadScene (1);
+			ScreenTransitionManager.StartingScreenName [(int)GameScreen.Tabbar] = "GamesScreen";
+			SceneManager.LoadScene ((int)GameScreen.Tabbar);
 		}
 	}
 

@@ -5,7 +5,7 @@
 public partial class SoundManager
 {
     /// <summary>
-    /// Reload is the error sound the login screen also plays as 7 after a failed check.
+    /// Reload is the error sound played after a failed check.
     /// </summary>
     public enum SoundEffects
     {
