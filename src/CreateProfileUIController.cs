@@ -141,7 +141,7 @@ public class CreateProfileUIController : MonoBehaviour {
 				if(internetStatus)
 					m_UserRegistrationManager.SetDisplayName(username.value);
 				else
-					MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true, null);
+					MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true, null);
 				}));
 			break;
 		case 1:

@@ -42,7 +42,7 @@ public class ForgotPasswordController : MonoBehaviour {
         // An invalid email stops here before any loading overlay or network call.
         if (!Validations.IsValidEmailAddress(emailInput.value))
         {
-            PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please enter a valid email");
+            PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InvalidEmail);
             SoundManager.instance.PlaySound (SoundManager.SoundEffects.Reload);
             return;
         }
@@ -58,7 +58,7 @@ public class ForgotPasswordController : MonoBehaviour {
             }
             else
             {
-                PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection");
+                PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert);
             }
         }));
     }

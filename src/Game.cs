@@ -101,12 +101,12 @@ public class Game
                         // The handler returns to the games screen once the popup is dismissed and
                         // then unsubscribes itself.
                         MonoSingleton<PopupManager>.Instance.pressedButton += InternetDownSendToMainMenu;
-                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");
                     }
                     else
                     {
                         MonoSingleton<PopupManager>.Instance.pressedButton += InternetDownSendToMainMenu;
-                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK");
+                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK");
                     }
                 }
                 // Hides the loading overlay whether or not the send succeeded.
@@ -225,11 +225,11 @@ public class Game
                         Debug.LogError("Internet Fail Code Here" + response.Errors);
                         if (response.Errors.GetString("error") == "timeout")
                         {
-                            MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+                            MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");
                         }
                         else
                         {
-                            MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK");
+                            MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK");
                         }
                     }
                 });
@@ -264,12 +264,12 @@ public class Game
                     else if (response.Errors.GetString("error") == "timeout")
                     {
                         MonoSingleton<PopupManager>.Instance.pressedButton += InternetDownSendToMainMenu;
-                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");
                     }
                     else
                     {
                         MonoSingleton<PopupManager>.Instance.pressedButton += InternetDownSendToMainMenu;
-                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK");
+                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK");
                     }
                     Debug.LogError("Internet Fail Code Here" + response.Errors);
                 }
@@ -363,11 +363,11 @@ public class Game
                     Debug.LogError("Internet Fail Code Here" + response.Errors);
                     if (response.Errors.GetString("error") == "timeout")
                     {
-                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");
                     }
                     else
                     {
-                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK");
+                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK");
                     }
                 }
                 else

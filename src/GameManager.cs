@@ -55,12 +55,12 @@ public class GameManager
 				if(response.Errors.GetString("error") == "timeout")
 				{
 					PopupManager.Instance.pressedButton += InternetDownSendToMainMenu;
-					PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+					PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");
 				}
 				else
 				{
 					PopupManager.Instance.pressedButton += InternetDownSendToMainMenu;
-					PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK");
+					PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK");
 				}
 
 			}

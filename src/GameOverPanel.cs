@@ -147,11 +147,11 @@ public class GameOverPanel : MonoBehaviour {
 					{
 						// A "timeout" error gets a connectivity message; every other error gets a
 						// generic one.
-						MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+						MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");
 					}
 					else
 					{
-						MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK");
+						MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK");
 					}
 					Debug.Log("Error getting game record." + response.Errors.JSON);
 					MonoSingleton<LoadingManager>.Instance.ShowLoading(false, "Please wait...");
@@ -548,11 +548,11 @@ public class GameOverPanel : MonoBehaviour {
 						{
 							if (response.Errors.GetString("error") == "timeout")
 							{
-								MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+								MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");
 							}
 							else
 							{
-								MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK");
+								MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK");
 							}
 						}
 					}

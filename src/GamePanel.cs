@@ -116,7 +116,7 @@ public class GamePanel : MonoBehaviour
             }
             else
             {
-                MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true);
+                MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true);
 
             }
             playbutton.isEnabled = true;
@@ -223,7 +223,7 @@ public class GamePanel : MonoBehaviour
             }
             else
             {
-                MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true);
+                MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true);
             }
         }));
         SoundManager.instance.PlaySound(53);
@@ -264,7 +264,7 @@ public class GamePanel : MonoBehaviour
             }
             else
             {
-                MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true);
+                MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true);
             }
         }));
         SoundManager.instance.PlaySound(54);
@@ -571,7 +571,7 @@ public class GamePanel : MonoBehaviour
             }
             else
             {
-                MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true);
+                MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true);
             }
         }));
         SoundManager.instance.PlaySound(55);
@@ -602,7 +602,7 @@ public class GamePanel : MonoBehaviour
             }
             else
             {
-                MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true);
+                MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true);
             }
         }));
     }

@@ -45,7 +45,7 @@ public class GameSparkManager : MonoSingleton<GameSparkManager>
                                                                                      if (!internetStatus)
                                                                                      {
                                                                                          Debug.LogError("gamesparks time out");
-                                                                                         PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection");
+                                                                                         PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert);
                                                                                          PopupManager.Instance.pressedButton -= HandleNoInternet;
                                                                                          PopupManager.Instance.pressedButton += HandleNoInternet;
                                                                                      }

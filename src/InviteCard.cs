@@ -183,9 +183,9 @@ public class InviteCard : MonoBehaviour {
                 } else {
                     string error = response.Errors.GetString("error");
                     if(error == "timeout") {
-                        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection");
+                        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert);
                     } else {
-                        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.");
+                        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError);
                     }
                 }
             });
@@ -202,9 +202,9 @@ public class InviteCard : MonoBehaviour {
                 } else {
                     string error = response.Errors.GetString("error");
                     if(error == "timeout") {
-                        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection");
+                        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert);
                     } else {
-                        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.");
+                        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError);
                     }
                 }
         });

@@ -125,13 +125,13 @@ public class LandingScreenUIController : MonoBehaviour{
 		MonoSingleton<LoadingManager>.Instance.ShowLoading(true, "Please wait...", LoadingManager.LoaderType.Default, false, false);
 
 		if (!Validations.IsValidEmailAddress(email)) {
-			MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please enter a valid email", "Yes", "No", "OK", true, null);
+			MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InvalidEmail, "Yes", "No", "OK", true, null);
 			SoundManager.instance.PlaySound(SoundManager.SoundEffects.Reload);
 			return;
 		}
 
 		if (!Validations.CheckPasswordLength (password.value)) {
-			MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Password can't be less than 8 characters", "Yes", "No", "OK", true, null);
+			MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InvalidPassword, "Yes", "No", "OK", true, null);
 			SoundManager.instance.PlaySound(SoundManager.SoundEffects.Reload);
 			return;
 		}
@@ -139,7 +139,7 @@ public class LandingScreenUIController : MonoBehaviour{
 		// Passwords are compared only on sign-up; log-in skips the confirm field.
 		if(buttonName.Equals("SignupButton") && !Validations.MatchPasswords(password.value, confirmpassword.value))
 		{
-			MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "The entered passwords don't match", "Yes", "No", "OK", true, null);
+			MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.PasswordNotMatch, "Yes", "No", "OK", true, null);
 			SoundManager.instance.PlaySound(SoundManager.SoundEffects.Reload);
 			return;
 		}
@@ -159,7 +159,7 @@ public class LandingScreenUIController : MonoBehaviour{
 				MonoSingleton<UserRegistrationManager>.Instance.LoginUser(email, password.value);
 			}
 			else
-				MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true, null);
+				MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true, null);
 		}));
 	}
 

@@ -80,9 +80,9 @@ public class LeaderboardViewController : MonoBehaviour {
                 if (response.HasErrors) {
                     string error = response.Errors.GetString("error");
                     if(error == "timeout") {
-                        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection");
+                        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert);
                     } else {
-                        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.");
+                        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError);
                     }
                     return;
                 }

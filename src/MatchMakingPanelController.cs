@@ -136,9 +136,9 @@ public class MatchMakingPanelController : MonoBehaviour {
 				if (response.HasErrors) {
 					MonoSingleton<LoadingManager>.Instance.ShowLoading (false, "Please wait...", LoadingManager.LoaderType.Default);
 					if (response.Errors.GetString ("error") == "timeout")
-						MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true, null);
+						MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true, null);
 					else
-						MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK", true, null);
+						MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK", true, null);
 				}
 				else {
 					MonoSingleton<LoadingManager>.Instance.ShowLoading (false, "Please wait...", LoadingManager.LoaderType.Default);
@@ -233,9 +233,9 @@ public class MatchMakingPanelController : MonoBehaviour {
 			if (response.HasErrors) {
 				MonoSingleton<LoadingManager>.Instance.ShowLoading (false, "Please wait...", LoadingManager.LoaderType.Default);
 				if (response.Errors.GetString ("error") == "timeout")
-					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true, null);
+					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true, null);
 				else
-					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK", true, null);
+					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK", true, null);
 			} else {
 				MonoSingleton<LoadingManager>.Instance.ShowLoading (false, "Please wait...", LoadingManager.LoaderType.Default);
 				foreach (GetChallengeResponse._Challenge._PlayerDetail challengedPlayer in response.Challenge.Challenged)
@@ -330,9 +330,9 @@ public class MatchMakingPanelController : MonoBehaviour {
 			if (response.HasErrors){
 				MonoSingleton<LoadingManager>.Instance.ShowLoading (false, "Please wait...", LoadingManager.LoaderType.Default);
 				if (response.Errors.GetString ("error") == "timeout")
-					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true, null);
+					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true, null);
 				else
-					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK", true, null);
+					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK", true, null);
 			}
 		});
 	}
@@ -385,9 +385,9 @@ public class MatchMakingPanelController : MonoBehaviour {
 			if(!response.HasErrors)
 				BeginGameFromInvite (opponent, response.ScriptData.GetString("challengeId"), gameMode, gameType, boardSize);
 			else if(response.Errors.GetString ("error") == "timeout")
-				MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true, null);
+				MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true, null);
 			else 
-				MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK", true, null);
+				MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK", true, null);
 		});
 	}
 

@@ -94,11 +94,11 @@ public class OnGoingGamesController : MonoBehaviour, IManipulateItemsInScroll
                     LoadingManager.Instance.ShowLoading(false);
                     if (response.Errors.GetString("error") == "timeout")
                     {
-                        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No");
+                        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No");
                     }
                     else
                     {
-                        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No");
+                        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No");
                     }
                 }
             });

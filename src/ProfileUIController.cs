@@ -516,11 +516,11 @@ public class ProfileUIController : MonoBehaviour
 			{
 				if(response.Errors.GetString("error") == "timeout")
 				{
-					MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok ,"Please check your internet connection", "Yes", "No", "OK", true, null);
+					MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok ,ErrorMessages.InternetAlert, "Yes", "No", "OK", true, null);
 				}
 				else
 				{
-						MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok ,"Something went wrong.", "Yes", "No", "OK", true, null);
+						MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok ,AlertMessages.GeneralError, "Yes", "No", "OK", true, null);
 				}
 			}
 			else

@@ -40,12 +40,12 @@ public class ResetPasswordController : MonoBehaviour {
 		Debug.Log(" resetiing passwprd" + newPasswordField.value.Length);
 
 		if(!Validations.CheckPasswordLength(newPasswordField.value)){
-			MonoSingleton<PopupManager>.Instance.ShowPopup(true,PopupManager.PopupType.Ok, "Password can't be less than 8 characters", "Yes", "No", "OK", true, null);
+			MonoSingleton<PopupManager>.Instance.ShowPopup(true,PopupManager.PopupType.Ok, ErrorMessages.InvalidPassword, "Yes", "No", "OK", true, null);
 			return;
 		}
 
 		if(!Validations.MatchPasswords(newPasswordField.value, confirmPasswordField.value)){
-			MonoSingleton<PopupManager>.Instance.ShowPopup(true,PopupManager.PopupType.Ok, "The entered passwords don't match", "Yes", "No", "OK", true, null);
+			MonoSingleton<PopupManager>.Instance.ShowPopup(true,PopupManager.PopupType.Ok, ErrorMessages.PasswordNotMatch, "Yes", "No", "OK", true, null);
 			return;
 		}
 
@@ -56,19 +56,19 @@ public class ResetPasswordController : MonoBehaviour {
 			if(internetStatus)
 				MonoSingleton<UserRegistrationManager>.Instance.ResetPasswordRequest(confirmPasswordField.value);
 				else
-					MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true, null);
+					MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true, null);
 			}));
 	}
 
 	public void ChangeUserPassword(){
 
 		if(!Validations.CheckPasswordLength(newPasswordField.value)){
-			MonoSingleton<PopupManager>.Instance.ShowPopup(true,PopupManager.PopupType.Ok, "Password can't be less than 8 characters", "Yes", "No", "OK", true, null);
+			MonoSingleton<PopupManager>.Instance.ShowPopup(true,PopupManager.PopupType.Ok, ErrorMessages.InvalidPassword, "Yes", "No", "OK", true, null);
 			return;
 		}
 
 		if(!Validations.MatchPasswords(newPasswordField.value, confirmPasswordField.value)){
-			MonoSingleton<PopupManager>.Instance.ShowPopup(true,PopupManager.PopupType.Ok, "The entered passwords don't match", "Yes", "No", "OK", true, null);
+			MonoSingleton<PopupManager>.Instance.ShowPopup(true,PopupManager.PopupType.Ok, ErrorMessages.PasswordNotMatch, "Yes", "No", "OK", true, null);
 			return;
 		}
 		MonoSingleton<LoadingManager>.Instance.ShowLoading (true, "Please wait...", LoadingManager.LoaderType.Default, false, false);
@@ -77,7 +77,7 @@ public class ResetPasswordController : MonoBehaviour {
 				if(internetStatus)
 					MonoSingleton<UserRegistrationManager>.Instance.ChangePasswordRequest(confirmPasswordField.value, currentPaswordField.value);
 				else
-					MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true, null);
+					MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true, null);
 			}));
 	}
 

@@ -29,7 +29,7 @@ public class SessionManager : MonoSingleton<SessionManager>
         Debug.LogError(" session termination message is "+message.BaseData.JSON);
         m_isSessionTerminated = true;
         PopupManager.Instance.pressedButton += PopupButtonPressed;
-        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Another user logged in with the same credentials");
+        PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.SessionTerminationAlert);
     }
 
     public void PopupButtonPressed(bool yes)

@@ -186,7 +186,7 @@ public class SettingUIController: MonoBehaviour
         if (!userRegistrationManagerObject.currentUser.scriptData.facebookId.Equals(string.Empty) ) {
 			m_settingState = eSettingStates.FbUnlink;
             SoundManager.instance.PlaySound((int)SoundManager.eSoundId.SquareButtonPress);
-			MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.YesNo, "Are you sure you want to disconnect your Facebook account?", "Disconnect", "Cancel", "OK");
+			MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.YesNo, AlertMessages.FbDisconnect, "Disconnect", "Cancel", "OK");
 		} else
 			StartCoroutine(MonoSingleton<InternetCheck>.Instance.CheckConnectivity((internetStatus) => {
                 if (internetStatus)
@@ -194,7 +194,7 @@ public class SettingUIController: MonoBehaviour
                     userFacebookConnectManager.FbConnect();
                 }
                 else
-                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");
             }));
     }
 	
@@ -209,7 +209,7 @@ public class SettingUIController: MonoBehaviour
 	{
         SoundManager.instance.PlaySound((int)SoundManager.eSoundId.LogoutButtonPress);
 		m_settingState = eSettingStates.Logout;
-		MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.YesNo, "Are you sure you want to logout?", "Logout", "Cancel", "OK");
+		MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.YesNo, AlertMessages.Logout, "Logout", "Cancel", "OK");
 	}
 
 	public void PopupButtonPressed(bool popupResponse)
@@ -226,7 +226,7 @@ public class SettingUIController: MonoBehaviour
 							userFacebookConnectManager.UnlinkSocialNetwork (socialNetworkId);
 						}
 						else
-							MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+							MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");
 					}));
 					break;
 				case eSettingStates.Logout:
@@ -244,7 +244,7 @@ public class SettingUIController: MonoBehaviour
 						ScreenTransitionManager.CurrentScreen = "BoardingScreen";
 						SceneManager.LoadScene (0);
 					} else
-						MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+						MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");
 
 				}));
 					break;

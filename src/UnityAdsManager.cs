@@ -49,11 +49,11 @@ public class UnityAdsManager
                 status = "failure";
                 if (uploadResponse.Errors.GetString("error") == "timeout")
                 {
-                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection");
+                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert);
                 }
                 else
                 {
-                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.");
+                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError);
                 }
             }
             RemoveAdsUpdated(status);

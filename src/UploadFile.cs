@@ -112,7 +112,7 @@ public class UploadFile : MonoBehaviour
         else
         {
             Debug.Log("Picture upload failed: " + www.error);
-            MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+            MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");
         }
     }
 }

@@ -116,15 +116,15 @@ public class UserFacebookConnectManager {
 
                 if (response.Errors.GetString("error") == "timeout")
                 {
-                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection");
+                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert);
                 }
                 else if(response.Errors.GetString("errorOnSwitch") == "ACCOUNT_SWITCH")
                 {
-                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "This Facebook id has already been linked to another account.");
+                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.FB_AlreadyLinked);
                 }
                 else
                 {
-                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.");
+                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError);
 
                 }
             }
@@ -154,11 +154,11 @@ public class UserFacebookConnectManager {
                 Debug.LogError("UnlinkSocialNetwork: Error is " + response.Errors.JSON);
                 if (response.Errors.GetString("error") == "timeout")
                 {
-                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection");
+                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert);
                 }
                 else
                 {
-                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.");
+                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError);
                 }
                
             }

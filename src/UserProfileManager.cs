@@ -50,12 +50,12 @@ public class UserProfileManager
 										DebugUtils.LogWarning("Request can't be sent and error is " + res.Errors.GetString("Error"));
 										if (res.Errors.GetString("error") == "timeout") {
 
-											MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true);
+											MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true);
 										} else if (res.Errors.GetString("Error") == "Request already exist") {
 											status = "Already Exists";
 										} else {
 
-											MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK", true);
+											MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK", true);
 
 										}
 									}
@@ -74,12 +74,12 @@ public class UserProfileManager
 				DebugUtils.LogWarning("Request can't be sent and error is " + response.Errors.GetString("Error"));
 				if (response.Errors.GetString("error") == "timeout") {
 
-					MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true);
+					MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true);
 				} else if (response.Errors.GetString("Error") == "Request already exist") {
 
 				} else {
 
-					MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK", true);
+					MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK", true);
 
 				}
 			}
@@ -103,12 +103,12 @@ public class UserProfileManager
                 if (getStatsResponse.Errors.GetString("error") == "timeout")
                 {
 
-                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true);
+                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true);
 
                 }
                 else {
 
-                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK", true);
+                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK", true);
 
                 }
 
@@ -150,12 +150,12 @@ public class UserProfileManager
                   if (uploadResponse.Errors.GetString("error") == "timeout")
                   {
 
-                      MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true);
+                      MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true);
 
                   }
                   else {
 
-                      MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK", true);
+                      MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK", true);
 
                   }
                  

@@ -112,13 +112,13 @@ public class UserRegistrationManager : MonoSingleton<UserRegistrationManager>
 			}
 		} else {
 			if (response.Errors.GetString ("error") == "timeout") {
-				MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true);
+				MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true);
 			} else if (response.Errors.GetString ("DETAILS") == "UNRECOGNISED") {
 				MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Incorrect current password", "Yes", "No", "OK", true);
 			}
                 else
                 {
-                   MonoSingleton<PopupManager> .Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK", true);
+                   MonoSingleton<PopupManager> .Instance.ShowPopup (true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK", true);
 
                 }
 		}
@@ -187,15 +187,15 @@ public class UserRegistrationManager : MonoSingleton<UserRegistrationManager>
 			}
 		} else {
 			if (response.Errors.GetString ("error") == "timeout") {
-				MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true);
+				MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true);
 			} else if (response.Errors.GetString ("USERNAME") == "TAKEN") {
-				MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "This email has already been used. Kindly try to login.", "Yes", "No", "OK", true);
+				MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, AlertMessages.EmailAlreadyExists, "Yes", "No", "OK", true);
 				SoundManager.instance.PlaySound (SoundManager.SoundEffects.Reload);
 			} else if (response.Errors.GetString ("DETAILS") == "UNRECOGNISED") {
-				MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Incorrect Username or Password.", "Yes", "No", "OK", true);
+				MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, AlertMessages.UsernamePasswordNotFound, "Yes", "No", "OK", true);
 				SoundManager.instance.PlaySound (SoundManager.SoundEffects.Reload);
 			} else if (response.Errors.GetString ("DETAILS") == "LOCKED") {
-				MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Too many incorrect login attempts. You are temporarily locked out from this account.", "Yes", "No", "OK", true);
+				MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, AlertMessages.LockedOut, "Yes", "No", "OK", true);
 				SoundManager.instance.PlaySound (SoundManager.SoundEffects.Reload);
 			} else if (response.Errors.BaseData.ContainsKey ("action")) {
 				string errorType = response.Errors.BaseData ["action"].ToString ();
@@ -206,23 +206,23 @@ public class UserRegistrationManager : MonoSingleton<UserRegistrationManager>
 					}
 				} else if (errorType.Equals ("Incorrect email id passed")) {
 					if (ScreenTransitionManager.CurrentScreen == "ForgotPasswordScreen") {
-						MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "The email address that you entered is not valid.", "Yes", "No", "OK", true);
+						MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, AlertMessages.EmailIdDNotFound, "Yes", "No", "OK", true);
 					} else {
-						MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Incorrect Username or Password.", "Yes", "No", "OK", true);
+						MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, AlertMessages.UsernamePasswordNotFound, "Yes", "No", "OK", true);
 						SoundManager.instance.PlaySound (SoundManager.SoundEffects.Reload);
 					}
 				} else {
 					Debug.Log (" error is " + response.Errors.BaseData.ToString ());
-					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK", true);
+					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK", true);
 				}
 			} else {
 				string errorDescription = response.Errors.GetString ("ErrorMessage");
 				if (errorDescription == "name already exists") {
-					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Username already exists. Please choose another.", "Yes", "No", "OK", true);
+					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, AlertMessages.UsernameAlreadyExists, "Yes", "No", "OK", true);
 
 				} else {
 					Debug.Log ("error is " + response.Errors.BaseData.ToString ());
-					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK", true);
+					MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK", true);
 				}
 			}
 		}
@@ -309,13 +309,13 @@ public class UserRegistrationManager : MonoSingleton<UserRegistrationManager>
 						if (uploadResponse.Errors.GetString("error") == "timeout")
 						{
 
-                            MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true);
+                            MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true);
                             
                         }
                         else
                         {
 
-                            MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK", true);
+                            MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK", true);
 
                         }
 					}

@@ -123,11 +123,11 @@ public class UserSocialDataManager {
                     // A timeout shows the connection message. Any other error shows a generic one.
                     if (response.Errors.GetString("error") == "timeout")
                     {
-                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");
                     }
                     else
                     {
-                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK");
+                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK");
                     }
                 }
             });
@@ -168,11 +168,11 @@ public class UserSocialDataManager {
                 {
                     if (response.Errors.GetString("error") == "timeout")
                     {
-                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");
                     }
                     else
                     {
-                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK");
+                        MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK");
                     }
                     if (friendsSearchCompleteEvent != null)
                     {
@@ -219,7 +219,7 @@ public class UserSocialDataManager {
                 Debug.Log("Request can't be sent and error is " + response.Errors.GetString("Error"));
                 if (response.Errors.GetString("error") == "timeout")
                 {
-                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");
                 }
                 else if(response.Errors.GetString("Error") == "Request already exist")
                 {
@@ -227,7 +227,7 @@ public class UserSocialDataManager {
                 }
                 else
                 {
-                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK");
+                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK");
                 }
             }
             if (requestSentEvent != null)
@@ -273,11 +273,11 @@ public class UserSocialDataManager {
             {
                 if (response.Errors.GetString("error") == "timeout")
                 {
-                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");
                 }
                 else
                 {
-                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK");
+                    MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK");
                 }
                 Debug.Log("Request can't be sent and error is " + response.Errors.JSON);
             }
@@ -315,11 +315,11 @@ public class UserSocialDataManager {
             Debug.LogWarning("Error Fetching user is " + response.Errors.JSON);
             if (response.Errors.GetString("error") == "timeout")
             {
-                MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK");
+                MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");
             }
             else
             {
-                MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK");
+                MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK");
             }
         }
     }

@@ -258,11 +258,11 @@ public class VersusScreenController : MonoBehaviour
                 // generic message.
                 if (response.Errors.GetString("error") == "timeout")
                 {
-                    PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Please check your internet connection", "Yes", "No", "OK", true, null);
+                    PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK", true, null);
                 }
                 else
                 {
-                    PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, "Something went wrong.", "Yes", "No", "OK", true, null);
+                    PopupManager.Instance.ShowPopup(true, PopupManager.PopupType.Ok, AlertMessages.GeneralError, "Yes", "No", "OK", true, null);
                 }
             }
         });
