@@ -34,7 +34,7 @@ public class ApplicationInitialiser : MonoBehaviour
         GameSparks.Core.GS.GameSparksAuthenticated -= GamesparkInitializedCallback;
         MonoSingleton<UserRegistrationManager>.Instance.userRegisterdEvent -= UserAuthenticatedCallback;
         // The start screen is reset to "BoardingScreen" whenever this object is disabled.
-        ScreenTransitionManager.StartingScreenName[0] = "BoardingScreen";
+        ScreenTransitionManager.StartingScreenName[0] = ScreenPrefabNames.BoardingScreen;
     }
 
     void GamesparkInitializedCallback(string userId)
@@ -62,20 +62,20 @@ public class ApplicationInitialiser : MonoBehaviour
         // comes next, and anyone else goes straight to scene 1.
         if (MonoSingleton<UserRegistrationManager>.Instance.currentUser.displayName.Equals(string.Empty))
         {
-            string nextScreenName = "ProfileEditScreen";
+            string nextScreenName = ScreenPrefabNames.ProfileEditScreen;
             ScreenTransitionManager.screenTransitionManager.GotoNextScreen(nextScreenName);
 
             MonoSingleton<GameSparkManager>.Instance.CheckAppVersion();
         }
         else if (MonoSingleton<UserRegistrationManager>.Instance.currentUser.scriptData.IsResetPassword)
         {
-            string nextScreenName = "ResetPasswordScreen";
+            string nextScreenName = ScreenPrefabNames.ResetPasswordScreen;
             ScreenTransitionManager.screenTransitionManager.GotoNextScreen(nextScreenName);
             MonoSingleton<GameSparkManager>.Instance.CheckAppVersion();
         }
         else
         {
-            ScreenTransitionManager.CurrentScreen = "GamesScreen";
+            ScreenTransitionManager.CurrentScreen = ScreenPrefabNames.GamesScreen;
             SceneManager.LoadScene((int)GameScreen.Tabbar);
         }
     }
@@ -88,11 +88,11 @@ public class ApplicationInitialiser : MonoBehaviour
         // The tutorial shows only until the "TutorialDisplayed" key exists.
         if (PlayerPrefs.HasKey("TutorialDisplayed"))
         {
-            ScreenTransitionManager.screenTransitionManager.GotoNextScreen("BoardingScreen");
+            ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.BoardingScreen);
         }
         else
         {
-            ScreenTransitionManager.screenTransitionManager.GotoNextScreen("OnboardingTutorial", true);
+            ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.TutorialScreen, true);
         }
     }
 

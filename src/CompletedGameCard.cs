@@ -155,7 +155,7 @@ public class CompletedGameCard : MonoBehaviour {
 		Debug.Log("OnImageClicked");
 		UserSocialDataManager.GetUserSocialDataManager ().selectedUserObject = record.opponentData;
 		UserSocialDataManager.GetUserSocialDataManager ().selectedUserType = UserConstants.UserType.Unkown;
-		ScreenTransitionManager.screenTransitionManager.GotoNextScreen("UserProfile _NonFriend", false, true, true);
+		ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.NonFriendProfileScreen, false, true, true);
 	}
 
 	public void DestroyTexture(){

@@ -165,7 +165,7 @@ public class CreateProfileUIController : MonoBehaviour {
 			ShowFriendsScreen ();
 		}
 		else{
-			ScreenTransitionManager.screenTransitionManager.GotoNextScreen("FacebookConnectScreen", false, false, false);
+			ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.FacebookConnectScreen, false, false, false);
 		}
 
 	}
@@ -178,7 +178,7 @@ public class CreateProfileUIController : MonoBehaviour {
 		
 		// The same event means two things: on the connect screen it finishes onboarding, anywhere
 		// else it was started by the picture button.
-		if (ScreenTransitionManager.CurrentScreen.Equals ("FacebookConnectScreen")) {
+		if (ScreenTransitionManager.CurrentScreen.Equals (ScreenPrefabNames.FacebookConnectScreen)) {
 			SoundManager.instance.PlaySound (2);
 			ShowFriendsScreen ();
 		} else {
@@ -189,7 +189,7 @@ public class CreateProfileUIController : MonoBehaviour {
 	void ShowFriendsScreen(){
 		// CurrentScreen is set before the scene load so the next scene opens on the friends
 		// screen.
-		ScreenTransitionManager.CurrentScreen = "UserFriendsScreen";
+		ScreenTransitionManager.CurrentScreen = ScreenPrefabNames.UserFriendScreen;
 		SceneManager.LoadScene ((int)GameScreen.Tabbar);
 	}
 

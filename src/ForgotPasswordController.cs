@@ -80,7 +80,7 @@ public class ForgotPasswordController : MonoBehaviour {
     public void ChangeToBoardingScreen()
     {
         SoundManager.instance.PlaySound (9);
-        ScreenTransitionManager.screenTransitionManager.GotoNextScreen ("BoardingScreen", true);
+        ScreenTransitionManager.screenTransitionManager.GotoNextScreen (ScreenPrefabNames.BoardingScreen, true);
     }
 
     /// <summary>

@@ -98,7 +98,7 @@ public class FriendsTabUIController : MonoBehaviour, IManipulateItemsInScroll
     public void SearchUserButtonClicked()
     {        
         SoundManager.instance.PlaySound(27);
-        ScreenTransitionManager.screenTransitionManager.GotoNextScreen("SearchUserScreen");
+        ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.SearchUserScreen);
     }
 
     /// <summary>

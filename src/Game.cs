@@ -258,7 +258,7 @@ public class Game
                     // An "ISSUED" challenge error goes back to the games screen without a popup.
                     if(response.Errors.GetString("challengeInstanceId") == "ISSUED")
                     {
-                        ScreenTransitionManager.CurrentScreen = "GamesScreen";
+                        ScreenTransitionManager.CurrentScreen = ScreenPrefabNames.GamesScreen;
                         SceneManager.LoadScene((int)GameScreen.Tabbar);
                     }
                     else if (response.Errors.GetString("error") == "timeout")
@@ -437,7 +437,7 @@ public class Game
     void InternetDownSendToMainMenu(bool buttonValue)
     {
         MonoSingleton<PopupManager>.Instance.pressedButton -= InternetDownSendToMainMenu;
-        ScreenTransitionManager.CurrentScreen = "GamesScreen";
+        ScreenTransitionManager.CurrentScreen = ScreenPrefabNames.GamesScreen;
         SceneManager.LoadScene((int)GameScreen.Tabbar);
     }
 }

@@ -70,7 +70,7 @@ public class GameManager
 	void InternetDownSendToMainMenu(bool buttonValue)
 	{
 		PopupManager.Instance.pressedButton -= InternetDownSendToMainMenu;
-		ScreenTransitionManager.CurrentScreen = "GamesScreen";
+		ScreenTransitionManager.CurrentScreen = ScreenPrefabNames.GamesScreen;
 		UnityEngine.SceneManagement.SceneManager.LoadScene((int)GameScreen.Tabbar);
 	}
 

@@ -567,8 +567,8 @@ public class GameOverPanel : MonoBehaviour {
 		{
 			if (SceneManager.GetActiveScene().name == "Scrabble")
 			{
-				ScreenTransitionManager.CurrentScreen = "StoreScreen";
-				ScreenTransitionManager.StartingScreenName[(int)GameScreen.Tabbar] = "StoreScreen";
+				ScreenTransitionManager.CurrentScreen = ScreenPrefabNames.StoreScreen;
+				ScreenTransitionManager.StartingScreenName[(int)GameScreen.Tabbar] = ScreenPrefabNames.StoreScreen;
 				// From the game scene the store is reached by loading scene 1 with the store set
 				// as its starting screen.
 				SceneManager.LoadScene((int)GameScreen.Tabbar);

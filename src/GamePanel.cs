@@ -290,7 +290,7 @@ public class GamePanel : MonoBehaviour
         }
         else
         {
-            ScreenTransitionManager.CurrentScreen = "GamesScreen";
+            ScreenTransitionManager.CurrentScreen = ScreenPrefabNames.GamesScreen;
             SceneManager.LoadScene((int)GameScreen.Tabbar);
 
         }

@@ -683,7 +683,7 @@ public class GamePlayManager : MonoBehaviour
     void OnGameOverExpiredEvent(bool yes)
     {
         PopupManager.Instance.pressedButton -= OnGameOverExpiredEvent;
-        ScreenTransitionManager.CurrentScreen = "GamesScreen";
+        ScreenTransitionManager.CurrentScreen = ScreenPrefabNames.GamesScreen;
         SceneManager.LoadScene((int)GameScreen.Tabbar);
     }
     #endregion
@@ -835,7 +835,7 @@ public class GamePlayManager : MonoBehaviour
     void InternetDownSendToMainMenu(bool buttonValue)
     {
         PopupManager.Instance.pressedButton -= InternetDownSendToMainMenu;
-        ScreenTransitionManager.CurrentScreen = "GamesScreen";
+        ScreenTransitionManager.CurrentScreen = ScreenPrefabNames.GamesScreen;
         SceneManager.LoadScene((int)GameScreen.Tabbar);
     }
 }

@@ -116,7 +116,7 @@ public class GamesTabUIController : MonoSingleton<GamesTabUIController>
     public void GotoMatchMaking()
     {        
         MatchMakingPanelController.invite = false;
-        ScreenTransitionManager.screenTransitionManager.GotoNextScreen("MatchMakingScreen", false, true);
+        ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.MatchMakingScreen, false, true);
         MenuUIController.Instance.Show(false);
     }
 

@@ -225,6 +225,6 @@ public class InviteCard : MonoBehaviour {
         Debug.Log ("OnImageClicked");
 		UserSocialDataManager.GetUserSocialDataManager ().selectedUserObject = currentInviteCard.opponent;
         UserSocialDataManager.GetUserSocialDataManager ().selectedUserType = UserConstants.UserType.Unkown;
-		ScreenTransitionManager.screenTransitionManager.GotoNextScreen ("UserProfile _NonFriend");
+		ScreenTransitionManager.screenTransitionManager.GotoNextScreen (ScreenPrefabNames.NonFriendProfileScreen);
 	}
 }

@@ -62,15 +62,15 @@ public class LandingScreenUIController : MonoBehaviour{
 
 		string nextScreen = string.Empty;	
 		if (MonoSingleton<UserRegistrationManager>.Instance.currentUser.displayName.Equals(string.Empty)) {
-			nextScreen = "ProfileEditScreen";
+			nextScreen = ScreenPrefabNames.ProfileEditScreen;
 			ScreenTransitionManager.screenTransitionManager.GotoNextScreen(nextScreen, false, false, false);
 		}
 		else if(MonoSingleton<UserRegistrationManager>.Instance.currentUser.scriptData.IsResetPassword){
-			nextScreen = "ResetPasswordScreen";
+			nextScreen = ScreenPrefabNames.ResetPasswordScreen;
 			ScreenTransitionManager.screenTransitionManager.GotoNextScreen(nextScreen, false, false, false);
 		}
 		else{
-			ScreenTransitionManager.CurrentScreen = "GamesScreen";
+			ScreenTransitionManager.CurrentScreen = ScreenPrefabNames.GamesScreen;
 			SceneManager.LoadScene ("MenuScene");
 		}
 	}
@@ -165,7 +165,7 @@ public class LandingScreenUIController : MonoBehaviour{
 
 	public void ForgotPasswordClicked(){
 		SoundManager.instance.PlaySound (6);
-		ScreenTransitionManager.screenTransitionManager.GotoNextScreen("ForgotPasswordScreen", false, false, false);
+		ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.ForgotPasswordScreen, false, false, false);
 	}
 
 	public void InputLabelClicked(string inputType){

@@ -73,6 +73,6 @@ public class LeaderboardItem : MonoBehaviour
         // The bracket is handed to the profile screen through a static field before the
         // transition.
         LeaderboardViewController.bracket = entryData.bracketNumber;
-        ScreenTransitionManager.screenTransitionManager.GotoNextScreen("UserProfile _NonFriend", false, true);
+        ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.NonFriendProfileScreen, false, true);
     }
 }

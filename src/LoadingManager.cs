@@ -79,7 +79,7 @@ public class LoadingManager : MonoSingleton<LoadingManager> {
     {
         GameObject gamePlayManagerObject = GameObject.Find("GamePlayManager");
         GameObject gameOverPanel = GameObject.Find("GameOver_Panel");
-        GameObject userProfileNonFriend = GameObject.Find("UserProfile _NonFriend");
+        GameObject userProfileNonFriend = GameObject.Find(ScreenPrefabNames.NonFriendProfileScreen);
 
         if (gamePlayManagerObject!=null)
         {

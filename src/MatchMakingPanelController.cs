@@ -480,7 +480,7 @@ public class MatchMakingPanelController : MonoBehaviour {
 	private void StorePopupConfirmation (bool yes) {
 		if (yes) {
 			if (invite) {
-				GameObject profileObj = GameObject.Find ("UserProfile _NonFriend");
+				GameObject profileObj = GameObject.Find (ScreenPrefabNames.NonFriendProfileScreen);
 				if (profileObj != null)
 					ScreenTransitionManager.screenTransitionManager.GotoPreviousScreen (true);
 			}

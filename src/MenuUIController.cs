@@ -150,7 +150,7 @@ public class MenuUIController : MonoSingleton<MenuUIController>
             SoundManager.instance.PlaySound(13);
             currentActiveTab = MenuTabs.Games_Tab;
             ToggleSprites("your_games_active", "leaderboard_inactive", "profile-inactive", "friends_Inactive", "store_inactive");
-            ScreenTransitionManager.screenTransitionManager.GotoNextScreen("GamesScreen");
+            ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.GamesScreen);
             Show(true);
         }
         
@@ -164,7 +164,7 @@ public class MenuUIController : MonoSingleton<MenuUIController>
             ToggleSprites("your_games_Inactive", "leaderboard_active", "profile-inactive", "friends_Inactive", "store_inactive");
             currentActiveTab = MenuTabs.Leaderboard_Tab;
             
-            ScreenTransitionManager.screenTransitionManager.GotoNextScreen("LeaderBoardScreen");
+            ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.LeaderboardScreen);
             Show(true);
         }
 
@@ -176,7 +176,7 @@ public class MenuUIController : MonoSingleton<MenuUIController>
             SoundManager.instance.PlaySound(15);
             currentActiveTab = MenuTabs.Friends_Tab;
             ToggleSprites("your_games_Inactive", "leaderboard_inactive", "profile-inactive", "friends_active", "store_inactive");
-            ScreenTransitionManager.screenTransitionManager.GotoNextScreen("UserFriendsScreen");
+            ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.UserFriendScreen);
             Show(true);
         }
 
@@ -188,7 +188,7 @@ public class MenuUIController : MonoSingleton<MenuUIController>
             SoundManager.instance.PlaySound(16);
             currentActiveTab = MenuTabs.Profile_Tab;
             ToggleSprites("your_games_Inactive", "leaderboard_inactive", "profile_active", "friends_Inactive", "store_inactive");
-            ScreenTransitionManager.screenTransitionManager.GotoNextScreen("ProfileScreen");
+            ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.ProfileScreen);
             Show(true);
         }
 
@@ -204,7 +204,7 @@ public class MenuUIController : MonoSingleton<MenuUIController>
             SoundManager.instance.PlaySound(17);
             currentActiveTab = MenuTabs.Setting_Tab;
             ToggleSprites("your_games_Inactive", "leaderboard_inactive", "profile-inactive", "friends_Inactive", "settings_active");
-            ScreenTransitionManager.screenTransitionManager.GotoNextScreen("SettingScreen");
+            ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.SettingScreen);
             Show(true);
         }
     }
@@ -217,7 +217,7 @@ public class MenuUIController : MonoSingleton<MenuUIController>
             SoundManager.instance.PlaySound(17);
             currentActiveTab = MenuTabs.Store_Tab;
             ToggleSprites("your_games_Inactive", "leaderboard_inactive", "profile-inactive", "friends_Inactive", "store_active");
-            ScreenTransitionManager.screenTransitionManager.GotoNextScreen("StoreScreen");
+            ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.StoreScreen);
             Show(true);
         }
     }

@@ -320,7 +320,7 @@ public class MyProfileController : ProfileUIController
     {
         SoundManager.instance.PlaySound(SoundManager.SoundEffectId.clickpositive);
         MonoSingleton<MenuUIController>.Instance.Show(false);
-        ScreenTransitionManager.screenTransitionManager.GotoNextScreen("SettingScreen", false, false);
+        ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.SettingScreen, false, false);
     }
 
     /// <summary>

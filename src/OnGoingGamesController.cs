@@ -129,7 +129,7 @@ public class OnGoingGamesController : MonoBehaviour, IManipulateItemsInScroll
         yield return new WaitForEndOfFrame();
         gridHandler.ClearGrid();
         GetOnGoingGames(m_currentPage, 40);
-        ScreenTransitionManager.CurrentScreen = "GamesScreen";
+        ScreenTransitionManager.CurrentScreen = ScreenPrefabNames.GamesScreen;
     }
 
     public void PopulateScrollItemWithData(GameObject obj, int index)

@@ -120,8 +120,8 @@ public class PopupManager : MonoSingleton<PopupManager> {
     {
         if (inviteCount>0 && PrevGameInvites != inviteCount)
         {
-            if (!ScreenTransitionManager.CurrentScreen.Equals("GamesScreen") || 
-                (ScreenTransitionManager.CurrentScreen.Equals("GamesScreen") && !GamesTabUIController.Instance.isInvitationsOpen))
+            if (!ScreenTransitionManager.CurrentScreen.Equals(ScreenPrefabNames.GamesScreen) || 
+                (ScreenTransitionManager.CurrentScreen.Equals(ScreenPrefabNames.GamesScreen) && !GamesTabUIController.Instance.isInvitationsOpen))
             {
                 SoundManager.instance.PlaySound(60);
                 FindRoot();
@@ -148,7 +148,7 @@ public class PopupManager : MonoSingleton<PopupManager> {
 
     public void ShowFriendPopup(int inviteCount)
     {
-        if (inviteCount > 0 && inviteCount != PrevFriendInvites && !ScreenTransitionManager.CurrentScreen.Equals("UserFriendsScreen"))
+        if (inviteCount > 0 && inviteCount != PrevFriendInvites && !ScreenTransitionManager.CurrentScreen.Equals(ScreenPrefabNames.UserFriendScreen))
         {
             PrevFriendInvites = inviteCount;
             SoundManager.instance.PlaySound(60);

@@ -95,9 +95,9 @@ public class ResetPasswordController : MonoBehaviour {
 			// The server-side reset is done, so the local flag is cleared to stop
 			// HandleUserAuthenticated sending the user back here.
 			userRegistrationManager.currentUser.scriptData.IsResetPassword = false;
-			ScreenTransitionManager.CurrentScreen = "GamesScreen"; 
+			ScreenTransitionManager.CurrentScreen = ScreenPrefabNames.GamesScreen; 
 			// The scene at index 1 is told to start on the games screen.
-			ScreenTransitionManager.StartingScreenName [(int)GameScreen.Tabbar] = "GamesScreen";
+			ScreenTransitionManager.StartingScreenName [(int)GameScreen.Tabbar] = ScreenPrefabNames.GamesScreen;
 			SceneManager.LoadScene ((int)GameScreen.Tabbar);
 		}
 	}
@@ -134,7 +134,7 @@ public class ResetPasswordController : MonoBehaviour {
 	}
 
 	public void BackButtonPressed(){
-		ScreenTransitionManager.screenTransitionManager.GotoNextScreen("SettingScreen", true, false, false);
+		ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.SettingScreen, true, false, false);
 	}
 
 }

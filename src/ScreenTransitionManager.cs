@@ -11,8 +11,8 @@ public class ScreenTransitionManager : MonoBehaviour
 {
 
     private Transform uiRoot;
-    public static string[] StartingScreenName = { "LoadingScreen", "GamesScreen" };
-    public static string CurrentScreen = "LoadingScreen";
+    public static string[] StartingScreenName = { ScreenPrefabNames.LoadingScreen, ScreenPrefabNames.GamesScreen };
+    public static string CurrentScreen = ScreenPrefabNames.LoadingScreen;
     public static Stack<string> PreviousScreens = new Stack<string>();
     public List<GameObject> listOfAllThePanels = new List<GameObject>();
     public List<GameObject> listOfPanelPrefabs;

@@ -69,7 +69,7 @@ public class SearchUserUIController : MonoBehaviour, IManipulateItemsInScroll
     {
         SoundManager.instance.PlaySound(9);
         ClearInputField();
-        ScreenTransitionManager.screenTransitionManager.GotoNextScreen("UserFriendsScreen");
+        ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.UserFriendScreen);
     }
 
     void OnUserSearchCompleted()

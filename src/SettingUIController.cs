@@ -171,7 +171,7 @@ public class SettingUIController: MonoBehaviour
 	{
         SoundManager.instance.PlaySound((int)SoundManager.eSoundId.CloseSideBar);
 		Debug.Log (" open change pass");
-		ScreenTransitionManager.screenTransitionManager.GotoNextScreen ("ChangePasswordScreen",false,false,false);
+		ScreenTransitionManager.screenTransitionManager.GotoNextScreen (ScreenPrefabNames.ChangePasswordScreen,false,false,false);
 	}
 
 	public void ContactAdmin()
@@ -241,7 +241,7 @@ public class SettingUIController: MonoBehaviour
 						FileOperationsManager.CreateFileOperationsManager ().DeleAllFiles (FileOperationsManager.CreateFileOperationsManager ().ProfileImagesPath);
 						userSocialDataManagerObject.ClearData ();
 						MonoSingleton<LoadingManager>.Instance.ShowLoading(false, "Please wait...", LoadingManager.LoaderType.Default, false, false);
-						ScreenTransitionManager.CurrentScreen = "BoardingScreen";
+						ScreenTransitionManager.CurrentScreen = ScreenPrefabNames.BoardingScreen;
 						SceneManager.LoadScene (0);
 					} else
 						MonoSingleton<PopupManager>.Instance.ShowPopup(true, PopupManager.PopupType.Ok, ErrorMessages.InternetAlert, "Yes", "No", "OK");

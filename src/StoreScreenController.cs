@@ -57,7 +57,7 @@ public class StoreScreenController : MonoSingleton<StoreScreenController>
         centerOnChild.onCenter += ObjectCentered;
 
         // to go back to GamesScreen instead of BoardingScreen
-        ScreenTransitionManager.StartingScreenName[(int) GameScreen.Tabbar] = "GamesScreen";
+        ScreenTransitionManager.StartingScreenName[(int) GameScreen.Tabbar] = ScreenPrefabNames.GamesScreen;
 
         MonoSingleton<MenuUIController>.Instance.ToggleSprites("your_games_Inactive",
                                                                "leaderboard_inactive",

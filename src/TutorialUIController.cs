@@ -46,6 +46,6 @@ public class TutorialUIController : MonoBehaviour {
 	public void SkipTutorial(){
 		SoundManager.instance.PlaySound (2);
 		PlayerPrefs.SetInt ("TutorialDisplayed", 1);
-		ScreenTransitionManager.screenTransitionManager.GotoNextScreen("BoardingScreen", true, false, false);
+		ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.BoardingScreen, true, false, false);
 	}
 }

@@ -161,7 +161,7 @@ public class UserConainerPopulateUiController : MonoBehaviour
         List<UserModel> userList = null;
         // The response is applied to the list this screen was built from, so m_index must index
         // into that same list.
-        if (ScreenTransitionManager.CurrentScreen.Equals("UserFriendsScreen"))
+        if (ScreenTransitionManager.CurrentScreen.Equals(ScreenPrefabNames.UserFriendScreen))
         {
             userList = m_userSocialDataManagerObject.friendRequest;
         }
@@ -188,7 +188,7 @@ public class UserConainerPopulateUiController : MonoBehaviour
         m_userSocialDataManagerObject.requestSentEvent -= OnFriendRequestSent;
         if (status.Equals("success"))
         {
-            if (ScreenTransitionManager.CurrentScreen.Equals("SearchUserScreen"))
+            if (ScreenTransitionManager.CurrentScreen.Equals(ScreenPrefabNames.SearchUserScreen))
             {
                 // On the search screen the stored type at this index is updated too, so the card
                 // keeps the sent state when it is refilled while scrolling.
@@ -205,7 +205,7 @@ public class UserConainerPopulateUiController : MonoBehaviour
     void OnFriendRequestResponded(UserConstants.UserType userType)
     {
         Debug.Log("OnFriendRequestResponded userType" + userType);
-        if (ScreenTransitionManager.CurrentScreen.Equals("SearchUserScreen"))
+        if (ScreenTransitionManager.CurrentScreen.Equals(ScreenPrefabNames.SearchUserScreen))
         {
             m_userSocialDataManagerObject.searchedUsersType[m_index] = (int)userType;
         }
@@ -234,7 +234,7 @@ public class UserConainerPopulateUiController : MonoBehaviour
 
         MatchMakingPanelController.invite = true;
         MatchMakingPanelController.selectedUser = m_userObject;
-        ScreenTransitionManager.screenTransitionManager.GotoNextScreen("MatchMakingScreen", false, true);
+        ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.MatchMakingScreen, false, true);
         MenuUIController.Instance.Show(false);
     }
 
@@ -248,14 +248,14 @@ public class UserConainerPopulateUiController : MonoBehaviour
 
         if(m_userType == UserConstants.UserType.CurrentUser)
         {
-            ScreenTransitionManager.screenTransitionManager.GotoNextScreen("ProfileScreen", false, true);
+            ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.ProfileScreen, false, true);
             MenuUIController.Instance.ActivateProfileTab();            
         }
         else
         {
             m_userSocialDataManagerObject.selectedUserObject = m_userObject;
             m_userSocialDataManagerObject.selectedUserType = m_userType;
-            ScreenTransitionManager.screenTransitionManager.GotoNextScreen("UserProfile _NonFriend", false, true);
+            ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.NonFriendProfileScreen, false, true);
         }
     }
 

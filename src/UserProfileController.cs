@@ -150,7 +150,7 @@ public class UserProfileController : ProfileUIController {
 		if (m_selectedUserType == UserConstants.UserType.Friends) {
 			MatchMakingPanelController.invite = true;
 			MatchMakingPanelController.selectedUser = m_selectedUser;
-			ScreenTransitionManager.screenTransitionManager.GotoNextScreen ("MatchMakingScreen", false, true, true);
+			ScreenTransitionManager.screenTransitionManager.GotoNextScreen (ScreenPrefabNames.MatchMakingScreen, false, true, true);
 			MonoSingleton<MenuUIController>.Instance.Show (false);
 			SoundManager.instance.PlaySound (35);
 			return;

@@ -205,7 +205,7 @@ public class UserRegistrationManager : MonoSingleton<UserRegistrationManager>
 						passwordEmailSent.Invoke ();
 					}
 				} else if (errorType.Equals ("Incorrect email id passed")) {
-					if (ScreenTransitionManager.CurrentScreen == "ForgotPasswordScreen") {
+					if (ScreenTransitionManager.CurrentScreen == ScreenPrefabNames.ForgotPasswordScreen) {
 						MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, AlertMessages.EmailIdDNotFound, "Yes", "No", "OK", true);
 					} else {
 						MonoSingleton<PopupManager>.Instance.ShowPopup (true, PopupManager.PopupType.Ok, AlertMessages.UsernamePasswordNotFound, "Yes", "No", "OK", true);

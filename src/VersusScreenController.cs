@@ -91,7 +91,7 @@ public class VersusScreenController : MonoBehaviour
         // stored.
         if (!instantiated)
         {
-            ScreenTransitionManager.screenTransitionManager.GotoNextScreen("VersusScreen");
+            ScreenTransitionManager.screenTransitionManager.GotoNextScreen(ScreenPrefabNames.VersusScreen);
             MonoSingleton<MenuUIController>.Instance.Show(false);
         }
         challengeId = id;
