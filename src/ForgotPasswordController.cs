@@ -25,8 +25,8 @@ public class ForgotPasswordController : MonoBehaviour {
         loginButton.SetActive(false);
         emailObject.SetActive(true);
         backButton.SetActive(true);
-        headingLabel.text = "Forgot password?";
-        subheadingLabel.text = "Please enter your registered email address below to receive your reset link.";
+        headingLabel.text = MiscConstants.ForgotPasswordHeading;
+        subheadingLabel.text = MiscConstants.EnterEmailMessage;
         // The handler is subscribed only while enabled and removed in OnDisable, so a hidden
         // screen never reacts to the event.
         UserRegistrationManager.Instance.passwordEmailSent += ShowLoginOptionScreen;
@@ -73,8 +73,8 @@ public class ForgotPasswordController : MonoBehaviour {
         loginButton.SetActive(true);
         backButton.SetActive(false);
         emailObject.gameObject.SetActive(false);
-        headingLabel.text = "Request received";
-        subheadingLabel.text = "We've emailed you a temporary password. Please check your inbox or junk mail to ensure you've received it.";
+        headingLabel.text = MiscConstants.PasswordReceivedHeading;
+        subheadingLabel.text = MiscConstants.TemporaryPasswordReceived;
     }
 
     public void ChangeToBoardingScreen()

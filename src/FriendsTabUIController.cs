@@ -81,13 +81,13 @@ public class FriendsTabUIController : MonoBehaviour, IManipulateItemsInScroll
         // An empty facebookId means the account is not linked, so the connect prompt is shown.
         if(m_userRegistrationManagerObject.currentUser.scriptData.facebookId.Equals(string.Empty))
         {
-            connectFacebookMessageLabel.text = "Add POW friends by connecting to Facebook or tapping the button at the top right.";
+            connectFacebookMessageLabel.text = UITextMessages.facebookConnectMessage;
             facebookConnectGameobject.SetActive(true);
         }
         else
         {
-            connectFacebookMessageLabel.text = "Don’t worry, you can add other players by tapping on the button on the top right.";
-            noFriendsMessageLabel.text = "No POW friends found.";            
+            connectFacebookMessageLabel.text = UITextMessages.noFacebookFriendsFoundMessage;
+            noFriendsMessageLabel.text = UITextMessages.noSocialFriendsAtAllMessage;            
             facebookConnectGameobject.SetActive(false);
         }
     }
@@ -133,7 +133,7 @@ public class FriendsTabUIController : MonoBehaviour, IManipulateItemsInScroll
             }
             else
             {
-                noFriendsMessageLabel.text = "No friends yet?";
+                noFriendsMessageLabel.text = UITextMessages.noPOWFriendsMessage;
                 noFriendsMessageGameobject.SetActive(true);
                 FacebookConnectedEvent();
             }        

@@ -177,7 +177,7 @@ public class SettingUIController: MonoBehaviour
 	public void ContactAdmin()
 	{
         SoundManager.instance.PlaySound((int)SoundManager.eSoundId.ContactAdminButtonPress);
-		Application.OpenURL(string.Format("mailto:{0}?subject={1}", "admin@feedback.example", "POW Feedback"));
+		Application.OpenURL(string.Format("mailto:{0}?subject={1}", "admin@feedback.example", MiscConstants.EmailSubject));
 	}
 
 	public void ChangeFacebookStatus()
