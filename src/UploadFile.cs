@@ -21,7 +21,7 @@ public class UploadFile : MonoBehaviour
     public event Action<string> fileUploaded;
 
     /// <summary>
-    /// Where pictures are posted; the first commit does not name the service, so the scene sets it.
+    /// Where pictures are posted; the scene sets it.
     /// </summary>
     public string uploadURL = "https://upload.example/profile-picture";
     public int pictureSize = 256;

@@ -1,4 +1,4 @@
-// Start and account jobs (issue 4, jobs 1-7): the start's routing of a saved session, the tutorial,
+// Start and account jobs: the start's routing of a saved session, the tutorial,
 // register, log in, forgot password, the reset after a temporary password, and the profile's name.
 using System.Collections.Generic;
 using System.Linq;

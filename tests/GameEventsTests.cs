@@ -1,4 +1,4 @@
-// Issue 7, jobs 7-11: the server's messages during a game (GamePlayManager.InGameMessageHandler), the
+// The server's messages during a game (GamePlayManager.InGameMessageHandler), the
 // game's own messages and their read receipt, the results panel and rematch, sharing a result to
 // Facebook, the board's zoom and the coach marks. Ann (u1, seat 0) plays Bob (u2, seat 1); messages
 // arrive as the server pushes them: a ScriptMessage "InGameMessage" whose data is a Message.
@@ -76,7 +76,7 @@ public class GameEventsTests
         return a.IsToggleAnimationRunning || a.IsWinAnimationRunning || a.IsLoseAnimationRunning;
     }
 
-    // ---- job 7: the server's messages during a game ----
+    // ---- the server's messages during a game ----
 
     [Fact]
     public void OpponentPlaysThenTheRoundEnds()
@@ -115,7 +115,7 @@ public class GameEventsTests
     [InlineData("NOT_STARTED", "", "Match Over! No players have played a word.", "menu")]
     [InlineData("NOT_STARTED", "u1", "Match over! Your opponent didn't play a word in time.", "menu")]
     [InlineData("NOT_STARTED", "u2", "Match over! You didn't play a word in time.", "menu")]
-    // Issue 11: the game's end pushed alone, with nothing running on the board.
+    // The game's end pushed alone, with nothing running on the board.
     [InlineData("FORFEITED", "u1", "Bob resigned!\nCongrats - YOU WIN!", "win", true)]
     [InlineData("WON", "u2", null, "lose", true)]
     public void GameOverEndsOnItsOutcome(string outcome, string winner, string popup, string ending, bool alone = false)
@@ -148,7 +148,7 @@ public class GameEventsTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>Issue 11: Ann resigns; the server's GameOver that follows shows her the results.</summary>
+    /// <summary>Ann resigns; the server's GameOver that follows shows her the results.</summary>
     [Fact]
     public void OwnResignThenGameOverShowsTheResults()
     {
@@ -186,7 +186,7 @@ public class GameEventsTests
         Assert.True(World.Until(() => gpm.gameplayAnimationController.IsLoseAnimationRunning, 2f));
         Assert.True(World.Until(() => !Animating(gpm) && !panel.showingMessages, 10f));
         Assert.Null(Show.Popup());
-        // No second tile was laid under a letter that flew off (issue 19).
+        // No second tile was laid under a letter that flew off.
         Assert.Equal("GOD", string.Concat(gpm.rackController.rackTilesOnBoard.Select(t => t.rackLetter.letter).Where("GOD".Contains)));
         Assert.False(panel.challengeButton_15x15.gameObject.activeSelf);
         Assert.True(panel.nextMoveButton_15x15.gameObject.activeSelf);
@@ -207,7 +207,7 @@ public class GameEventsTests
         Assert.True(World.Until(() => SceneManager.GetActiveScene().name == "MenuScene" && Show.ActiveScreen() == "GamesScreen"));
     }
 
-    // ---- job 8: the game's messages and their read receipt ----
+    // ---- the game's messages and their read receipt ----
 
     [Fact]
     public void UnreadMessagesShowOnceAndAreMarkedRead()
@@ -252,7 +252,7 @@ public class GameEventsTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // ---- job 9: the results and the rematch ----
+    // ---- the results and the rematch ----
 
     /// <summary>Ann won 30 to 9 (rank 12 to 9, rating 500 to 516), Bob lost (rank 9 to 12, 500 to 484).</summary>
     static JObject Record(string winner, string type = "RANKED", string board = "15x15", string mode = "VOID")
@@ -342,7 +342,7 @@ public class GameEventsTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // ---- job 10: share a result to Facebook ----
+    // ---- share a result to Facebook ----
 
     /// <summary>Share signs in with publish permission, uploads the screen unpublished and shares the photo;
     /// a cancelled sign-in or a failed upload stops there.</summary>
@@ -380,7 +380,7 @@ public class GameEventsTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // ---- job 11: zoom and coach marks ----
+    // ---- zoom and coach marks ----
 
     [Fact]
     public void DoubleTapZoomsAndPinchZoomsFurther()
@@ -410,7 +410,7 @@ public class GameEventsTests
         Input.SetTouches();
         Assert.Equal(4f, board.transform.localScale.x);
 
-        // Issue 19: disabled and enabled again after the pinch, a tap zooms as before.
+        // Disabled and enabled again after the pinch, a tap zooms as before.
         expander.enabled = false;
         expander.enabled = true;
         board.SendMessage("OnDoubleClick");

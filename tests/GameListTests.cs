@@ -1,4 +1,4 @@
-// Game lists (issue 6, jobs 1-3): the ongoing games' cards and the game a card opens, the completed games'
+// Game lists: the ongoing games' cards and the game a card opens, the completed games'
 // cards and the results panel a card opens, the invitations (accept, the store offer for a mode not bought,
 // decline) and the new-invitation check.
 using System.Linq;
@@ -112,7 +112,7 @@ public class GameListTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>Issue 18: the screen shown and focus regained together, then focus regained while the
+    /// <summary>The screen shown and focus regained together, then focus regained while the
     /// cards are still being built (in batches of 5): each fetch's cards replace the last's.</summary>
     [Fact]
     public void CompletedGamesShowOnceWhateverFetchesOverlap()
@@ -234,7 +234,7 @@ public class GameListTests
         Assert.Null(Show.Loader());
     }
 
-    /// <summary>Issue 18: focus regained on the invitations reloads them; a decline still removes one card.</summary>
+    /// <summary>Focus regained on the invitations reloads them; a decline still removes one card.</summary>
     [Fact]
     public void DeclineRemovesTheCard()
     {
@@ -259,7 +259,7 @@ public class GameListTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>Issue 18: the invitations refused, or answered without a list: the loader goes.</summary>
+    /// <summary>The invitations refused, or answered without a list: the loader goes.</summary>
     [Theory]
     [InlineData(true)]
     [InlineData(false)]

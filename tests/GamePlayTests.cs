@@ -1,4 +1,4 @@
-// Game-play jobs (issue 7, jobs 1-6): open a game on both board sizes, place tiles (the score shown, a
+// Game-play jobs: open a game on both board sizes, place tiles (the score shown, a
 // refused placement, clear, shuffle), the blank tile, play a word, pass and resign, and the challenge mode.
 // Ann (u1, seat 0) plays Bob (u2); the rack is CATSDOG unless a test says otherwise.
 using System;
@@ -45,7 +45,7 @@ public class GamePlayTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>Issue 11: the server refuses or never answers the game's load: its popup, then OK back to the games.</summary>
+    /// <summary>The server refuses or never answers the game's load: its popup, then OK back to the games.</summary>
     [Theory]
     [InlineData("timeout", "Please check your internet connection")]
     [InlineData("unknown", "Something went wrong.")]
@@ -150,7 +150,7 @@ public class GamePlayTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>Issue 19: both passed this round: the draw names each player once; a game read back from the
+    /// <summary>Both passed this round: the draw names each player once; a game read back from the
     /// form a turn sends it in keeps its unset arrays unset.</summary>
     [Fact]
     public void BothPassedIsADrawForEachPlayerOnceAndTheGameReadsBack()

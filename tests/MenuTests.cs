@@ -1,4 +1,4 @@
-// Menu jobs (issue 6, jobs 4-8): matchmaking, the versus screen, the tab bar with its focus checks and
+// Menu jobs: matchmaking, the versus screen, the tab bar with its focus checks and
 // offers, the server's script messages (NotificationsManager), and the web demo (DemoView over WWW).
 using System.Collections.Generic;
 using System.Linq;
@@ -244,7 +244,7 @@ public class MenuTests
         World.Until(() => Show.Popup() != null, 2f);
 
         Assert.Equal(popup, Show.Popup());
-        // Issue 18: the start's check and the focus regain leave one friend popup handler.
+        // The start's check and the focus regain leave one friend popup handler.
         Assert.Single(UserSocialDataManager.GetUserSocialDataManager().friendsSearchCompleteEvent.GetInvocationList(), h => h.Target is MenuUIController);
         PopupManager.Instance.PressedButton(PopupManager.ButtonAction.Yes);
         World.Until(() => false, 0.5f);
@@ -269,7 +269,7 @@ public class MenuTests
         Assert.Equal(offer == "ChallengeModePopup" ? 0 : 1, PlayerPrefs.GetInt("showChallengeIAP", 1));
         // With no offer shown, the friend requests are checked instead.
         Assert.Equal(offer == null, server.Sent("GetFriends").Any());
-        // Issue 13: the offer's close button takes it away.
+        // The offer's close button takes it away.
         if (offer != null)
             GameObject.Find(offer).SendMessage("Close");
         World.Until(() => false, 0.1f);
@@ -362,7 +362,7 @@ public class MenuTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>Issue 17: a request with fields, made while another is in flight, goes out once that one is
+    /// <summary>A request with fields, made while another is in flight, goes out once that one is
     /// answered, even by a body that does not read.</summary>
     [Fact]
     public void RequestMadeWhileAnotherRunsIsSentAfterIt()

@@ -1,4 +1,4 @@
-// Profile jobs (issue 5, jobs 5-10): another player's profile, my profile, profile pictures, the
+// Profile jobs: another player's profile, my profile, profile pictures, the
 // leaderboard and my rank, the ranked player, push.
 using System.Collections.Generic;
 using System.IO;
@@ -108,7 +108,7 @@ public class ProfileTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>Issue 17: a player the server does not know is asked for once, not again and again.</summary>
+    /// <summary>A player the server does not know is asked for once, not again and again.</summary>
     [Fact]
     public void ProfileOfAPlayerTheServerLacksIsAskedForOnce()
     {
@@ -256,7 +256,7 @@ public class ProfileTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>Issue 13: on My Profile, a Facebook-linked player's Facebook picture is downloaded, shown
+    /// <summary>On My Profile, a Facebook-linked player's Facebook picture is downloaded, shown
     /// and uploaded, and the upload's address goes to the server.</summary>
     [Fact]
     public void FacebookPictureOnMyProfileIsDownloadedThenUploaded()
@@ -339,7 +339,7 @@ public class ProfileTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>Issue 18: from a bracket that ranks Ann (out of its list: her card shows) to one where her rank
+    /// <summary>From a bracket that ranks Ann (out of its list: her card shows) to one where her rank
     /// is 0 or she has no entry: her card goes and the list takes its room.</summary>
     [Theory]
     [InlineData(true)]
@@ -385,7 +385,7 @@ public class ProfileTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>Issue 17: a refused friend request gives the button back; the same profile shown later as a
+    /// <summary>A refused friend request gives the button back; the same profile shown later as a
     /// friend's challenges only, and the request's handler is held once.</summary>
     [Fact]
     public void ProfileButtonDoesWhatTheShownRelationOffers()

@@ -1,4 +1,4 @@
-// The small parts the scenes carry (issue 8, job 6), each running where its scene puts it: analytics and
+// The small parts the scenes carry, each running where its scene puts it: analytics and
 // the connection check's view in the boot scene; the ad hook, letterbox, tab bar scaler, bar colours and
 // store page scaling in the menu; the letterbox and frame-rate readout in the game; the pooled lists'
 // recycling and paging (ScrollItemPositionTracker with GenericGridHandler and GenericTableHandler).
@@ -138,7 +138,7 @@ public class ScenePartsTests
         search.SearchUserNameSubmit();
         World.Until(() => false, 0.5f);
         Assert.Equal(8, search.gridHandler.itemList.Count);
-        // A start position set on the grid (issue 18) moves no recycled row off its slot.
+        // A start position set on the grid moves no recycled row off its slot.
         search.gridHandler.startPosition = new Vector3(30f, 40f, 0f);
 
         // Rows 0 and 1 leave the top: they come back as rows 8 and 9, the last, so page 2 is asked for.
@@ -166,7 +166,7 @@ public class ScenePartsTests
         return Server.ScriptData(new JObject { [key] = new JArray(all.Skip(40 * (int)request.GetInt("PageNumber")).Take(40)) });
     }
 
-    /// <summary>Issue 12: 52 ongoing games; the end of the first 40 asks for page 1, and every game is reached.</summary>
+    /// <summary>52 ongoing games; the end of the first 40 asks for page 1, and every game is reached.</summary>
     [Fact]
     public void AGamesTableRecyclesCardsDraggedOutAndPagesOn()
     {
@@ -184,7 +184,7 @@ public class ScenePartsTests
         GameObject recycled = table.itemList[1];
         Assert.Equal("item_9", recycled.name);
         Assert.Equal("9 vs 0", recycled.GetComponent<GameCard>().scoresLabel.text);
-        // Issue 18: game 9's labels, none of game 1's (a challenge, unranked, 15x21) that the card showed.
+        // Game 9's labels, none of game 1's (a challenge, unranked, 15x21) that the card showed.
         GameCard card = recycled.GetComponent<GameCard>();
         Assert.Equal(new[] { "Dictionary", "Ranked", "15x15" }, new[] { card.gameMode.text, card.gameType.text, card.boardSize.text });
         // Under the card before it: one card height lower.
@@ -196,7 +196,7 @@ public class ScenePartsTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>Issue 12: 45 invitations, more than the pool of 8 and than a page: every one is reached.</summary>
+    /// <summary>45 invitations, more than the pool of 8 and than a page: every one is reached.</summary>
     [Fact]
     public void AnInvitationsGridRecyclesCardsDraggedOutAndPagesOn()
     {

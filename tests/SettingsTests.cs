@@ -1,4 +1,4 @@
-// Settings (issue 4, jobs 8-9): sound, notifications, contact, log out, and a session ended by
+// Settings: sound, notifications, contact, log out, and a session ended by
 // another login.
 using System.IO;
 using GameSparks.Core;
@@ -120,7 +120,7 @@ public class SettingsTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>Issue 17: a cancelled log out is not done by the OK of a later popup.</summary>
+    /// <summary>A cancelled log out is not done by the OK of a later popup.</summary>
     [Fact]
     public void LogOutCancelledThenAnotherPopupsOkKeepsTheSession()
     {

@@ -1,4 +1,4 @@
-// Social jobs (issue 5, jobs 1-4): Facebook connect and disconnect, the friends tab, the player search,
+// Social jobs: Facebook connect and disconnect, the friends tab, the player search,
 // friend requests sent and answered.
 using System.Linq;
 using Facebook.Unity;

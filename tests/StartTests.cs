@@ -1,4 +1,4 @@
-// The start (issue 2): scene 0 routes a first run to the tutorial, a returning player to sign-in.
+// The start: scene 0 routes a first run to the tutorial, a returning player to sign-in.
 using UnityEngine;
 using Xunit;
 

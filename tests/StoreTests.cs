@@ -1,4 +1,4 @@
-// Store, purchases and ads (issue 8, jobs 1-5): the store's prices and purchases, remove ads from the
+// Store, purchases and ads: the store's prices and purchases, remove ads from the
 // settings, interstitial ads and the no-ads offer, the purchase flags synced with the server, and the
 // locks that open the store at their page. Billing answers unpaid: only StoreStandIn.ApproveNextPurchase,
 // called here, lets one purchase through.
@@ -184,7 +184,7 @@ public class StoreTests
         Assert.Null(Show.Loader());
         Assert.Equal(approved ? 1 : 0, PlayerPrefs.GetInt("AdsPurchased"));
         Assert.Equal(approved ? new[] { "1000" } : new string[0], server.Sent("UpdateUser").Select(SentFlags));
-        // Issue 13: the open screen shows the purchase at once.
+        // The open screen shows the purchase at once.
         Assert.Equal(approved, settings.purchasedContainer.activeSelf);
         Assert.Equal(!approved, settings.purchaseContainer.activeSelf);
         Assert.Empty(Engine.Exceptions);
@@ -208,7 +208,7 @@ public class StoreTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>Issue 13: a restore from settings brings back the ranked product bought on another install:
+    /// <summary>A restore from settings brings back the ranked product bought on another install:
     /// it is flagged, sent, and matchmaking's ranked lock goes.</summary>
     [Fact]
     public void RestoreInSettingsFlagsEachProductThatComesBack()

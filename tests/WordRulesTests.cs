@@ -1,4 +1,4 @@
-// The rules the game rests on (issue 7), through the game scene's own board, rack and Word: placements
+// The rules the game rests on, through the game scene's own board, rack and Word: placements
 // refused, the words found and their scores on the boards' bonus squares, the dictionary, and the wrong
 // attempts and skips. Ann (u1) plays Bob (u2); squares are "C7,6" (a letter, its row and column).
 using System.Linq;

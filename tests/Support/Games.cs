@@ -1,4 +1,4 @@
-// Games as the server sends them (issues 6 and 7), shaped as the code parses them: a card of an ongoing
+// Games as the server sends them, shaped as the code parses them: a card of an ongoing
 // game (GameCardModel, in GetGamesByState's "gameCards"), an invitation (InviteCardModel, "inviteCards"),
 // a finished game (GameRecord, GetCompletedGames' "completedGames"), and a game (Game: GetGameByChallengeId's
 // "GameData", a ChallengeStartedMessage's "gameData", a script message's "game"). Each builder returns a
@@ -126,7 +126,7 @@ public static class Games
         });
     }
 
-    /// <summary>Seat's turn this round as the server keeps it (issue 7): the action, score and words, the rack
+    /// <summary>Seat's turn this round as the server keeps it: the action, score and words, the rack
     /// left, the letters placed.</summary>
     public static JObject Turn(JObject game, int seat, string action, int score, string[] words, string rackLeft, params JObject[] letters)
     {

@@ -1,4 +1,4 @@
-// For the game-play tests (issue 7): a game opened in the game scene as the menu opens it (Ann signed in,
+// For the game-play tests: a game opened in the game scene as the menu opens it (Ann signed in,
 // GetGameByChallengeId answered with the test's game), rack tiles dropped on board squares as the player
 // drags them, the popup answered, and the last turn the server got.
 using System.Linq;

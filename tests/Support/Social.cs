@@ -1,4 +1,4 @@
-// For the social and profile tests (issue 5): pages of players as GetFriends and GetUsers answer them
+// For the social and profile tests: pages of players as GetFriends and GetUsers answer them
 // (GetUsersResponse), a signed-in start on the friends tab, and a player's card as the player sees it.
 using System.Linq;
 using Newtonsoft.Json.Linq;
