@@ -30,7 +30,7 @@ public class Word : MonoBehaviour {
     public string placementValidtyMessage = string.Empty;
     public int score;
     public List<int> scores = new List<int>();
-    private int m_tempScore;
+    private int m_totalScore;
     public bool useDictionary;
     public List<string> listOfWrongWords =  new List<string>();
     public CsvReader dictionaryReader;
@@ -415,7 +415,7 @@ public class Word : MonoBehaviour {
     /// </summary>
     private void FindTheWords(Direction myDirection, GameBoardLetter baseLetter, bool makingMainWord)
     {
-        m_tempScore = 0;
+        m_totalScore = 0;
         string newWord = string.Empty;
         tempLetterList.Clear();
         GameBoardLetter firstLetter = baseLetter;
@@ -518,9 +518,9 @@ public class Word : MonoBehaviour {
             // score is the running sum of every word found so far this check.
             for (int i = 0; i < scores.Count; i++)
             {
-                m_tempScore += scores[i];
+                m_totalScore += scores[i];
             }
-            score = m_tempScore;
+            score = m_totalScore;
             if (makingMainWord == true)
             {
                 for (int j = 0; j < lettersOnBoard.Count; j++)
